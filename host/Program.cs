@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// Host example: starts at the logo scene, runs frames in real time and reads one command a line
+// from standard input between frames (see README).
+public static class Program
+{
+    static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
+
+    public static int Main(string[] args)
+    {
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--data") Application.persistentDataPath = args[i + 1];
+            else if (args[i] == "--resources") Resources.Folder = args[i + 1];
+        }
+        UnityEngine.Debug.Verbose = Array.IndexOf(args, "--log") >= 0;
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) commands.Add(line);
+            commands.CompleteAdding();
+        }) { IsBackground = true }.Start();
+
+        Scenes.Install();
+        Player.Start();
+        Stopwatch clock = Stopwatch.StartNew();
+        double wait_until = 0;
+        while (!Application.QuitRequested)
+        {
+            double now = clock.Elapsed.TotalSeconds;
+            if (now >= wait_until && commands.TryTake(out string command))
+            {
+                if (command.Trim() == "quit") break;
+                wait_until = now + Run(command.Trim());
+            }
+            else if (now >= wait_until && commands.IsCompleted) break;
+            Player.Frame();
+            double ahead = Time.time - clock.Elapsed.TotalSeconds;
+            if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
+        }
+        return 0;
+    }
+
+    // Runs one command; answers how many seconds to let pass before the next one.
+    static double Run(string command)
+    {
+        string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return 0;
+        try
+        {
+            switch (words[0])
+            {
+                case "wait": return double.Parse(words[1], CultureInfo.InvariantCulture);
+                case "screen": Screen(); return 0;
+                case "call": Call(words[1], words.Skip(2).ToArray()); return 0;
+                default: Console.WriteLine("unknown command: " + words[0]); return 0;
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("error: " + (e is TargetInvocationException t ? t.InnerException : e));
+            return 0;
+        }
+    }
+
+    // The active scene, then each active object tree: its views and its Text values.
+    static void Screen()
+    {
+        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+        foreach (GameObject root in Player.Roots())
+        {
+            string views = string.Join(", ", root.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name));
+            Console.WriteLine("[" + root.name + "] " + views);
+            foreach (Text text in root.GetComponentsInChildren<Text>())
+                if (text.text.Length > 0) Console.WriteLine("  " + text.name + ": " + text.text.Replace("\n", "\\n"));
+        }
+    }
+
+    // What a wired button does: calls the public handler View.Method on the live component.
+    static void Call(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        string view = target.Substring(0, dot), method = target.Substring(dot + 1);
+        MonoBehaviour component = Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
+            .FirstOrDefault(m => m.GetType().Name == view);
+        if (component == null) { Console.WriteLine("no open view " + view); return; }
+        MethodInfo info = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);
+        if (info == null) { Console.WriteLine("no method " + target + " with " + args.Length + " arguments"); return; }
+        object[] values = info.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        info.Invoke(component, values);
+    }
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// The scenes of the build, in build order: each is the list of view descriptions whose objects it holds.
+public static class Scenes
+{
+    public static void Install()
+    {
+        // Loads the game's assembly so that the view descriptions find its component types.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(CompanyLogoVC).TypeHandle);
+        Player.Scenes = new List<KeyValuePair<string, string[]>>
+        {
+            Scene("Logo", "Scene/Logo/CompanyLogoVC"),
+            Scene("Title"),
+            Scene("CompanyProfile"),
+            Scene("Headquarter"),
+            Scene("GameMain"),
+            Scene("Port"),
+            Scene("BuyShip"),
+        };
+    }
+
+    static KeyValuePair<string, string[]> Scene(string name, params string[] descriptions)
+    {
+        return new KeyValuePair<string, string[]>(name, descriptions);
+    }
+}

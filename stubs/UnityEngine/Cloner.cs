@@ -1,0 +1,158 @@
+// Stand-in of the Unity engine (headless): Instantiate (copy of a hierarchy with its serialized fields,
+// references inside the hierarchy pointing at the copies) and the blank filling of view descriptions.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Cloner
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        static readonly Assembly engine = typeof(Object).Assembly;
+
+        public static GameObject Clone(GameObject original, Transform parent)
+        {
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            Player.BeginBuild();
+            try
+            {
+                GameObject copy = CopyTree(original, map, building: false);
+                copy.name = original.name + "(Clone)";
+                foreach (KeyValuePair<Object, Object> pair in map)
+                    if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
+                foreach (Object o in new List<Object>(map.Values))
+                    if (o is Component c && !(c is Transform)) Fill(c, null);
+                if (parent != null) copy.transform.SetParent(parent, false);
+                return copy;
+            }
+            finally { Player.EndBuild(); }
+        }
+
+        static GameObject CopyTree(GameObject original, Dictionary<Object, Object> map, bool building)
+        {
+            GameObject copy = new GameObject(original.name, false) { tag = original.tag, layer = original.layer };
+            copy.active_self = original.active_self;
+            map[original] = copy;
+            Transform t = original.transform, ct = copy.transform;
+            map[t] = ct;
+            ct.localPosition = t.localPosition; ct.localRotation = t.localRotation; ct.localScale = t.localScale;
+            RectTransform r = (RectTransform)t, cr = (RectTransform)ct;
+            cr.anchorMin = r.anchorMin; cr.anchorMax = r.anchorMax; cr.pivot = r.pivot; cr.sizeDelta = r.sizeDelta;
+            foreach (Component c in original.components)
+            {
+                if (c is Transform || c.destroyed) continue;
+                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                cc.game_object = copy;
+                if (c is Behaviour b) ((Behaviour)cc).enabled = b.enabled;
+                copy.components.Add(cc);
+                map[c] = cc;
+                Player.Created(cc);
+            }
+            foreach (Transform child in t.children)
+                CopyTree(child.gameObject, map, building).transform.SetParent(ct, false);
+            return copy;
+        }
+
+        static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+        {
+            for (Type type = from.GetType(); type != null && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour); type = type.BaseType)
+                foreach (FieldInfo f in type.GetFields(Fields))
+                {
+                    if (type.Assembly != engine && !Serialized(f)) continue;
+                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    f.SetValue(to, Map(f.GetValue(from), map));
+                }
+        }
+
+        static object Map(object value, Dictionary<Object, Object> map)
+        {
+            if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            if (value is Array a && !(value is string))
+            {
+                Array copy = (Array)a.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(Map(copy.GetValue(i), map), i);
+                return copy;
+            }
+            if (value is IList list && value.GetType().IsGenericType)
+            {
+                IList copy = (IList)Activator.CreateInstance(value.GetType());
+                foreach (object item in list) copy.Add(Map(item, map));
+                return copy;
+            }
+            return value;
+        }
+
+        internal static bool Serialized(FieldInfo f)
+        {
+            if (f.IsNotSerialized || f.IsInitOnly) return false;
+            return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
+        }
+
+        // Fills every null serialized field of a UnityEngine.Object type with a blank, as the inspector
+        // would have wired it (see README: view descriptions).
+        internal static void Fill(Component c, Dictionary<string, int> lengths)
+        {
+            for (Type type = c.GetType(); type != null && type.Assembly != engine; type = type.BaseType)
+                foreach (FieldInfo f in type.GetFields(Fields))
+                {
+                    if (!Serialized(f)) continue;
+                    Type ft = f.FieldType;
+                    if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
+                    {
+                        if (f.GetValue(c) is Array existing && existing.Length > 0) continue;
+                        int n = lengths != null && lengths.TryGetValue(f.Name, out int len) ? len : 0;
+                        Array array = Array.CreateInstance(ft.GetElementType(), n);
+                        for (int i = 0; i < n; i++) array.SetValue(Blank(c, ft.GetElementType(), f.Name + i, lengths), i);
+                        f.SetValue(c, array);
+                    }
+                    else if (typeof(Object).IsAssignableFrom(ft) && (Object)f.GetValue(c) == null)
+                        f.SetValue(c, Blank(c, ft, f.Name, lengths));
+                }
+        }
+
+        static Object Blank(Component owner, Type type, string name, Dictionary<string, int> lengths)
+        {
+            GameObject go = owner.gameObject;
+            if (type == typeof(GameObject)) return Child(go, name);
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return Child(go, name).transform;
+            if (type.IsAbstract) return null;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (go.is_asset && Registered(type)) return null;
+                Component found = go.GetComponent(type);
+                for (Transform t = go.transform.parent; found == null && t != null; t = t.parent) found = t.gameObject.GetComponent(type);
+                if (found == null && Registered(type))
+                    foreach (GameObject other in Player.AllObjects()) if ((found = other.GetComponent(type)) != null) break;
+                if (found != null) return found;
+                GameObject child = Child(go, name);
+                Component blank = child.AddComponent(type);
+                blank.OnBlank();
+                Fill(blank, lengths);
+                return blank;
+            }
+            Object asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name, parent.is_asset);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        // A view that registers itself in a static field of its program (the registry) exists once.
+        static readonly Dictionary<Type, bool> registered = new Dictionary<Type, bool>();
+        static bool Registered(Type type)
+        {
+            if (registered.TryGetValue(type, out bool result)) return result;
+            foreach (Type t in type.Assembly.GetTypes())
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public))
+                    if (f.FieldType == type) result = true;
+            return registered[type] = result;
+        }
+    }
+}
