@@ -34,27 +34,27 @@ public class AlarmListUnit : ScrollViewUnit
     {
         main_idx = _main_idx;
         // msg_index 2 and 4 share sprite 2. Any other msg_index must be a valid spriteEvent index.
-        if (GameRegistry.GlobalState.Alarm[_main_idx].msg_index == 2 || GameRegistry.GlobalState.Alarm[_main_idx].msg_index == 4)
+        if (g.gl.Alarm[_main_idx].msg_index == 2 || g.gl.Alarm[_main_idx].msg_index == 4)
         {
-            imageEvent.sprite = GameRegistry.alarm_vc.spriteEvent[2];
+            imageEvent.sprite = g.alarm_vc.spriteEvent[2];
         }
         else
         {
-            imageEvent.sprite = GameRegistry.alarm_vc.spriteEvent[GameRegistry.GlobalState.Alarm[_main_idx].msg_index];
+            imageEvent.sprite = g.alarm_vc.spriteEvent[g.gl.Alarm[_main_idx].msg_index];
         }
         // Example: date 3051200 shows as "3.5" (3051200 / 1000000 = 3; 51200 / 10000 = 5).
-        textDate.text = string.Format("{0}.{1}", GameRegistry.GlobalState.Alarm[_main_idx].date / 1000000, (GameRegistry.GlobalState.Alarm[_main_idx].date % 1000000) / 10000);
+        textDate.text = string.Format("{0}.{1}", g.gl.Alarm[_main_idx].date / 1000000, (g.gl.Alarm[_main_idx].date % 1000000) / 10000);
 
 
-        textMessageTitle.text = string.Format("{0}", GameRegistry.sub_lang.getString(string.Format("alarm_{0}", GameRegistry.GlobalState.Alarm[_main_idx].msg_index)));
+        textMessageTitle.text = string.Format("{0}", g.sub_lang.getString(string.Format("alarm_{0}", g.gl.Alarm[_main_idx].msg_index)));
 
         // msg_index 7 points at a ship, matched by arg[0] against UserShip idx. Every other value
         // points at a long-term contract.
-        if (GameRegistry.GlobalState.Alarm[_main_idx].msg_index != 7)
+        if (g.gl.Alarm[_main_idx].msg_index != 7)
         {
-            for (int i = 0; i < GameRegistry.GlobalState.UserLongContractNum; ++i)
+            for (int i = 0; i < g.gl.UserLongContractNum; ++i)
             {
-                if (GameRegistry.GlobalState.UserLongContract[i].idx == GameRegistry.GlobalState.Alarm[_main_idx].arg[0])
+                if (g.gl.UserLongContract[i].idx == g.gl.Alarm[_main_idx].arg[0])
                 {
                     // OnDetailUnit reuses this contract index, so the detail button opens the
                     // contract found here.
@@ -65,20 +65,20 @@ public class AlarmListUnit : ScrollViewUnit
 
             // Re-shown because a ship alarm shown earlier in this unit hides it.
             imageItem.gameObject.SetActive(true);
-            imageItem.sprite = GameRegistry.GlobalState.ContractItemSmall[GameRegistry.GlobalState.UserLongContract[_detail_array_idx].item];
-            textItem.text = GameRegistry.sub_lang.getString(string.Format("item_{0}", GameRegistry.GlobalState.UserLongContract[_detail_array_idx].item));
-            imagePortFrom.sprite = GameRegistry.GlobalState.GetNationalFlagSprite(GameRegistry.GlobalState.PortInfo[(int)GameRegistry.GlobalState.UserLongContract[_detail_array_idx].port_from].country_idx);
-            imagePortTo.sprite = GameRegistry.GlobalState.GetNationalFlagSprite(GameRegistry.GlobalState.PortInfo[(int)GameRegistry.GlobalState.UserLongContract[_detail_array_idx].port_to].country_idx);
-            textPortFrom.text = GameRegistry.GlobalState.PortInfo[(int)GameRegistry.GlobalState.UserLongContract[_detail_array_idx].port_from].name;
-            textPortTo.text = GameRegistry.GlobalState.PortInfo[(int)GameRegistry.GlobalState.UserLongContract[_detail_array_idx].port_to].name;
+            imageItem.sprite = g.gl.ContractItemSmall[g.gl.UserLongContract[_detail_array_idx].item];
+            textItem.text = g.sub_lang.getString(string.Format("item_{0}", g.gl.UserLongContract[_detail_array_idx].item));
+            imagePortFrom.sprite = g.gl.GetNationalFlagSprite(g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_from].country_idx);
+            imagePortTo.sprite = g.gl.GetNationalFlagSprite(g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_to].country_idx);
+            textPortFrom.text = g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_from].name;
+            textPortTo.text = g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_to].name;
 			// Cleared because a ship alarm shown earlier in this unit may have set it.
 			textShipName.text = string.Empty;
         }
         else
         {
-            for (int i = 0; i < GameRegistry.GlobalState.User.ship_num; ++i)
+            for (int i = 0; i < g.gl.User.ship_num; ++i)
             {
-                if (GameRegistry.GlobalState.UserShip[i].idx == GameRegistry.GlobalState.Alarm[_main_idx].arg[0])
+                if (g.gl.UserShip[i].idx == g.gl.Alarm[_main_idx].arg[0])
                 {
                     this._detail_array_idx = i;
                     break;
@@ -87,11 +87,11 @@ public class AlarmListUnit : ScrollViewUnit
 
             imageItem.gameObject.SetActive(false);
       // The template receives the ship name as {0} and the destination port name as {1}.
-      textShipName.text = string.Format(GameRegistry.sub_lang.getString(string.Format("alarm_msg_{0}", GameRegistry.GlobalState.Alarm[_main_idx].msg_index)), GameRegistry.GlobalState.UserShip[_detail_array_idx].name, GameRegistry.GlobalState.PortInfo[GameRegistry.GlobalState.UserShip[_detail_array_idx].port[(int)REGION.DEST]].name);
+      textShipName.text = string.Format(g.sub_lang.getString(string.Format("alarm_msg_{0}", g.gl.Alarm[_main_idx].msg_index)), g.gl.UserShip[_detail_array_idx].name, g.gl.PortInfo[g.gl.UserShip[_detail_array_idx].port[(int)REGION.DEST]].name);
         }
 
         // Detail opens a long-term contract, so ship alarms get no detail button.
-        if (GameRegistry.GlobalState.Alarm[_main_idx].msg_index == 7)
+        if (g.gl.Alarm[_main_idx].msg_index == 7)
         {
             buttonDetail.gameObject.SetActive(false);
         }
@@ -152,9 +152,9 @@ public class AlarmVC : NetworkObject
 
     void Start()
     {
-        GameRegistry.GlobalState.PlayEffect(SFX.OPEN_WINDOW);
+        g.gl.PlayEffect(SFX.OPEN_WINDOW);
 
-        GameRegistry.alarm_vc = this;
+        g.alarm_vc = this;
         setLang();
         init();
         checkNewNotice();
@@ -165,17 +165,17 @@ public class AlarmVC : NetworkObject
         // when alarm / notice page initialization selected_frame should be set to 0
         _selected_frame = 0; // when init
 
-        Debug.Log("msg? : " + GameRegistry.GlobalState.Alarm.Count);
-        scrollViewAlarm.Init(this, 12, GameRegistry.GlobalState.Alarm.Count, GetOrder());
+        Debug.Log("msg? : " + g.gl.Alarm.Count);
+        scrollViewAlarm.Init(this, 12, g.gl.Alarm.Count, GetOrder());
         _selected_frame = 1;
-        scrollViewNotice.Init(this, 12, GameRegistry.GlobalState.Notice.Count, GetOrder());
+        scrollViewNotice.Init(this, 12, g.gl.Notice.Count, GetOrder());
     }
 
     #region 초기화
     void setLang()
     {
-        textButtonAlarm.text = GameRegistry.sub_lang.getString("alarm");// "알람";
-        textButtonNotice.text = GameRegistry.sub_lang.getString("notice");// "공지사항";
+        textButtonAlarm.text = g.sub_lang.getString("alarm");// "알람";
+        textButtonNotice.text = g.sub_lang.getString("notice");// "공지사항";
     }
 
     void checkNewNotice()
@@ -183,15 +183,15 @@ public class AlarmVC : NetworkObject
         // Stored as a string for lack of a long setter. With the key absent it parses as 0, so any
         // notice counts as new.
         long local_notice_date = long.Parse(PlayerPrefs.GetString("NOTICE_DATE", "0"));
-        if (GameRegistry.GlobalState.Notice.Count > 0)
+        if (g.gl.Notice.Count > 0)
         {
             // Notice[0] is the newest because init already sorted notices newest first.
-            if (local_notice_date < GameRegistry.GlobalState.Notice[0].date)
+            if (local_notice_date < g.gl.Notice[0].date)
             {
                 // Opens the notice tab and saves the date, so the badge shows only on the first
                 // opening after a newer notice.
                 updateList(1);
-                PlayerPrefs.SetString("NOTICE_DATE", GameRegistry.GlobalState.Notice[0].date.ToString());
+                PlayerPrefs.SetString("NOTICE_DATE", g.gl.Notice[0].date.ToString());
                 imageNewNotice.gameObject.SetActive(true);
             }
             else
@@ -234,7 +234,7 @@ public class AlarmVC : NetworkObject
 
     public void OnTab(int btn_idx)
     {
-        GameRegistry.GlobalState.PlayEffect(SFX.TAB);
+        g.gl.PlayEffect(SFX.TAB);
         updateList(btn_idx);
     }
 
@@ -248,9 +248,9 @@ public class AlarmVC : NetworkObject
         int[] arr;
         if (_selected_frame == 0) // alarm
         {
-            arr = new int[GameRegistry.GlobalState.Alarm.Count];
+            arr = new int[g.gl.Alarm.Count];
             // sort
-            GameRegistry.GlobalState.Alarm.Sort((x, y) =>
+            g.gl.Alarm.Sort((x, y) =>
             {
                 if (x.date > y.date)
                     return -1;
@@ -267,9 +267,9 @@ public class AlarmVC : NetworkObject
         }
         else
         {
-            arr = new int[GameRegistry.GlobalState.Notice.Count];
+            arr = new int[g.gl.Notice.Count];
             // sort
-            GameRegistry.GlobalState.Notice.Sort((x, y) =>
+            g.gl.Notice.Sort((x, y) =>
             {
                 if (x.date > y.date)
                     return -1;
@@ -292,7 +292,7 @@ public class AlarmVC : NetworkObject
     public void DetailAlarmUnit(int detail_idx)
     {
         // The detail view reads the contract index from global state in Load, so set it first.
-        GameRegistry.GlobalState.LongTermContractIdxByAlarm = detail_idx;
+        g.gl.LongTermContractIdxByAlarm = detail_idx;
         GameObject long_term_contract_detail_vc_go = Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractDetailVC"));
         // Keeps the detail view drawn above this window.
         long_term_contract_detail_vc_go.GetComponent<Canvas>().sortingOrder = this.GetComponent<Canvas>().sortingOrder + 1;
@@ -304,18 +304,18 @@ public class AlarmVC : NetworkObject
     {
         // Alarms with msg_index 1 or 3 are removed only locally. Others are also deleted on the
         // server.
-        if (GameRegistry.GlobalState.Alarm[main_idx].msg_index != 1 && GameRegistry.GlobalState.Alarm[main_idx].msg_index != 3)
+        if (g.gl.Alarm[main_idx].msg_index != 1 && g.gl.Alarm[main_idx].msg_index != 3)
         {
             request_idx = REQUEST.DELETE_ALARM;
             // Fields are joined with "` ", the same separator the reply is split on.
-            string body = string.Format("{0}` {1}` {2}` {3}` {4}` {5}", Global.GetRequestID(), GameRegistry.GlobalState.Alarm[main_idx].msg_index,
-                GameRegistry.GlobalState.Alarm[main_idx].arg[0], GameRegistry.GlobalState.CurrentTime, GameRegistry.GlobalState.UserID, GameRegistry.GlobalState.Passwd);
+            string body = string.Format("{0}` {1}` {2}` {3}` {4}` {5}", Global.GetRequestID(), g.gl.Alarm[main_idx].msg_index,
+                g.gl.Alarm[main_idx].arg[0], g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
             // No overlay is shown. The row disappears at once, and a failed reply only shows a
             // message.
             RequestToServer("info/delete_alarm.php", body, false);
         }
 
-        GameRegistry.GlobalState.Alarm.RemoveAt(main_idx);
+        g.gl.Alarm.RemoveAt(main_idx);
         // Rebuilt after removal so row indexes match the shorter list.
         scrollViewAlarm.SetItemOrder(GetOrder());
         scrollViewAlarm.UpdateScrollView();
@@ -346,8 +346,8 @@ public class AlarmVC : NetworkObject
     {
         // Cleared before destroying, since rows and other views reach the window through the
         // registry.
-        GameRegistry.alarm_vc = null;
-        GameRegistry.game_mgr.OnSubviewClose(gameObject.GetInstanceID(), true);
+        g.alarm_vc = null;
+        g.game_mgr.OnSubviewClose(gameObject.GetInstanceID(), true);
         Destroy(gameObject);
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Shared static handles to the open views and game state. Views register themselves: AlarmVC sets
 /// alarm_vc in Start and clears it in OnClose.
 /// </summary>
-public static class GameRegistry
+public static class g
 {
     //GameRegistry를 사용하여 객체들을 불러오는 것을 허용함
 
@@ -53,6 +53,6 @@ public static class GameRegistry
     /// Starts null and is dereferenced by the alarm window and request code, so it must be assigned
     /// before they run.
     /// </summary>
-    public static Global GlobalState = null;                 //global choose
+    public static Global gl = null;                 //global choose
 
 }

@@ -101,7 +101,7 @@ public class NetworkObject : BaseObject
                 }
                 else
                 {
-                    GameRegistry.game_mgr.LogOut(GameManager.LOGOUT_TYPE.DUPLICATE_LOGIN);
+                    g.game_mgr.LogOut(GameManager.LOGOUT_TYPE.DUPLICATE_LOGIN);
                 }
             }
             else if (_request_idx >= 0)

@@ -67,9 +67,9 @@ public class Ship : MonoBehaviour
 		for(var i = 0; i < Max_Ship_Clone_Num; i++)
 			ship_clones[i] = CreateShipClone();
 
-		var ship_min_length = GameRegistry.GlobalState.ShipInfo[0].length;
-		var ship_max_length = GameRegistry.GlobalState.ShipInfo[11].length;
-		var lerp_value = Mathf.InverseLerp(ship_min_length, ship_max_length, GameRegistry.GlobalState.ShipInfo[model].length);
+		var ship_min_length = g.gl.ShipInfo[0].length;
+		var ship_max_length = g.gl.ShipInfo[11].length;
+		var lerp_value = Mathf.InverseLerp(ship_min_length, ship_max_length, g.gl.ShipInfo[model].length);
 
 		wake_effects = GetComponentsInChildren<ParticleSystem >();
 		for(var j = 0; j < wake_effects.Length; j++)
@@ -137,9 +137,9 @@ public class Ship : MonoBehaviour
 			is_route_reverse = true;
 		}
 
-		for(var i = 0; i < GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to].Count; i++)
+		for(var i = 0; i < g.gl.RoutePoints[select_port_from, select_port_to].Count; i++)
 		{
-			var	pos = new Vector3(GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to][i].x, Ship_Pos_Y, GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to][i].y);
+			var	pos = new Vector3(g.gl.RoutePoints[select_port_from, select_port_to][i].x, Ship_Pos_Y, g.gl.RoutePoints[select_port_from, select_port_to][i].y);
 			route_points.Add(pos);
 		}
 
@@ -156,7 +156,7 @@ public class Ship : MonoBehaviour
 		// E.g. a route of 100 with offset 0.25 starts 25 units along the polyline.
 		var start_distance = total_distance * start_offset;
 
-		move_speed = CalcCloneSpeed(ship_speed, total_distance, GameRegistry.GlobalState.RouteDistance[select_port_from, select_port_to]);
+		move_speed = CalcCloneSpeed(ship_speed, total_distance, g.gl.RouteDistance[select_port_from, select_port_to]);
 
 		var dist = 0f;
 		var start_point_idx = 0;
@@ -239,9 +239,9 @@ public class Ship : MonoBehaviour
 				select_port_to = port[1];
 			}
 
-			for(var i = 0; i < GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to].Count; i++)
+			for(var i = 0; i < g.gl.RoutePoints[select_port_from, select_port_to].Count; i++)
 			{
-				var	pos = new Vector3(GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to][i].x, Ship_Pos_Y, GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to][i].y);
+				var	pos = new Vector3(g.gl.RoutePoints[select_port_from, select_port_to][i].x, Ship_Pos_Y, g.gl.RoutePoints[select_port_from, select_port_to][i].y);
 				other_route_points[0].Add(pos);
 			}
 
@@ -256,9 +256,9 @@ public class Ship : MonoBehaviour
 				select_port_to = port[2];
 			}
 
-			for(var i = 0; i < GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to].Count; i++)
+			for(var i = 0; i < g.gl.RoutePoints[select_port_from, select_port_to].Count; i++)
 			{
-				var	pos = new Vector3(GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to][i].x, Ship_Pos_Y, GameRegistry.GlobalState.RoutePoints[select_port_from, select_port_to][i].y);
+				var	pos = new Vector3(g.gl.RoutePoints[select_port_from, select_port_to][i].x, Ship_Pos_Y, g.gl.RoutePoints[select_port_from, select_port_to][i].y);
 				other_route_points[1].Add(pos);
 			}
 		}
@@ -275,7 +275,7 @@ public class Ship : MonoBehaviour
 	{
 		ship_speed = _ship_speed;
 
-		move_speed = CalcCloneSpeed(ship_speed, total_distance, GameRegistry.GlobalState.RouteDistance[port[0], port[1]]);
+		move_speed = CalcCloneSpeed(ship_speed, total_distance, g.gl.RouteDistance[port[0], port[1]]);
 
 		for(var i = 0; i < Max_Ship_Clone_Num; i++)
 			if(ship_clones[i].gameObject.activeSelf)

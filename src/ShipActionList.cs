@@ -27,7 +27,7 @@ public class	ShipActionList : NetworkObject
 		DontDestroyOnLoad(gameObject);
 		awake_count++;
 
-		GameRegistry.ship_action_list_vc = this;
+		g.ship_action_list_vc = this;
 
 		unit_list = new List<ShipActionListUnit>();
 
@@ -130,33 +130,33 @@ public class	ShipActionList : NetworkObject
 		// Status -2 opens the map to deploy the new ship and -1 goes to its port. Any other status
 		// only closes the entry.
 		if (unit_list [0].ActionType == ShipActionListUnit.ShipActionType.OrderDone) {
-			var ship_idx = GameRegistry.GlobalState.UserShipArrayIndex [unit_list [0].ShipIdx];
+			var ship_idx = g.gl.UserShipArrayIndex [unit_list [0].ShipIdx];
 
-			if (GameRegistry.GlobalState.UserShip [ship_idx].status == -2) {
+			if (g.gl.UserShip [ship_idx].status == -2) {
 
 				Transform worldmap = Instantiate (Resources.Load<Transform> ("Subview/Misc/WorldMapVC"));
 				WorldMapVC worldmap_vc = worldmap.GetComponent<WorldMapVC> ();
 				worldmap_vc.Init (WorldMapVC.MAP_MODE.DEPLOY_NEW_SHIP);
 
-				worldmap_vc.SetSelectedShipIdx (GameRegistry.GlobalState.UserShipArrayIndex [unit_list [0].ShipIdx]);
+				worldmap_vc.SetSelectedShipIdx (g.gl.UserShipArrayIndex [unit_list [0].ShipIdx]);
 
-			} else if (GameRegistry.GlobalState.UserShip [ship_idx].status == -1) {
+			} else if (g.gl.UserShip [ship_idx].status == -1) {
 
-				GameRegistry.GlobalState.PlayEffect (SFX.SHIP_PORT_SELECT);
+				g.gl.PlayEffect (SFX.SHIP_PORT_SELECT);
 
-				GameRegistry.GlobalState.SelectedPortIdx = GameRegistry.GlobalState.UserShip [ship_idx].port [1];
-				GameRegistry.game_mgr.GoPort ();
+				g.gl.SelectedPortIdx = g.gl.UserShip [ship_idx].port [1];
+				g.game_mgr.GoPort ();
 			}
 		} else {
-			if (GameRegistry.gm_mgr != null) {
-				GameRegistry.gm_mgr.DeselectShip ();
+			if (g.gm_mgr != null) {
+				g.gm_mgr.DeselectShip ();
 			}
 			
-			GameRegistry.GlobalState.PlayEffect (SFX.SHIP_PORT_SELECT);
+			g.gl.PlayEffect (SFX.SHIP_PORT_SELECT);
 
-			GameRegistry.GlobalState.SelectedShipIdx = GameRegistry.GlobalState.UserShipArrayIndex [unit_list [0].ShipIdx];
-			GameRegistry.GlobalState.SelectedPortIdx = GameRegistry.GlobalState.UserShip [GameRegistry.GlobalState.SelectedShipIdx].port [1];
-			GameRegistry.game_mgr.GoPort ();
+			g.gl.SelectedShipIdx = g.gl.UserShipArrayIndex [unit_list [0].ShipIdx];
+			g.gl.SelectedPortIdx = g.gl.UserShip [g.gl.SelectedShipIdx].port [1];
+			g.game_mgr.GoPort ();
 		}
 		
 		CloseUnit();
@@ -167,6 +167,6 @@ public class	ShipActionList : NetworkObject
 	{
 		CloseUnit();
 		// Only dismissing resumes the game timer; confirming does not.
-		GameRegistry.game_timer.ResumeTimer(false);
+		g.game_timer.ResumeTimer(false);
 	}
 }

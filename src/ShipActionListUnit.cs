@@ -44,14 +44,14 @@ public class ShipActionListUnit : MonoBehaviour
 		action_type = _action_type;
 
 		// ship_idx is a key into UserShipArrayIndex, not an index into UserShip itself.
-		var user_idx = GameRegistry.GlobalState.UserShipArrayIndex[ship_idx];
+		var user_idx = g.gl.UserShipArrayIndex[ship_idx];
 
 		if(_action_type == ShipActionType.OrderDone)
 			textShipName.text = "New Ship";
 		else
-			textShipName.text = GameRegistry.GlobalState.UserShip[user_idx].name;
+			textShipName.text = g.gl.UserShip[user_idx].name;
 
-		GameRegistry.ship_model_view.changeShipModel(GameRegistry.GlobalState.UserShip[user_idx].model, (int)last_shipview_mode.SHIP_PLAYER);
+		g.ship_model_view.changeShipModel(g.gl.UserShip[user_idx].model, (int)last_shipview_mode.SHIP_PLAYER);
 
 		// Only RegularDone shows a close button; the other types can only be confirmed.
 		buttonClose.gameObject.SetActive(false);
@@ -59,29 +59,29 @@ public class ShipActionListUnit : MonoBehaviour
 		switch(action_type)
 		{
 			case ShipActionType.OrderDone:
-				var ship_type_label = GameRegistry.GlobalState.ShipInfo[GameRegistry.GlobalState.UserShip[user_idx].model].type;
-				var type = GameRegistry.sub_lang.getString(string.Format("ship_type_{0}", ship_type_label));
-				var dwt = GameRegistry.GlobalState.ShipInfo[GameRegistry.GlobalState.UserShip[user_idx].model].dwt;
-				textMessage.text = string.Format("{0}\n{1} - {2} ton", GameRegistry.sub_lang.getString("order_done"), type, Currency.currency(dwt));
+				var ship_type_label = g.gl.ShipInfo[g.gl.UserShip[user_idx].model].type;
+				var type = g.sub_lang.getString(string.Format("ship_type_{0}", ship_type_label));
+				var dwt = g.gl.ShipInfo[g.gl.UserShip[user_idx].model].dwt;
+				textMessage.text = string.Format("{0}\n{1} - {2} ton", g.sub_lang.getString("order_done"), type, Currency.currency(dwt));
 				break;
 			case ShipActionType.NavigationDone:
-				textMessage.text = string.Format(GameRegistry.sub_lang.getString("navigation_done"), GameRegistry.GlobalState.UserShip[user_idx].name, GameRegistry.GlobalState.PortInfo[GameRegistry.GlobalState.UserShip[user_idx].port[1]].name);
+				textMessage.text = string.Format(g.sub_lang.getString("navigation_done"), g.gl.UserShip[user_idx].name, g.gl.PortInfo[g.gl.UserShip[user_idx].port[1]].name);
 				break;
 			case ShipActionType.RegularDone:
 				buttonClose.gameObject.SetActive(true);
-				textMessage.text = string.Format(GameRegistry.sub_lang.getString("regular_done"), GameRegistry.GlobalState.UserShip[user_idx].name, GameRegistry.GlobalState.PortInfo[GameRegistry.GlobalState.UserShip[user_idx].port[1]].name);
+				textMessage.text = string.Format(g.sub_lang.getString("regular_done"), g.gl.UserShip[user_idx].name, g.gl.PortInfo[g.gl.UserShip[user_idx].port[1]].name);
 				break;
 			// maintain_done takes the port name first and the ship name second, the reverse of the
 			// other messages.
 			case ShipActionType.MaintainDone:
-				textMessage.text = string.Format(GameRegistry.sub_lang.getString("maintain_done"), GameRegistry.GlobalState.PortInfo[GameRegistry.GlobalState.UserShip[user_idx].port[1]].name, GameRegistry.GlobalState.UserShip[user_idx].name);
+				textMessage.text = string.Format(g.sub_lang.getString("maintain_done"), g.gl.PortInfo[g.gl.UserShip[user_idx].port[1]].name, g.gl.UserShip[user_idx].name);
 				break;
 		}
 
 		if(action_type == ShipActionType.OrderDone)
-			buttonConfirm.GetComponentInChildren<Text>().text = GameRegistry.sub_lang.getString("ok");
+			buttonConfirm.GetComponentInChildren<Text>().text = g.sub_lang.getString("ok");
 		else
-			buttonConfirm.GetComponentInChildren<Text>().text = GameRegistry.sub_lang.getString("go_port");
+			buttonConfirm.GetComponentInChildren<Text>().text = g.sub_lang.getString("go_port");
 	}
 
 	/// <summary>

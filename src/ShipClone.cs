@@ -25,7 +25,7 @@ public class ShipClone : MonoBehaviour
 		tr = transform;
 
 		sprite_renderer = GetComponentInChildren<SpriteRenderer>();
-		sprite_renderer.sprite = GameRegistry.GlobalState.GetShipTopSprite(model);
+		sprite_renderer.sprite = g.gl.GetShipTopSprite(model);
 
 		// Stays off until Animate gives it a route.
 		enabled = false;
