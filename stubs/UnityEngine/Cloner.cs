@@ -107,6 +107,8 @@ namespace UnityEngine
                         for (int i = 0; i < n; i++) array.SetValue(Blank(c, ft.GetElementType(), f.Name + i, lengths), i);
                         f.SetValue(c, array);
                     }
+                    else if (ft.IsArray && f.GetValue(c) == null && lengths != null && lengths.TryGetValue(f.Name, out int count))
+                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), count));
                     else if (typeof(Object).IsAssignableFrom(ft) && (Object)f.GetValue(c) == null)
                         f.SetValue(c, Blank(c, ft, f.Name, lengths));
                 }

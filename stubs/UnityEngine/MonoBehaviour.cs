@@ -24,6 +24,9 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
+        // One made by the game itself has no operation behind it: it is done, and waits one frame.
+        public AsyncOperation() { done = true; }
+        internal AsyncOperation(bool done) { this.done = done; }
         internal bool done;
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : 0f; } }

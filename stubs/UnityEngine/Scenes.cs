@@ -39,7 +39,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) { LoadScene(Player.Scenes[sceneBuildIndex].Key); }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            AsyncOperation op = new AsyncOperation();
+            AsyncOperation op = new AsyncOperation(false);
             Player.RequestScene(sceneName, op);
             return op;
         }
