@@ -1279,6 +1279,12 @@ public class Global : MonoBehaviour
 	};
 	public urgent_shippment UrgentShippment;
 	#endregion
+
+	// First field of change_user_info/remove_userinfo_in_channel_1 (bankruptcy sends 1).
+	public enum CHANGE_USER_INFO_TYPE
+	{
+		LOGOUT_BUY_MIDDLE = 2,
+	}
 	
 	public space_user_ship[] SpaceUserShip;
 	public int SpaceUserShipNum;

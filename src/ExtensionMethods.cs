@@ -1,0 +1,4 @@
+// The project's extension methods (LongTermContractListVC imports this namespace; none are used yet).
+namespace ExtensionMethods
+{
+}

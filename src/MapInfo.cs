@@ -1,0 +1,10 @@
+/// <summary>
+/// World map sizes.
+/// </summary>
+public class MapInfo
+{
+    public enum PORT
+    {
+        NUM = 90,
+    }
+}
