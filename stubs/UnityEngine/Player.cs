@@ -30,12 +30,18 @@ namespace UnityEngine
         public static GameObject[] Roots() { return objects.FindAll(go => go.transform.parent_t == null && go.activeInHierarchy).ToArray(); }
         internal static void Register(GameObject go) { objects.Add(go); }
 
-        // Drops every object and every static hook: a test starts from nothing.
+        // Drops every object (they count as destroyed), every static hook and the input: a test starts from nothing.
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear(); pending_start.Clear(); destroy_queue.Clear(); build_queue.Clear(); Errors.Clear();
             building = 0; pending_scene = null; pending_operation = null; active_scene = default(Scene);
             FrameHooks = null;
+            Input.EndFrame();
             SceneManager.ClearHandlers();
             Time.Reset();
         }
@@ -132,7 +138,7 @@ namespace UnityEngine
             LoadNow(Scenes[0].Key);
         }
 
-        // One frame: Start, Update, tweens, coroutines, end of frame, destruction, scene change.
+        // One frame: Start, Update, tweens, coroutines, end of frame, input cleared, destruction, scene change.
         public static void Frame()
         {
             Time.Advance(FrameStep);
@@ -149,6 +155,7 @@ namespace UnityEngine
             catch (Exception e) { Errors.Add(e); Debug.LogException(e); }
             StepCoroutines(false);
             StepCoroutines(true);
+            Input.EndFrame();
             foreach (Object o in destroy_queue.ToArray())
             {
                 destroy_queue.Remove(o);

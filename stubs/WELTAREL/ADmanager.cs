@@ -1,0 +1,7 @@
+// Stand-in of WELTAREL.Advertisement (ad service): src only declares a field of this type.
+namespace WELTAREL.Advertisement
+{
+    public class ADmanager
+    {
+    }
+}
