@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -18,11 +20,20 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        string server = "http://127.0.0.1:8284";
+        ServerSettings settings = new ServerSettings();
+        for (int i = 0; i + 1 < args.Length; i++)
         {
-            if (args[i] == "--data") Application.persistentDataPath = args[i + 1];
-            else if (args[i] == "--resources") Resources.Folder = args[i + 1];
+            if (args[i] == "--data") Application.persistentDataPath = args[++i];
+            else if (args[i] == "--resources") Resources.Folder = args[++i];
+            else if (args[i] == "--server") server = args[++i];
+            else if (args[i] == "--server-version") settings.Version = args[++i];
+            else if (args[i] == "--social-id") Social.LocalUserId = args[++i];
         }
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        // Every request of the game goes to the game server stand-in, whatever address the game names.
+        HttpClient.DefaultProxy = new WebProxy(server);
+        if (Array.IndexOf(args, "--no-server") < 0) GameServer.Start(server, settings);
         UnityEngine.Debug.Verbose = Array.IndexOf(args, "--log") >= 0;
         new Thread(() =>
         {

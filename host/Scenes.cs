@@ -11,7 +11,7 @@ public static class Scenes
         Player.Scenes = new List<KeyValuePair<string, string[]>>
         {
             Scene("Logo", "Scene/Logo/CompanyLogoVC"),
-            Scene("Title"),
+            Scene("Title", "Scene/Title/Global", "Scene/Title/GameManager", "Scene/Title/TitleVC"),
             Scene("CompanyProfile"),
             Scene("Headquarter"),
             Scene("GameMain"),

@@ -5,9 +5,12 @@ using UnityEngine;
 /// </summary>
 public class CameraManager : MonoBehaviour
 {
+	// The pose kept while the player is away from GameMain; a new login starts from the default one.
+	static bool is_saved_transform;
+
 	public static void InitCameraTransform()
 	{
-		throw new System.NotImplementedException();
+		is_saved_transform = false;
 	}
 
 	public void ZoomOut()

@@ -69,9 +69,10 @@ namespace UnityEngine
         static object Map(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
-            if (value is Array a && !(value is string))
+            if (value is Array a)
             {
                 Array copy = (Array)a.Clone();
+                if (a.Rank > 1 || !typeof(Object).IsAssignableFrom(a.GetType().GetElementType())) return copy;
                 for (int i = 0; i < copy.Length; i++) copy.SetValue(Map(copy.GetValue(i), map), i);
                 return copy;
             }
