@@ -74,6 +74,7 @@ public static class Program
                 case "wait": return double.Parse(words[1], CultureInfo.InvariantCulture);
                 case "screen": Screen(); return 0;
                 case "call": Call(words[1], words.Skip(2).ToArray()); return 0;
+                case "type": Type(words[1], command.Substring(command.IndexOf(words[1]) + words[1].Length).Trim()); return 0;
                 default: Console.WriteLine("unknown command: " + words[0]); return 0;
             }
         }
@@ -97,13 +98,27 @@ public static class Program
         }
     }
 
+    // Typing into a view's entry field: the Text (or string) field View.field gets the text.
+    static void Type(string target, string text)
+    {
+        int dot = target.LastIndexOf('.');
+        MonoBehaviour component = Find(target.Substring(0, dot));
+        FieldInfo field = component?.GetType().GetField(target.Substring(dot + 1));
+        if (field == null) { Console.WriteLine("no field " + target); return; }
+        if (field.GetValue(component) is Text entry) entry.text = text; else field.SetValue(component, text);
+    }
+
+    static MonoBehaviour Find(string view)
+    {
+        return Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).LastOrDefault(m => m.GetType().Name == view);
+    }
+
     // What a wired button does: calls the public handler View.Method on the live component.
     static void Call(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
         string view = target.Substring(0, dot), method = target.Substring(dot + 1);
-        MonoBehaviour component = Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
-            .FirstOrDefault(m => m.GetType().Name == view);
+        MonoBehaviour component = Find(view);
         if (component == null) { Console.WriteLine("no open view " + view); return; }
         MethodInfo info = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Top bar: cash, company value, credit, game date and time of day, experience and trust.
@@ -14,9 +15,30 @@ public class MoneyVC : MonoBehaviour
     public Text textExp;
     public Text textTrust;
 
+    // The bar (with GameTimer and NewsAlarmVC) comes with the first GameMain and stays until Title.
     void Awake()
     {
+        if (g.money_vc != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        DontDestroyOnLoad(gameObject);
         g.money_vc = this;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name.Equals("Title"))
+            Destroy(gameObject);
+        else
+            UpdateValue();
     }
 
     void Start()

@@ -16,7 +16,9 @@ public class NewsAlarmVC : MonoBehaviour
 
     void Awake()
     {
-        g.news_alarm_vc = this;
+        // A later GameMain's copy of the bar is destroyed by MoneyVC.
+        if (g.news_alarm_vc == null)
+            g.news_alarm_vc = this;
         textNews.gameObject.SetActive(false);
     }
 

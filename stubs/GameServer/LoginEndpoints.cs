@@ -45,11 +45,11 @@ public static partial class GameServer
         return J(c.UserID, c.Passwd, "register_nickname_ok");
     }
 
-    // DeveloperLogin, 3, UserID, Passwd. Every account here is a company with its headquarters: ready to play.
+    // DeveloperLogin, 3, UserID, Passwd; the client reads field 1. Every account here is a company with its headquarters: ready to play.
     static string CheckLogin(World w, Company c, string[] f)
     {
         c = w.Find(f[2], f[3]);
-        return c == null ? J(0, "no_userid") : J(c.PlayMode, "login_ok_ch_hq");
+        return c == null ? J(0, "no_userid") : J(c.UserIdx, c.PlayMode, "login_ok_ch_hq");
     }
 
     // The world went on while the player was away: real time since the last request, in game days, up to the proceed time.

@@ -23,7 +23,7 @@ namespace UnityEngine
                 foreach (KeyValuePair<Object, Object> pair in map)
                     if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
                 foreach (Object o in new List<Object>(map.Values))
-                    if (o is Component c && !(c is Transform)) Fill(c, null);
+                    if (o is Component c && !(c is Transform)) Fill(c, Description.None);
                 if (parent != null) copy.transform.SetParent(parent, false);
                 return copy;
             }
@@ -93,7 +93,7 @@ namespace UnityEngine
 
         // Fills every null serialized field of a UnityEngine.Object type with a blank, as the inspector
         // would have wired it (see README: view descriptions).
-        internal static void Fill(Component c, Dictionary<string, int> lengths)
+        internal static void Fill(Component c, Description d)
         {
             for (Type type = c.GetType(); type != null && type.Assembly != engine; type = type.BaseType)
                 foreach (FieldInfo f in type.GetFields(Fields))
@@ -103,25 +103,23 @@ namespace UnityEngine
                     if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         if (f.GetValue(c) is Array existing && existing.Length > 0) continue;
-                        int n = lengths != null && lengths.TryGetValue(f.Name, out int len) ? len : 0;
+                        int n = d.lengths.TryGetValue(f.Name, out int len) ? len : 0;
                         Array array = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) array.SetValue(Blank(c, ft.GetElementType(), f.Name + i, lengths), i);
+                        for (int i = 0; i < n; i++) array.SetValue(Blank(c, ft.GetElementType(), f.Name, f.Name + i, d), i);
                         f.SetValue(c, array);
                     }
-                    else if (ft.IsArray && f.GetValue(c) == null && lengths != null && lengths.TryGetValue(f.Name, out int count))
+                    else if (ft.IsArray && f.GetValue(c) == null && d.lengths.TryGetValue(f.Name, out int count))
                         f.SetValue(c, Array.CreateInstance(ft.GetElementType(), count));
                     else if (typeof(Object).IsAssignableFrom(ft) && (Object)f.GetValue(c) == null)
-                        f.SetValue(c, Blank(c, ft, f.Name, lengths));
+                        f.SetValue(c, Blank(c, ft, f.Name, f.Name, d));
                 }
         }
 
-        static Object Blank(Component owner, Type type, string name, Dictionary<string, int> lengths)
+        static Object Blank(Component owner, Type type, string field, string name, Description d)
         {
             GameObject go = owner.gameObject;
-            if (type == typeof(GameObject)) return Child(go, name);
-            if (type == typeof(Transform) || type == typeof(RectTransform)) return Child(go, name).transform;
             if (type.IsAbstract) return null;
-            if (typeof(Component).IsAssignableFrom(type))
+            if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && type != typeof(RectTransform))
             {
                 if (go.is_asset && Registered(type)) return null;
                 Component found = go.GetComponent(type);
@@ -129,15 +127,22 @@ namespace UnityEngine
                 if (found == null && Registered(type))
                     foreach (GameObject other in Player.AllObjects()) if ((found = other.GetComponent(type)) != null) break;
                 if (found != null) return found;
-                GameObject child = Child(go, name);
-                Component blank = child.AddComponent(type);
-                blank.OnBlank();
-                Fill(blank, lengths);
-                return blank;
             }
-            Object asset = (Object)Activator.CreateInstance(type, true);
-            asset.name = name;
-            return asset;
+            else if (type != typeof(GameObject) && type != typeof(Transform) && type != typeof(RectTransform))
+            {
+                Object asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = name;
+                return asset;
+            }
+            GameObject child = Child(go, name);
+            List<Component> added = new List<Component>();
+            if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
+            if (d.extras.TryGetValue(field, out string[] extras))
+                foreach (string extra in extras) added.Add(child.AddComponent(Resources.TypeByName(extra)));
+            foreach (Component c in added) c.OnBlank();
+            foreach (Component c in added) Fill(c, d);
+            if (type == typeof(GameObject)) return child;
+            return typeof(Component).IsAssignableFrom(type) ? added[0] : child.transform;
         }
 
         static GameObject Child(GameObject parent, string name)
@@ -145,6 +150,15 @@ namespace UnityEngine
             GameObject child = new GameObject(name, parent.is_asset);
             child.transform.SetParent(parent.transform, false);
             return child;
+        }
+
+        // What a view description says beyond its root's components: array lengths ("field = N") and the
+        // components that the blank of a field carries besides its own type ("field: Type Type").
+        internal sealed class Description
+        {
+            public static readonly Description None = new Description();
+            public readonly Dictionary<string, int> lengths = new Dictionary<string, int>();
+            public readonly Dictionary<string, string[]> extras = new Dictionary<string, string[]>();
         }
 
         // A view that registers itself in a static field of its program (the registry) exists once.

@@ -57,20 +57,22 @@ namespace UnityEngine
             string file = Find(path + ".prefab");
             if (file == null) return null;
             GameObject go = new GameObject(Path.GetFileNameWithoutExtension(file), true);
-            Dictionary<string, int> lengths = new Dictionary<string, int>();
+            Cloner.Description d = new Cloner.Description();
             List<Component> roots = new List<Component>();
             foreach (string raw in File.ReadAllLines(file))
             {
                 string line = raw.Trim();
                 if (line.Length == 0) continue;
                 int eq = line.IndexOf('=');
-                if (eq > 0) { lengths[line.Substring(0, eq).Trim()] = int.Parse(line.Substring(eq + 1).Trim()); continue; }
+                if (eq > 0) { d.lengths[line.Substring(0, eq).Trim()] = int.Parse(line.Substring(eq + 1).Trim()); continue; }
+                int colon = line.IndexOf(':');
+                if (colon > 0) { d.extras[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries); continue; }
                 Type type = TypeByName(line);
                 if (type == null) throw new InvalidOperationException(file + ": no component type " + line);
                 roots.Add(go.AddComponent(type));
             }
             foreach (Component c in roots) c.OnBlank();
-            foreach (Component c in roots) Cloner.Fill(c, lengths);
+            foreach (Component c in roots) Cloner.Fill(c, d);
             return prefabs[path] = go;
         }
 
