@@ -66,14 +66,15 @@ public static partial class GameServer
     static string LoadUserData1(World w, Company c, string[] f)
     {
         DateTime now = w.Settings.Clock();
+        // The first load of a real day brings the login bonus and a daily bonus of type 1 (credit).
         int login_bonus = c.BonusDay == now.Date ? 0 : 1;
-        if (login_bonus == 1) { c.BonusDay = now.Date; c.Credit += (int)w.C("LoginBonusCredit"); }
+        if (login_bonus == 1) { c.BonusDay = now.Date; c.Credit += (int)(w.C("LoginBonusCredit") + w.C("DAILY_BONUS_CREDIT")); }
         List<long> statement = new List<long>();
         for (int k = 0; k < 15; k++) statement.AddRange(c.Statement[k].Skip(statement_from[k]).Take(k < 11 ? 3 : 2));
         return J(c.TutorialDone ? 1 : 0, w.Social.ContainsValue(c.UserID) ? 1 : 0, c.Star, World.Stamp(now), 1, 0, w.ProceedTime, w.ChannelEnd / 100,
             c.UserIdx, c.Nickname, c.CompanyName, c.Cash, c.Value, c.Credit, c.MainPort, c.TotalVolume, c.TotalDistance, c.Colors,
             c.Time, c.Experience, c.Trust, c.License, c.TrustReward, c.BidBlockTime, c.Coupons, statement,
-            c.NewMail, c.ValueHistory, c.VolumeHistory, login_bonus, 0, 0, w.Rank(c), c.PreRank,
+            c.NewMail, c.ValueHistory, c.VolumeHistory, login_bonus, login_bonus, login_bonus * w.C("DAILY_BONUS_CREDIT"), w.Rank(c), c.PreRank,
             c.GameEnd ? new object[] { 1, c.GameEndRewardCredit, c.GameEndStarPoint } : new object[] { 0 },
             c.PlayMode, c.Paid, c.InAppSum, "load_ok");
     }

@@ -17,6 +17,9 @@ namespace UnityEngine
         static IWebProxy client_proxy;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         volatile bool sent, done;
+        static int unsent;
+        // Requests not yet written to a connection (nor failed): a test waits for them in real time.
+        public static int Unsent { get { return unsent; } }
         string answer = "", failure;
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -27,6 +30,7 @@ namespace UnityEngine
                 if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
                     content.Headers.TryAddWithoutValidation(header.Key, header.Value);
             request.Content = content;
+            Interlocked.Increment(ref unsent);
             Send(Client(), request);
         }
 
@@ -55,7 +59,13 @@ namespace UnityEngine
             {
                 failure = cancel.IsCancellationRequested ? "Request aborted" : e.Message;
             }
+            if (!sent) Interlocked.Decrement(ref unsent);
             done = true;
+        }
+
+        void Sent()
+        {
+            if (!sent) { sent = true; Interlocked.Decrement(ref unsent); }
         }
 
         public bool isDone { get { return done; } }
@@ -73,12 +83,12 @@ namespace UnityEngine
             protected override async Task SerializeToStreamAsync(Stream stream, TransportContext context, CancellationToken token)
             {
                 await base.SerializeToStreamAsync(stream, context, token).ConfigureAwait(false);
-                owner.sent = true;
+                owner.Sent();
             }
             protected override async Task SerializeToStreamAsync(Stream stream, TransportContext context)
             {
                 await base.SerializeToStreamAsync(stream, context).ConfigureAwait(false);
-                owner.sent = true;
+                owner.Sent();
             }
         }
     }

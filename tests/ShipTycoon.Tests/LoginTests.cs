@@ -1,0 +1,166 @@
+using System;
+using System.Linq;
+using ServerState;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// J2-J5: the version check, a new player, a login with the saved ID and the social account link.
+public class LoginTests
+{
+    static Company Company(string user_id) { return Game.World.Companies.Single(c => c.UserID == user_id); }
+
+    [Fact]
+    public void NewerServerVersionAsksForAnUpdateAndOkOpensTheStore()
+    {
+        Application.OpenedURLs.Clear();
+        Game.Start(new ServerSettings { Version = "1.3.0" });
+        Assert.Contains("1.3.0", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Application.OpenedURLs.Count > 0);
+        Assert.Null(Game.View<RegisterNicknameVC>());
+    }
+
+    [Theory]
+    [InlineData("0.0.0")]
+    [InlineData("1.2")]
+    public void MaintenanceOrAMalformedVersionStopsAtMessage11(string version)
+    {
+        Game.Start(new ServerSettings { Version = version });
+        Assert.Contains("maintenance", Game.Message());
+        Player.RunFor(1f);
+        Assert.Null(Game.View<RegisterNicknameVC>());
+        Assert.Empty(Game.World.Companies);
+    }
+
+    [Fact]
+    public void NewPlayerRegistersANicknameAndStartsInGameMain()
+    {
+        Game.Start();
+        Game.Register("  ");
+        Assert.Contains("enter a name", Game.Message());
+        Assert.Empty(Game.World.Companies);
+
+        Game.View<MessageVC>().OnOk();
+        Game.Register("Blue Whale Lines");
+        Game.RunUntilScene("GameMain");
+        Company company = Company(PlayerPrefs.GetString("CHECK_USER_ID"));
+        Assert.Equal("Blue Whale Lines", company.CompanyName);
+        Assert.Equal(company.Passwd, PlayerPrefs.GetString("CHECK_USER_PW"));
+        Game.RunUntil(() => g.gl.User.company_name == "Blue Whale Lines" && g.money_vc != null);
+        Assert.Equal(company.Cash, g.gl.User.company_cash);
+        Assert.Equal("$" + Currency.currency(company.Cash), g.money_vc.textCash.text);
+    }
+
+    [Fact]
+    public void SavedIdLoginCatchesUpSkippedDaysThenShowsTheBonusPopups()
+    {
+        DateTime now = DateTime.Now;
+        Game.Start(new ServerSettings { Clock = () => now });
+        Game.Register("Harbour Line");
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        string user_id = g.gl.UserID;
+        float distance = g.gl.RouteDistance[3, 40];
+        Assert.True(distance > 0);
+
+        now = now.AddDays(2);
+        Game.Restart();
+        Assert.Contains("48.0", Game.Message());
+        Assert.Equal(user_id, g.gl.UserID);
+        Assert.Equal(2020021800, g.gl.CurrentTime);
+        Assert.Equal("2020.02.18", g.money_vc.textDate.text);
+        Assert.Equal(distance, g.gl.RouteDistance[40, 3]);
+
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Game.View<CreditBonusVC>().OnClose();
+        Game.RunUntil(() => Game.View<DailyBonusVC>() != null);
+        Assert.Equal(Company(user_id).Credit, g.gl.User.credit);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void BankruptCautionAndPlayTimeEndComeBeforeTheLoginBonus()
+    {
+        DateTime now = DateTime.Now;
+        Game.Start(new ServerSettings { Clock = () => now });
+        Game.Register("Red Tide");
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Company company = Company(g.gl.UserID);
+        company.Cash = -5;
+        company.Time = Game.World.PlayEndTime;
+
+        now = now.AddDays(1);
+        Game.Restart();
+        Assert.Contains("bankrupt", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => !Game.View<MessageVC>().textMessage.text.Contains("bankrupt"));
+        Assert.Contains("play time", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+    }
+
+    [Fact]
+    public void EndedGameLoadsItsRewardAndOpensTheCompletion()
+    {
+        Game.Start();
+        Game.Register("Last Port");
+        Game.RunUntilScene("GameMain");
+        Company company = Company(g.gl.UserID);
+        company.GameEnd = true;
+        company.GameEndRewardCredit = 70;
+
+        Game.Restart();
+        Game.RunUntil(() => GameObject.Find("GameCompleteVC(Clone)") != null);
+        Assert.True(g.gl.IsGameEnd);
+        Assert.Equal(70, g.gl.GameEndRewardCredit);
+        Assert.Null(Game.View<CreditBonusVC>());
+    }
+
+    [Fact]
+    public void SocialSignInRegistersTheLinkOrRemembersARefusal()
+    {
+        Game.Start();
+        Social.LocalUserId = "alice";
+        Game.Register("Alice Line");
+        Assert.Contains("GooglePlay", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>()?.textMessage.text.Contains("linked") == true);
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntilScene("GameMain");
+        Assert.Equal(g.gl.UserID, Game.World.Social["alice"]);
+
+        Game.Restart();
+        Social.LocalUserId = "bob";
+        Assert.Contains("GooglePlay", Game.Message());
+        Game.View<MessageVC>().OnCancel();
+        Game.RunUntilScene("GameMain");
+        Assert.Equal(1, PlayerPrefs.GetInt("SOCIAL_REJECTED"));
+        Assert.False(Game.World.Social.ContainsKey("bob"));
+    }
+
+    [Fact]
+    public void SocialAccountLinkedElsewhereIsCopiedAfterADoubleConfirm()
+    {
+        Game.Start();
+        Social.LocalUserId = "alice";
+        Game.Register("Alice Line");
+        Assert.Contains("GooglePlay", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>()?.textMessage.text.Contains("linked") == true);
+        string alice = Game.World.Social["alice"];
+
+        Game.NewDevice();
+        Game.Register("Second Device");
+        Game.RunUntilScene("GameMain");
+        Game.Restart();
+        Social.LocalUserId = "alice";
+        Assert.Contains(alice, Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<DoubleConfirmMessageVC>() != null);
+        Game.View<DoubleConfirmMessageVC>().OnConfirm();
+        Game.RunUntilScene("GameMain");
+        Assert.Equal(alice, g.gl.UserID);
+        Assert.Equal(alice, PlayerPrefs.GetString("CHECK_USER_ID"));
+    }
+}
