@@ -1,5 +1,10 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using ServerState;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -162,5 +167,45 @@ public class LoginTests
         Game.RunUntilScene("GameMain");
         Assert.Equal(alice, g.gl.UserID);
         Assert.Equal(alice, PlayerPrefs.GetString("CHECK_USER_ID"));
+    }
+
+    [Fact]
+    public void LoginReplyWithoutItsOkMarkerShowsTheNetworkErrorAndStartsNothing()
+    {
+        Game.Start();
+        PlayerPrefs.SetString("CHECK_USER_ID", "ABCDEFGHIJ");
+        TcpListener fake = new TcpListener(IPAddress.Loopback, 0);
+        fake.Start();
+        Task.Run(() => Answer(fake, "0` server_busy"));
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)fake.LocalEndpoint).Port);
+        Game.Restart();
+        Assert.Equal("[0` server_busy]", Game.Message().Substring(Game.Message().IndexOf('[')));
+        Player.RunFor(2f);
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+        Assert.Null(Game.View<RegisterNicknameVC>());
+        fake.Stop();
+    }
+
+    // A server that publishes the version and answers every other request with the same reply.
+    static void Answer(TcpListener listener, string reply)
+    {
+        try
+        {
+            while (true)
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    string head = "";
+                    while (!head.EndsWith("\r\n\r\n")) head += (char)stream.ReadByte();
+                    int length = int.Parse(head.Split("\r\n").First(l => l.StartsWith("Content-Length", StringComparison.OrdinalIgnoreCase)).Split(':')[1]);
+                    for (int i = 0; i < length; i++) stream.ReadByte();
+                    byte[] body = Encoding.UTF8.GetBytes(head.Contains("check_version") ? "1.2.0` 0" : reply);
+                    byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n");
+                    stream.Write(answer, 0, answer.Length);
+                    stream.Write(body, 0, body.Length);
+                }
+        }
+        catch (SocketException) { }
+        catch (ObjectDisposedException) { }
     }
 }
