@@ -784,7 +784,7 @@ public class GameManager : NetworkObject {
 
                 if (cont_idx >= 0) {
                     bool his_win = false;
-                    ContractBiddingResultVC.contract_bidding_result cont_result= new ContractBiddingResultVC.contract_bidding_result();
+                    Global.contract_bidding_result cont_result= new Global.contract_bidding_result();
                     cont_result.port = new int[2];
                     cont_result.winner_name = new string[5];
                     cont_result.win_price = new long[5];

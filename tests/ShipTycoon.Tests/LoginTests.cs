@@ -122,18 +122,25 @@ public class LoginTests
         Assert.Null(Game.View<CreditBonusVC>());
     }
 
+    // A new player signed in as social_id registers and accepts the link: its "linked" box is open.
+    static string RegisterLinkedTo(string social_id)
+    {
+        Social.LocalUserId = social_id;
+        Game.Register(social_id + " Line");
+        Assert.Contains("GooglePlay", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>()?.textMessage.text.Contains("linked") == true);
+        return Game.World.Social[social_id];
+    }
+
     [Fact]
     public void SocialSignInRegistersTheLinkOrRemembersARefusal()
     {
         Game.Start();
-        Social.LocalUserId = "alice";
-        Game.Register("Alice Line");
-        Assert.Contains("GooglePlay", Game.Message());
-        Game.View<MessageVC>().OnOk();
-        Game.RunUntil(() => Game.View<MessageVC>()?.textMessage.text.Contains("linked") == true);
+        string alice = RegisterLinkedTo("alice");
         Game.View<MessageVC>().OnOk();
         Game.RunUntilScene("GameMain");
-        Assert.Equal(g.gl.UserID, Game.World.Social["alice"]);
+        Assert.Equal(g.gl.UserID, alice);
 
         Game.Restart();
         Social.LocalUserId = "bob";
@@ -148,12 +155,7 @@ public class LoginTests
     public void SocialAccountLinkedElsewhereIsCopiedAfterADoubleConfirm()
     {
         Game.Start();
-        Social.LocalUserId = "alice";
-        Game.Register("Alice Line");
-        Assert.Contains("GooglePlay", Game.Message());
-        Game.View<MessageVC>().OnOk();
-        Game.RunUntil(() => Game.View<MessageVC>()?.textMessage.text.Contains("linked") == true);
-        string alice = Game.World.Social["alice"];
+        string alice = RegisterLinkedTo("alice");
 
         Game.NewDevice();
         Game.Register("Second Device");
