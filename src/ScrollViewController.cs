@@ -39,10 +39,6 @@ public class ScrollViewController : MonoBehaviour
     {
         item_order = order;
 
-        // A row without a ScrollViewUnit cannot show an item: the list stays empty.
-        if (prefabUnit.GetComponent<ScrollViewUnit>() == null)
-            return;
-
         while (units.Count < order.Length)
         {
             GameObject unit_object = Instantiate(prefabUnit, rectTrScrollLayer);
