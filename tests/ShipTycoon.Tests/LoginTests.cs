@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using ServerState;
+using ServerShip = ServerState.Ship;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -103,6 +104,41 @@ public class LoginTests
         Assert.Contains("play time", Game.Message());
         Game.View<MessageVC>().OnOk();
         Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+    }
+
+    [Fact]
+    public void LoadFillsTheCompanysShipsContractsBidsAlarmsNoticesAndNews()
+    {
+        Game.Start();
+        Game.Register("Full Hold");
+        Game.RunUntilScene("GameMain");
+        Company company = Company(g.gl.UserID);
+        ServerShip ship = new ServerShip { Idx = 4, Model = 2, Name = "Sea Lark", Value = 900, ArrivalTime = 2021010100 };
+        ship.CItem[0] = 35; ship.CWeight[0] = 800; ship.CTo[0] = 12;
+        company.Ships.Add(ship);
+        company.LongContracts.Add(new LongContract { Idx = 7, From = 1, To = 40, Item = 95, Status = 1, Period = 3, WeightYear = 12000 });
+        company.Bids.Add(new Bid { Idx = 3, From = 2, To = 41, Item = 64, BidEndTime = 20300101120000 });
+        company.Alarms.Add(new Alarm { Idx = 11, Msg = 7, Arg0 = 4, Date = 20200101 });
+        company.Ports.Add(new UserPort { Port = company.MainPort, Branch = 1 });
+        Game.World.Notices.Add(new Notice { Title = "Welcome", Msg = "Fair winds", Date = 20200101000000 });
+        Game.World.News.Add(new News { Msg = 1, Arg1 = 40, Date = 20200101, Effect = 1 });
+
+        Game.Restart();
+        Game.RunUntilScene("GameMain");
+        Assert.Equal(1, g.gl.User.ship_num);
+        Assert.Equal("Sea Lark", g.gl.UserShip[0].name);
+        Assert.Equal(1, g.gl.UserShip[0].contract_num);
+        Assert.Equal(12, g.gl.UserShip[0].contract_port_to[0]);
+        Assert.Equal(0, g.gl.UserShipArrayIndex[4]);
+        Assert.Equal(1, g.gl.UserLongContractNum);
+        Assert.Equal(12000, g.gl.UserLongContract[0].weight_year);
+        Assert.Equal(1, g.gl.ContractBidNum);
+        Assert.Equal(64, g.gl.ContractBid[0].item);
+        Assert.Contains(g.gl.Alarm, a => a.msg_index == 7 && a.arg[0] == 4);
+        Assert.Equal("Fair winds", g.gl.Notice.Single().msg);
+        Assert.Contains(g.gl.News, n => n.msg_index == 1 && n.arg[0] == 40);
+        Assert.Equal(1, g.gl.UserPort[company.MainPort].branch);
+        Assert.Empty(Player.Errors);
     }
 
     [Fact]
