@@ -11,13 +11,11 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         public float time;
         bool playing;
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = clip != null; time = 0f; }
         public void Pause() { playing = false; }
-        public void UnPause() { playing = clip != null; }
         public void Stop() { playing = false; time = 0f; }
         public void PlayOneShot(AudioClip shot) { }
         public void PlayOneShot(AudioClip shot, float volumeScale) { }

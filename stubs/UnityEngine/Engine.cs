@@ -9,13 +9,10 @@ namespace UnityEngine
     {
         static float now, delta;
         static int frames;
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float timeScale = 1f;
         public static float time { get { return now; } }
         public static float deltaTime { get { return delta; } }
-        public static float unscaledDeltaTime { get { return delta / (timeScale == 0 ? 1 : timeScale); } }
         public static int frameCount { get { return frames; } }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
         internal static void Advance(float step) { delta = step * timeScale; now += delta; frames++; }
         internal static void Reset() { now = 0; delta = 0; frames = 0; timeScale = 1f; }
     }
@@ -25,21 +22,16 @@ namespace UnityEngine
         // The host turns the plain log off; errors always go to standard error.
         public static bool Verbose = true;
         public static void Log(object message) { if (Verbose) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (Verbose) Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.Error.WriteLine(e); }
     }
 
     public enum SystemLanguage { Korean, English, Spanish, German, Chinese, ChineseSimplified, ChineseTraditional, Japanese, Unknown }
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, LinuxPlayer, OSXPlayer, WindowsEditor, LinuxEditor, OSXEditor }
 
     public static class Application
     {
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "ShipTycoon");
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-        public static string version = "1.2.0";
-        public static int targetFrameRate = -1;
         public static bool QuitRequested;
         public static readonly List<string> OpenedURLs = new List<string>();
         public static void OpenURL(string url) { OpenedURLs.Add(url); Console.WriteLine("OpenURL " + url); }
@@ -78,8 +70,6 @@ namespace UnityEngine
             File.WriteAllLines(FilePath, lines);
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
         public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value); }

@@ -71,11 +71,6 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -126,29 +121,8 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in Player.AllObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                if (name.Contains("/") ? PathOf(go).EndsWith(name.TrimStart('/')) && (!name.StartsWith("/") || PathOf(go) == name.TrimStart('/')) : go.name == name) return go;
-            }
+            foreach (GameObject go in Player.AllObjects()) if (go.activeInHierarchy && go.name == name) return go;
             return null;
-        }
-        static string PathOf(GameObject go)
-        {
-            string path = go.name;
-            for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-            return path;
-        }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Player.AllObjects()) if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Player.AllObjects()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
-            return list.ToArray();
         }
     }
 

@@ -41,14 +41,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T o = Instantiate(original);
-            GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
-            return o;
-        }
         public static Object Instantiate(Object original) { return Instantiate(original, (Transform)null); }
         public static Object Instantiate(Object original, Transform parent)
         {
@@ -67,9 +59,5 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string item) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 }

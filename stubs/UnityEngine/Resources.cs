@@ -10,7 +10,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
     public class Sprite : Object { }
     public class Texture : Object { }

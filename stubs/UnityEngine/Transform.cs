@@ -33,7 +33,6 @@ namespace UnityEngine
             bool now = gameObject.activeInHierarchy;
             if (was != now) Player.ActivationChanged(gameObject, now);
         }
-        public int GetSiblingIndex() { return parent_t == null ? 0 : parent_t.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parent_t == null) return;
@@ -41,7 +40,6 @@ namespace UnityEngine
             parent_t.children.Insert(Mathf.Clamp(index, 0, parent_t.children.Count), this);
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Transform Find(string n)
         {
@@ -55,7 +53,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
 
         public Vector3 lossyScale
         {
@@ -78,12 +75,8 @@ namespace UnityEngine
             }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public void Translate(Vector3 translation) { position = position + rotation * translation; }
         public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
         public void Rotate(Vector3 euler, Space relativeTo)
         {
@@ -91,18 +84,10 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
         public void LookAt(Vector3 target)
         {
             Vector3 dir = target - position;
             if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir);
-        }
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            Vector3 v = Quaternion.Inverse(rotation) * (p - position); Vector3 s = lossyScale;
-            return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
     }
 
@@ -118,14 +103,6 @@ namespace UnityEngine
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-        public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } }
-        public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }
