@@ -8,13 +8,12 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InQuart, OutQuart, InBack, OutBack }
+    public enum Ease { Linear, InSine, InQuart, OutBack, OutQuad }
     public enum LoopType { Restart, Yoyo }
 
     public static class DOTween
     {
         public static float timeScale = 1f;
-        public static Ease defaultEaseType = Ease.OutQuad;
         static readonly List<Tween> running = new List<Tween>();
 
         public static Sequence Sequence() { return Play(new Sequence()); }
@@ -60,13 +59,7 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
                 case Ease.InQuart: return t * t * t * t;
-                case Ease.OutQuart: return 1f - (float)Math.Pow(1f - t, 4);
-                case Ease.InBack: return t * t * ((s + 1f) * t - s);
                 case Ease.OutBack: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
                 default: return t * (2f - t);
             }
@@ -77,13 +70,11 @@ namespace DG.Tweening
     {
         internal object target;
         internal float duration, delay, position;
-        internal Ease ease = DOTween.defaultEaseType;
+        internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
         internal LoopType loop_type;
         internal TweenCallback on_complete;
         internal bool killed, completed, sequenced;
-        public bool IsActive() { return !killed; }
-        public bool IsPlaying() { return !killed && !completed; }
 
         internal float FullDuration { get { return loops < 0 ? float.PositiveInfinity : delay + duration * loops; } }
 
