@@ -87,6 +87,14 @@ public static partial class GameServer
         ["login/load_user_data3_8.php"] = LoadUserData3,
         ["login/load_user_data4_2.php"] = LoadUserData4,
         ["login/load_user_data5_4.php"] = LoadUserData5,
+        // the main screen and the clock (MainEndpoints.cs)
+
+        // ships and voyages (ShipEndpoints.cs)
+
+        // port, long-term contracts and regular routes (PortEndpoints.cs)
+
+        // rank and alarms (InfoEndpoints.cs)
+
     };
 
     // Endpoints reached before a login; every other one ends its body with UserID, Passwd.

@@ -9,7 +9,7 @@ using System.Linq;
 // (src/Resources/Data/port.txt). Each record lists its reply fields in the client parser's order.
 namespace ServerState
 {
-    public class World
+    public partial class World
     {
         public readonly ServerSettings Settings;
         public readonly Dictionary<string, long[]> Const = new Dictionary<string, long[]>();
@@ -113,14 +113,14 @@ namespace ServerState
         }
     }
 
-    public class Model
+    public partial class Model
     {
         public int Id, Type, Class, Price, Dwt, Speed, FuelUse, DailyCost, EntryFee, DockingFee, Length, Width, Delivery, Release, UrgentCredit, UpgradeCredit;
         public long FuelTank;
         public object[] Fields() { return new object[] { Id, Type, Class, Price, Dwt, Speed, FuelTank, FuelUse, DailyCost, EntryFee, DockingFee, Length, Width, Delivery, Release, UrgentCredit, UpgradeCredit }; }
     }
 
-    public class Port
+    public partial class Port
     {
         public int Id, Region, Exist, Business, TrailerPrice, WarehousePrice;
         public float X, Z;
@@ -142,7 +142,7 @@ namespace ServerState
         public object[] Fields() { return new object[] { Level, Type, MaxDwt, Ratio }; }
     }
 
-    public class Company
+    public partial class Company
     {
         public int UserIdx, Credit, MainPort, Time, Experience, Trust, License, TrustReward, BidBlockTime, Star, PreRank, PlayMode, Paid, InAppSum, NewMail;
         public int GameEndRewardCredit, GameEndStarPoint;
@@ -161,7 +161,7 @@ namespace ServerState
         public List<Alarm> Alarms = new List<Alarm>();
     }
 
-    public class Ship
+    public partial class Ship
     {
         public int Idx, Model, Value, Lifetime = 10000000, DepartLifetime = 10000000, Dwt, RegularSpeed, FuelUse, Upgrade, Status = -2, Regular;
         public string Name;
@@ -186,27 +186,27 @@ namespace ServerState
         }
     }
 
-    public class Bid
+    public partial class Bid
     {
         public int Idx, From, To, Item, BidPrice, BidEndPlayTime, Win, Period, WeightYear, MaxBidPrice, WinCompanyNum, BidCount, EarnExp;
         public long BidEndTime; // yyyyMMddHHmmss
         public object[] Fields() { return new object[] { Idx, From, To, Item, BidPrice, BidEndPlayTime, Win, Period, WeightYear, MaxBidPrice, BidEndTime / 100, WinCompanyNum, BidCount, EarnExp }; }
     }
 
-    public class LongContract
+    public partial class LongContract
     {
         public int Idx, From, To, Item, Status, Period, WeightYear, FareYear, ContractTime, StartTime, CurrentPeriod, ShipmentWeight, CompleteWeight, EarnExp;
         public object[] Fields() { return new object[] { Idx, From, To, Item, Status, Period, WeightYear, FareYear, ContractTime, StartTime, CurrentPeriod, ShipmentWeight, CompleteWeight, EarnExp }; }
     }
 
-    public class UserPort
+    public partial class UserPort
     {
         public int Port, Branch, Workshop, FuelTank, Trailer, Warehouse;
         public long[] WorkshopSave = new long[2], FuelTankSave = new long[2], TrailerIncome = new long[2], WarehouseIncome = new long[2];
         public object[] Fields() { return new object[] { Port, Branch, Workshop, FuelTank, Trailer, Warehouse, WorkshopSave, FuelTankSave, TrailerIncome, WarehouseIncome }; }
     }
 
-    public class Alarm
+    public partial class Alarm
     {
         public long Idx;
         public int Msg, Arg0, Arg1, Arg2, Date;
