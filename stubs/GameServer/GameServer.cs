@@ -94,7 +94,8 @@ public static partial class GameServer
         // port, long-term contracts and regular routes (PortEndpoints.cs)
 
         // rank and alarms (InfoEndpoints.cs)
-
+        ["info/get_rank_1.php"] = GetRank,
+        ["info/delete_alarm.php"] = DeleteAlarm,
     };
 
     // Endpoints reached before a login; every other one ends its body with UserID, Passwd.
