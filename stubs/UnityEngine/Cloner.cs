@@ -137,7 +137,7 @@ namespace UnityEngine
             GameObject child = Child(go, name);
             List<Component> added = new List<Component>();
             if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
-            if (d.extras.TryGetValue(field, out string[] extras))
+            if (d.extras.TryGetValue(go.name + "." + field, out string[] extras) || d.extras.TryGetValue(field, out extras))
                 foreach (string extra in extras) added.Add(child.AddComponent(Resources.TypeByName(extra)));
             foreach (Component c in added) c.OnBlank();
             foreach (Component c in added) Fill(c, d);
@@ -153,7 +153,8 @@ namespace UnityEngine
         }
 
         // What a view description says beyond its root's components: array lengths ("field = N") and the
-        // components that the blank of a field carries besides its own type ("field: Type Type").
+        // components that the blank of a field carries besides its own type ("field: Type Type", or
+        // "owner.field: Type" for the field of the blank named owner alone).
         internal sealed class Description
         {
             public static readonly Description None = new Description();

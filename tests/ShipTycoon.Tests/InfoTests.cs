@@ -2,6 +2,7 @@ using System.Linq;
 using ServerState;
 using UnityEngine;
 using Xunit;
+using ServerShip = ServerState.Ship;
 
 // J17-J20: the rank window, alarms and notices, help, the world economy report and its graph.
 public class InfoTests
@@ -62,6 +63,65 @@ public class InfoTests
 
         first.OnResendMail();
         Game.RunUntil(() => Game.View<SendMailVC>()?.textReceiver.text == "Bo Freight (bo)");
+        Assert.Empty(Player.Errors);
+    }
+
+    // What GameMainVC's alarm button does before it opens the window.
+    static AlarmVC OpenAlarms()
+    {
+        PlayerPrefs.SetInt("CHECK_ALARM_DATE", g.gl.CurrentTime);
+        g.gl.IsNewAlarm = false;
+        g.gl.IsNewNotice = false;
+        Open("Subview/GameMain/AlarmVC");
+        Game.RunUntil(() => g.alarm_vc != null);
+        return g.alarm_vc;
+    }
+
+    // A company with a contract not started for ten months (the client adds warning alarm 1), a contract
+    // behind its shipments (warning 3), a ship; the server's alarms: contract 7 failed, the ship's service over;
+    // a notice.
+    static Company LoginWithAlarms(string nickname)
+    {
+        Company me = Login(nickname);
+        me.LongContracts.Add(new LongContract { Idx = 7, From = 1, To = 40, Item = 95, Status = 0, Period = 3, WeightYear = 12000, ContractTime = 2019030100 });
+        me.LongContracts.Add(new LongContract { Idx = 9, From = 2, To = 41, Item = 64, Status = 1, Period = 3, WeightYear = 12000, StartTime = 2019050100, CurrentPeriod = 1 });
+        me.Ships.Add(new ServerShip { Idx = 4, Model = 2, Name = "Sea Lark", Status = 0, Port = new[] { 40, 40, -1, -1, -1 } });
+        me.Alarms.Add(new Alarm { Idx = 11, Msg = 2, Arg0 = 7, Date = 2019120100 });
+        me.Alarms.Add(new Alarm { Idx = 12, Msg = 7, Arg0 = 4, Date = 2019110100 });
+        Game.World.Notices.Add(new Notice { Title = "Welcome", Msg = "Fair winds", Date = 20191201093000 });
+        Game.Restart();
+        Game.RunUntilScene("GameMain");
+        Game.RunUntil(() => g.game_timer != null);
+        return me;
+    }
+
+    [Fact]
+    public void AlarmWindowShowsANewNoticeFirstListsTheAlarmsAndDeletesOne()
+    {
+        Company me = LoginWithAlarms("Alarm Line");
+
+        AlarmVC alarms = OpenAlarms();
+        Assert.True(alarms.imageNewNotice.gameObject.activeSelf);
+        NoticeListUnit notice = Rows<NoticeListUnit>(alarms.scrollViewNotice).Single();
+        Assert.Equal("Welcome", notice.textTitle.text);
+        Assert.Equal("2019.12.01", notice.textDate.text);
+
+        alarms.OnTab(0);
+        AlarmListUnit[] rows = Rows<AlarmListUnit>(alarms.scrollViewAlarm);
+        // Newest first: the client's two warnings of today (in either order), then the server's.
+        Assert.Equal(new[] { "Contract not started", "Shipments behind" }, rows.Take(2).Select(r => r.textMessageTitle.text).Order());
+        Assert.Equal("Contract failed: not started", rows[2].textMessageTitle.text);
+        Assert.Equal("Service life over", rows[3].textMessageTitle.text);
+        Assert.Equal("2019.12", rows[2].textDate.text);
+        Assert.Equal(g.gl.PortInfo[40].name, rows[2].textPortTo.text);
+        Assert.False(rows[3].buttonDetail.gameObject.activeSelf);
+        Assert.Equal("Sea Lark at " + g.gl.PortInfo[40].name + ": service life is over.", rows[3].textShipName.text);
+
+        rows[2].OnDeleteUnit();
+        Game.RunUntil(() => !me.Alarms.Any(a => a.Msg == 2));
+        Game.RunUntil(() => Rows<AlarmListUnit>(alarms.scrollViewAlarm).Length == 3);
+        alarms.OnClose();
+        Assert.False(OpenAlarms().imageNewNotice.gameObject.activeSelf);
         Assert.Empty(Player.Errors);
     }
 }
