@@ -124,4 +124,31 @@ public class InfoTests
         Assert.False(OpenAlarms().imageNewNotice.gameObject.activeSelf);
         Assert.Empty(Player.Errors);
     }
+
+    [Fact]
+    public void HelpShowsTheTextOfItsIndexAndForHelp1TheGraphAndASecondParagraphBelowIt()
+    {
+        Login("Help Desk");
+        g.gl.HelpIdx = 1;
+        g.game_mgr.LoadHelpVC();
+        Game.RunUntil(() => Game.View<HelpVC>()?.textTitle.text == "Help");
+        HelpVC help = Game.View<HelpVC>();
+        Assert.Contains("up to 100 ships", help.textMessage.text);
+        Assert.Equal("The graph shows how your company grows.", help.textMessage1.text);
+        Assert.True(help.imageGraph.gameObject.activeSelf);
+        float height = help.textMessage.preferredHeight;
+        Assert.Equal(-height - 10, help.imageGraph.rectTransform.localPosition.y, 3);
+        Assert.Equal(-height - help.imageGraph.rectTransform.rect.height - 30, help.textMessage1.rectTransform.localPosition.y, 3);
+        help.OnClose();
+
+        g.gl.HelpIdx = 5;
+        g.game_mgr.LoadHelpVC(3);
+        Game.RunUntil(() => Game.View<HelpVC>() != help && Game.View<HelpVC>()?.textTitle.text == "Help");
+        help = Game.View<HelpVC>();
+        Assert.StartsWith("Your long-term contracts.", help.textMessage.text);
+        Assert.Equal("", help.textMessage1.text);
+        Assert.False(help.imageGraph.gameObject.activeSelf);
+        Assert.Equal(3, help.GetComponent<Canvas>().sortingOrder);
+        Assert.Empty(Player.Errors);
+    }
 }
