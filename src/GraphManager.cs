@@ -867,12 +867,12 @@ public class GraphManager : MonoBehaviour {
         {
             y_grid_height = (graph_frame_height - y_grid_gap * 2);
         }
-        y_grid_offset = y_grid_height / (y_grid_points_num - 1);
+        y_grid_offset = y_grid_height / y_grid_points_num;
 
         // If the minimum equals the maximum, this is a float divide by zero and gives infinity or
         // NaN, not an exception.
         value_offset = y_grid_height / (y_grid_max_value_float - y_grid_min_value_float);
-        grid_value = (y_grid_max_value_float - y_grid_min_value_float) / (y_grid_points_num - 1);
+        grid_value = (y_grid_max_value_float - y_grid_min_value_float) / y_grid_points_num;
     }
     /// <summary>
     /// x, y축 grid값

@@ -31,6 +31,7 @@ namespace Vectrosity
         {
             GameObject go = new GameObject(name);
             go.transform.SetParent(canvas.transform, false);
+            go.AddComponent<VectorObject2D>().vectorLine = this;
             rect_transform = (RectTransform)go.transform;
             lineWidth = width;
             lineType = line_type;
@@ -71,5 +72,11 @@ namespace Vectrosity
         public void Draw3D()
         {
         }
+    }
+
+    // What a line's object carries, as in Vectrosity: the line it draws.
+    public class VectorObject2D : MonoBehaviour
+    {
+        public VectorLine vectorLine;
     }
 }

@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using ServerState;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using ServerShip = ServerState.Ship;
+using Vectrosity;
 
 // J17-J20: the rank window, alarms and notices, help, the world economy report and its graph.
 public class InfoTests
@@ -79,8 +82,8 @@ public class InfoTests
 
     // A company with a contract not started for ten months (the client adds warning alarm 1), a contract
     // behind its shipments (warning 3), a ship; the server's alarms: contract 7 failed, the ship's service over;
-    // a notice.
-    static Company LoginWithAlarms(string nickname)
+    // a notice; more alarms of the server if given.
+    static Company LoginWithAlarms(string nickname, params Alarm[] more)
     {
         Company me = Login(nickname);
         me.LongContracts.Add(new LongContract { Idx = 7, From = 1, To = 40, Item = 95, Status = 0, Period = 3, WeightYear = 12000, ContractTime = 2019030100 });
@@ -88,6 +91,7 @@ public class InfoTests
         me.Ships.Add(new ServerShip { Idx = 4, Model = 2, Name = "Sea Lark", Status = 0, Port = new[] { 40, 40, -1, -1, -1 } });
         me.Alarms.Add(new Alarm { Idx = 11, Msg = 2, Arg0 = 7, Date = 2019120100 });
         me.Alarms.Add(new Alarm { Idx = 12, Msg = 7, Arg0 = 4, Date = 2019110100 });
+        me.Alarms.AddRange(more);
         Game.World.Notices.Add(new Notice { Title = "Welcome", Msg = "Fair winds", Date = 20191201093000 });
         Game.Restart();
         Game.RunUntilScene("GameMain");
@@ -150,5 +154,109 @@ public class InfoTests
         Assert.False(help.imageGraph.gameObject.activeSelf);
         Assert.Equal(3, help.GetComponent<Canvas>().sortingOrder);
         Assert.Empty(Player.Errors);
+    }
+
+    // What GameMainVC's report button opens; its world economy frame once filled.
+    static ReportFrameWorldEconomy OpenReport()
+    {
+        Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ReportVC"));
+        Game.RunUntil(() => Game.View<ReportVC>()?.textTitle.text == "Report");
+        return Game.View<ReportVC>().frameWorldEconomy;
+    }
+
+    static VectorLine GraphLine(WorldEconomyGraphVC graph)
+    {
+        return graph.graphManager._RectGraphFrame.GetComponentsInChildren<VectorObject2D>().Single(o => o.name == "graph point").vectorLine;
+    }
+
+    [Fact]
+    public void ReportShowsTheWorldAndRegionalIndicesWithTrendsAndARegionOpensItsGraph()
+    {
+        Login("Report Co");
+        ReportFrameWorldEconomy frame = OpenReport();
+        Assert.Equal("World", frame.textWorldEconomyText.text);
+        Assert.Equal("109", frame.textWorldEconomy.text);
+        Assert.Same(frame.spriteChange[1], frame.imageWorldEconomy.sprite);
+        ReportTextWorldEconomy east_asia = frame.textLocalEconomys[0];
+        Assert.Equal("East Asia(EA)", east_asia.textLocalName.text);
+        Assert.Equal("103", east_asia.textEconomy.text);
+        Assert.Same(east_asia.spriteChange[2], east_asia.imageChange.sprite);
+        Assert.Equal("Africa(AF)", frame.textLocalEconomys[6].textLocalName.text);
+        Assert.Same(frame.textLocalEconomys[2].spriteChange[0], frame.textLocalEconomys[2].imageChange.sprite);
+
+        frame.OnEconomyGraph(1);
+        WorldEconomyGraphVC graph = Game.View<WorldEconomyGraphVC>();
+        Assert.Equal("East Asia", graph.textTitle.text);
+        Assert.Equal(40, GraphLine(graph).points2.Count);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void RankingSendsTheTop100OfEachListWithTheOwnRankAndUserCountBeyondThem()
+    {
+        Company me = Login("Small Fry");
+        me.Value = 1;
+        for (int i = 0; i < 120; i++)
+            Game.World.Companies.Add(new Company { UserIdx = 100 + i, Nickname = "n" + i, CompanyName = "Co " + i, Value = 1000000 + i, TotalVolume = 1000 * (i % 7) });
+
+        Open("Subview/GameMain/RankVC");
+        Game.RunUntil(() => RankedNames().Length == 100);
+        Assert.Equal("Co 119", RankedNames()[0]);
+        Assert.Equal("Co 20", RankedNames()[99]);
+        Assert.Equal("121", g.rank_vc.textMyRank.text);
+        Assert.EndsWith(": 121", g.rank_vc.textUserNumber.text);
+
+        g.rank_vc.OnChangeSortBy(1);
+        long[] traffic = Rows<RankListUnit>(g.rank_vc.scrollView).Select(r => long.Parse(r.textTraffic.text.Split('K')[0])).ToArray();
+        Assert.Equal(traffic.OrderByDescending(t => t), traffic);
+        Assert.Equal("6", traffic[0].ToString());
+        Assert.Equal("103", g.rank_vc.textMyRank.text);
+    }
+
+    // Warnings 1 and 3 are the client's own: deleting them sends nothing, so the server's alarm of kind 1
+    // stays; deleting another alarm deletes it on the server too.
+    [Fact]
+    public void DeletingTheClientsOwnWarnings1And3StaysOnTheClient()
+    {
+        Company me = LoginWithAlarms("Warned Line", new Alarm { Idx = 13, Msg = 1, Arg0 = 7, Date = 2019100100 });
+        AlarmVC alarms = OpenAlarms();
+        alarms.OnTab(0);
+        string[] own = { "Contract not started", "Shipments behind" };
+        for (int n = 5; n > 2; n--)
+        {
+            Rows<AlarmListUnit>(alarms.scrollViewAlarm).First(r => own.Contains(r.textMessageTitle.text)).OnDeleteUnit();
+            Game.RunUntil(() => Rows<AlarmListUnit>(alarms.scrollViewAlarm).Length == n - 1);
+        }
+        Rows<AlarmListUnit>(alarms.scrollViewAlarm).Single(r => r.textMessageTitle.text == "Contract failed: not started").OnDeleteUnit();
+        Game.RunUntil(() => !me.Alarms.Any(a => a.Msg == 2));
+        Assert.Contains(me.Alarms, a => a.Msg == 1);
+        Assert.Equal(new[] { 7 }, g.gl.Alarm.Select(a => a.msg_index));
+    }
+
+    // The y axis of an economy graph runs in steps of 0.1 from below the lowest value to above the highest,
+    // a tick and label a step, the top one at the top of the frame; the newest value is the rightmost point.
+    // A flat index (the world's) still plots.
+    [Fact]
+    public void EconomyGraphAxisSpansTheValuesInTenthsWithinTheFrame()
+    {
+        Login("Graph Co");
+        ReportFrameWorldEconomy frame = OpenReport();
+        frame.OnEconomyGraph(1);
+        WorldEconomyGraphVC graph = Game.View<WorldEconomyGraphVC>();
+        Rect rect = graph.graphManager._RectGraphFrame.rect;
+        Text[] labels = graph.graphManager.textYGrid;
+        Assert.Equal(new[] { "0.7", "0.8", "0.9", "1.0", "1.1" }, labels.Select(t => t.text));
+        Assert.Equal(rect.height, labels[4].rectTransform.anchoredPosition.y, 3);
+        List<Vector2> points = GraphLine(graph).points2;
+        Assert.All(points, p => Assert.InRange(p.y, 0f, rect.height));
+        Assert.Equal(rect.width, points[39].x, 3);
+        Assert.Equal((1.033f - 0.7f) / 0.4f * rect.height, points[39].y, 2);
+        graph.OnClose();
+
+        frame.OnEconomyGraph(0);
+        Game.RunUntil(() => Game.View<WorldEconomyGraphVC>() != graph);
+        graph = Game.View<WorldEconomyGraphVC>();
+        Assert.Equal(new[] { "1.0", "1.1" }, graph.graphManager.textYGrid.Select(t => t.text));
+        Assert.All(GraphLine(graph).points2, p => Assert.Equal(0.9f * rect.height, p.y, 3));
     }
 }
