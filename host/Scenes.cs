@@ -14,9 +14,10 @@ public static class Scenes
             Scene("Title", "Scene/Title/Global", "Scene/Title/GameManager", "Scene/Title/TitleVC"),
             Scene("CompanyProfile"),
             Scene("Headquarter"),
-            Scene("GameMain", "Scene/GameMain/HUD", "Scene/GameMain/ShipActionList"),
+            Scene("GameMain", "Scene/GameMain/HUD", "Scene/GameMain/ShipActionList", "Scene/GameMain/ShipModelView", "Scene/GameMain/ShipController"),
             Scene("Port"),
-            Scene("BuyShip"),
+            Scene("BuyShip", "Scene/GameMain/HUD", "Scene/GameMain/ShipModelView", "Scene/BuyShip/BuyShipVC", "Scene/BuyShip/BuyShipCameraManager",
+                "Scene/BuyShip/0", "Scene/BuyShip/1", "Scene/BuyShip/2", "Scene/BuyShip/3", "Scene/BuyShip/4"),
         };
     }
 

@@ -90,6 +90,15 @@ public static partial class GameServer
         // the main screen and the clock (MainEndpoints.cs)
 
         // ships and voyages (ShipEndpoints.cs)
+        ["ship/order_ship_1.php"] = ShipOrder,
+        ["ship/deploy_new_ship.php"] = ShipDeploy,
+        ["ship/update_next_port_stop.php"] = ShipNextPortStop,
+        ["ship/change_speed_1.php"] = ShipChangeSpeed,
+        ["ship/change_ship_name.php"] = ShipRename,
+        ["ship/navigate_done_2.php"] = ShipNavigateDone,
+        ["ship/maintain_done_1.php"] = ShipMaintainDone,
+        ["ship/make_event.php"] = ShipMakeEvent,
+        ["ship/trigger_event.php"] = ShipTriggerEvent,
 
         // port, long-term contracts and regular routes (PortEndpoints.cs)
 

@@ -102,7 +102,13 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
-                        if (f.GetValue(c) is Array existing && existing.Length > 0) continue;
+                        if (f.GetValue(c) is Array existing && existing.Length > 0)
+                        {
+                            // An array the code sizes itself: the inspector fills its elements.
+                            for (int i = 0; i < existing.Length; i++)
+                                if ((Object)existing.GetValue(i) == null) existing.SetValue(Blank(c, ft.GetElementType(), f.Name, f.Name + i, d), i);
+                            continue;
+                        }
                         int n = d.lengths.TryGetValue(f.Name, out int len) ? len : 0;
                         Array array = Array.CreateInstance(ft.GetElementType(), n);
                         for (int i = 0; i < n; i++) array.SetValue(Blank(c, ft.GetElementType(), f.Name, f.Name + i, d), i);

@@ -91,6 +91,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn = true;
+        // Off until the player ticks it (the game's views start their toggles off).
+        public bool isOn;
     }
 }
