@@ -9,6 +9,7 @@ using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -17,6 +18,8 @@ using UnityEngine.UI;
 public static class Program
 {
     static readonly BlockingCollection<string> commands = new BlockingCollection<string>();
+    // The touches of the coming frames, one entry a frame (tap, drag, pinch).
+    static readonly Queue<Touch[]> gesture = new Queue<Touch[]>();
 
     public static int Main(string[] args)
     {
@@ -49,7 +52,8 @@ public static class Program
         while (!Application.QuitRequested)
         {
             double now = clock.Elapsed.TotalSeconds;
-            if (now >= wait_until && commands.TryTake(out string command))
+            if (gesture.Count > 0) Input.SetTouches(gesture.Dequeue());
+            else if (now >= wait_until && commands.TryTake(out string command))
             {
                 if (command.Trim() == "quit") break;
                 wait_until = now + Run(command.Trim());
@@ -75,6 +79,9 @@ public static class Program
                 case "screen": Screen(); return 0;
                 case "call": Call(words[1], words.Skip(2).ToArray()); return 0;
                 case "type": Type(words[1], command.Substring(command.IndexOf(words[1]) + words[1].Length).Trim()); return 0;
+                case "tap": Tap(command.Substring(4).Trim()); return 0;
+                case "drag": Drag(words.Skip(1).Select(F).ToArray()); return 0;
+                case "pinch": Pinch(words.Skip(1).Select(F).ToArray()); return 0;
                 default: Console.WriteLine("unknown command: " + words[0]); return 0;
             }
         }
@@ -83,6 +90,59 @@ public static class Program
             Console.WriteLine("error: " + (e is TargetInvocationException t ? t.InnerException : e));
             return 0;
         }
+    }
+
+    // A Vector3 argument written x,y,z.
+    static object Point(string xyz)
+    {
+        float[] v = xyz.Split(',').Select(F).ToArray();
+        return new Vector3(v[0], v[1], v[2]);
+    }
+
+    static float F(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+
+    // A finger down and up on the named object (the raycast hit): a widget's press, a toggle's flip, a
+    // map's tap; the touch is at the object's screen position.
+    static void Tap(string name)
+    {
+        GameObject target = Player.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).FirstOrDefault(go => go.name == name);
+        if (target == null) { Console.WriteLine("no object " + name); return; }
+        Toggle toggle = target.GetComponent<Toggle>();
+        if (toggle != null && toggle.interactable) toggle.isOn = !toggle.isOn;
+        EventSystem.current.Tap(target);
+        Vector2 p = RectTransformUtility.WorldToScreenPoint(null, target.transform.position);
+        gesture.Enqueue(new[] { new Touch { position = p, phase = TouchPhase.Began } });
+        gesture.Enqueue(new[] { new Touch { position = p, phase = TouchPhase.Ended } });
+    }
+
+    // drag X Y DX DY [frames]: one finger on nothing but the scene moves by (DX, DY) screen pixels.
+    static void Drag(float[] a)
+    {
+        int frames = a.Length > 4 ? (int)a[4] : 10;
+        Vector2 start = new Vector2(a[0], a[1]), step = new Vector2(a[2], a[3]) / frames;
+        EventSystem.current.pointer_target = null;
+        gesture.Enqueue(new[] { new Touch { position = start, phase = TouchPhase.Began } });
+        for (int i = 1; i <= frames; i++)
+            gesture.Enqueue(new[] { new Touch { position = start + step * i, deltaPosition = step, phase = TouchPhase.Moved } });
+        gesture.Enqueue(new[] { new Touch { position = start + step * frames, phase = TouchPhase.Ended } });
+    }
+
+    // pinch X Y FROM TO [frames]: two fingers around (X, Y), side by side, spread from FROM to TO pixels apart.
+    static void Pinch(float[] a)
+    {
+        int frames = a.Length > 4 ? (int)a[4] : 10;
+        Vector2 center = new Vector2(a[0], a[1]);
+        Touch[] Fingers(float spread, float step, TouchPhase phase)
+        {
+            Vector2 half = new Vector2(spread / 2, 0), delta = new Vector2(step / 2, 0);
+            return new[] { new Touch { fingerId = 0, position = center - half, deltaPosition = -delta, phase = phase },
+                new Touch { fingerId = 1, position = center + half, deltaPosition = delta, phase = phase } };
+        }
+        EventSystem.current.pointer_target = null;
+        float per_frame = (a[3] - a[2]) / frames;
+        gesture.Enqueue(Fingers(a[2], 0, TouchPhase.Began));
+        for (int i = 1; i <= frames; i++) gesture.Enqueue(Fingers(a[2] + per_frame * i, per_frame, TouchPhase.Moved));
+        gesture.Enqueue(Fingers(a[3], 0, TouchPhase.Ended));
     }
 
     // The active scene, then each active object tree: its views and its Text values.
@@ -123,7 +183,8 @@ public static class Program
         MethodInfo info = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);
         if (info == null) { Console.WriteLine("no method " + target + " with " + args.Length + " arguments"); return; }
-        object[] values = info.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        object[] values = info.GetParameters().Select((p, i) => p.ParameterType == typeof(Vector3) ? Point(args[i])
+            : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         info.Invoke(component, values);
     }
 }

@@ -144,7 +144,14 @@ namespace UnityEngine
             List<Component> added = new List<Component>();
             if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
             if (d.extras.TryGetValue(field, out string[] extras))
-                foreach (string extra in extras) added.Add(child.AddComponent(Resources.TypeByName(extra)));
+                foreach (string extra in extras)
+                {
+                    // "#Tag": the blank's tag; "Name/Type": a child Name carrying Type.
+                    int slash = extra.IndexOf('/');
+                    if (extra[0] == '#') child.tag = extra.Substring(1);
+                    else if (slash > 0) added.Add(Child(child, extra.Substring(0, slash)).AddComponent(Resources.TypeByName(extra.Substring(slash + 1))));
+                    else added.Add(child.AddComponent(Resources.TypeByName(extra)));
+                }
             foreach (Component c in added) c.OnBlank();
             foreach (Component c in added) Fill(c, d);
             if (type == typeof(GameObject)) return child;

@@ -9,6 +9,9 @@ namespace UnityEngine
     {
         public int sortingOrder;
         public Camera worldCamera;
+
+        // A canvas fills the screen.
+        internal override void OnBlank() { ((RectTransform)transform).sizeDelta = new Vector2(Screen.width, Screen.height); }
     }
 
     public class CanvasGroup : Behaviour

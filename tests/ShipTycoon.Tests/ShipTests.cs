@@ -81,4 +81,61 @@ public class ShipTests
         Assert.Contains(g.ship_action_list_vc.GetComponentsInChildren<ShipActionListUnit>(), u => u.textShipName.text == "New Ship");
         Assert.Empty(Player.Errors);
     }
+
+    // One frame of the given touches.
+    static void Touch(params Touch[] touches)
+    {
+        Input.SetTouches(touches);
+        Player.Frame();
+    }
+
+    // A finger down and up on an object, as the host's tap does.
+    static void TapOn(GameObject target)
+    {
+        EventSystem.current.Tap(target);
+        Touch(new Touch { position = target.transform.position, phase = TouchPhase.Began });
+        Touch(new Touch { position = target.transform.position, phase = TouchPhase.Ended });
+    }
+
+    [Fact]
+    public void DeliveredShipIsDeployedFromTheMapAfterPanZoomAndAPierTooSmall()
+    {
+        Company company = NewPlayer("Map Line");
+        company.Ships.Add(new ServerShip { Idx = 1, Model = 5, Name = "Building", Dwt = 14000, ArrivalTime = 2020010100 });
+        Game.Restart();
+        Game.RunUntil(() => g.ship_action_list_vc != null && g.ship_action_list_vc.IsActionExist());
+        g.ship_action_list_vc.OnCofirmUnit();
+        Game.RunUntil(() => Game.View<WorldMapVC>() != null);
+        WorldMapVC map = Game.View<WorldMapVC>();
+        Player.Frame();
+        int open_ports = g.gl.PortInfo.Count(p => p.exist == 1);
+        Assert.Equal(2 * open_ports, map.trPortContainer.childCount);
+        Assert.Equal("Container ship - 14,000 ton", map.textShipInfo.text);
+
+        Touch(new Touch { position = new Vector2(600, 300), phase = TouchPhase.Began });
+        for (int i = 0; i < 5; i++) Touch(new Touch { position = new Vector2(620 + 20 * i, 300), phase = TouchPhase.Moved });
+        Touch(new Touch { position = new Vector2(700, 300), phase = TouchPhase.Ended });
+        float released_at = map.rectTrWorldMap.anchoredPosition.x;
+        Player.Frames(10);
+        Assert.True(map.rectTrWorldMap.anchoredPosition.x > released_at + 20);
+
+        Touch(new Touch { fingerId = 0, position = new Vector2(600, 300), phase = TouchPhase.Began }, new Touch { fingerId = 1, position = new Vector2(700, 300), phase = TouchPhase.Began });
+        Touch(new Touch { fingerId = 0, position = new Vector2(500, 300), deltaPosition = new Vector2(-100, 0), phase = TouchPhase.Moved },
+            new Touch { fingerId = 1, position = new Vector2(800, 300), deltaPosition = new Vector2(100, 0), phase = TouchPhase.Moved });
+        Assert.Equal(6f, map.rectTrWorldMap.localScale.x);
+
+        TapOn(map.trPortContainer.GetChild(0).gameObject);
+        Assert.Contains("pier", Game.Message());
+        Ok();
+        Transform port1 = map.trPortContainer.Cast<Transform>().First(t => t.name == "1");
+        TapOn(port1.gameObject);
+        Assert.Equal(g.gl.PortInfo[1].name, map.textPortName[1].text);
+        Assert.True(map.buttonConfirm.interactable);
+
+        map.OnConfirm();
+        Game.RunUntil(() => g.gl.UserShip[0].status == -1);
+        Assert.Equal(-1, company.Ships[0].Status);
+        Assert.Equal(1, company.Ships[0].Port[1]);
+        Assert.Equal(1, g.gl.SelectedPortIdx);
+    }
 }
