@@ -128,8 +128,9 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type) && type != typeof(Transform) && type != typeof(RectTransform))
             {
                 if (go.is_asset && Registered(type)) return null;
-                Component found = go.GetComponent(type);
-                for (Transform t = go.transform.parent; found == null && t != null; t = t.parent) found = t.gameObject.GetComponent(type);
+                // A field that the description gives extras gets a blank of its own.
+                Component found = d.extras.ContainsKey(field) ? null : go.GetComponent(type);
+                for (Transform t = go.transform.parent; found == null && t != null && !d.extras.ContainsKey(field); t = t.parent) found = t.gameObject.GetComponent(type);
                 if (found == null && Registered(type))
                     foreach (GameObject other in Player.AllObjects()) if ((found = other.GetComponent(type)) != null) break;
                 if (found != null) return found;
@@ -140,15 +141,19 @@ namespace UnityEngine
                 asset.name = name;
                 return asset;
             }
-            GameObject child = Child(go, name);
+            d.extras.TryGetValue(field, out string[] extras);
+            // "@Name": the blank sits in a child Name of the view.
+            string holder = extras == null ? null : Array.Find(extras, e => e[0] == '@');
+            GameObject child = Child(holder == null ? go : Child(go, holder.Substring(1)), name);
             List<Component> added = new List<Component>();
             if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
-            if (d.extras.TryGetValue(field, out string[] extras))
+            if (extras != null)
                 foreach (string extra in extras)
                 {
                     // "#Tag": the blank's tag; "Name/Type": a child Name carrying Type.
                     int slash = extra.IndexOf('/');
                     if (extra[0] == '#') child.tag = extra.Substring(1);
+                    else if (extra[0] == '@') continue;
                     else if (slash > 0) added.Add(Child(child, extra.Substring(0, slash)).AddComponent(Resources.TypeByName(extra.Substring(slash + 1))));
                     else added.Add(child.AddComponent(Resources.TypeByName(extra)));
                 }

@@ -138,4 +138,56 @@ public class ShipTests
         Assert.Equal(1, company.Ships[0].Port[1]);
         Assert.Equal(1, g.gl.SelectedPortIdx);
     }
+
+    // A free ship of model 0 (tank 510 t, 12.9 t a day) sailing full from port 0 to port 1 with a contract on board.
+    static ServerShip SailingShip(Company company, int arrival_time, long fuel_tons)
+    {
+        ServerShip ship = new ServerShip { Idx = 1, Model = 0, Name = "Sea Lark", Value = 6200000, Dwt = 8000, Loads = 8000, RegularSpeed = 13,
+            FuelUse = 1290000, Status = 1, DepartTime = 2020010100, ArrivalTime = arrival_time, Fuel = fuel_tons * 100000, Maintenance = 8000000 };
+        ship.Port[0] = 0; ship.Port[1] = 1;
+        ship.CItem[0] = 35; ship.CWeight[0] = 800; ship.CTo[0] = 1; ship.CFare[0] = 50000;
+        company.Ships.Add(ship);
+        Game.Restart();
+        Game.RunUntil(() => SceneManager.GetActiveScene().name == "GameMain" && g.gl.User.ship_num == 1);
+        return ship;
+    }
+
+    [Fact]
+    public void ShipDetailShowsTheShipRenamesItAndChangesSpeedAfterTheFuelCheck()
+    {
+        ServerShip ship = SailingShip(NewPlayer("Detail Line"), 2020010600, 60);
+        g.game_timer.StopTimer(0);
+        g.gl.SelectedShipIdx = 0;
+        ShipDetail1VC detail = Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ShipDetail1VC")).GetComponent<ShipDetail1VC>();
+        detail.Load();
+        Assert.Equal("80.0", detail.textMaintenance.text);
+        Assert.Equal("60 / 510 t", detail.textFuel.text);
+        Assert.Equal(g.gl.PortInfo[1].name, detail.textPortName[0].text);
+        Assert.Equal(g.sub_lang.getString("item_35"), detail.contract_item_pointers[0].textContractItem.text);
+        Assert.False(detail.contract_item_pointers[1].gameObject.activeSelf);
+        Assert.Equal("5.0 days", detail.textRemainingDay.text);
+
+        detail.OnChangeShipName();
+        Game.View<RegisterNicknameVC>().textNickname.text = "Sea Star";
+        Game.View<RegisterNicknameVC>().OnConfirm();
+        Game.RunUntil(() => detail.textName.text == "Sea Star");
+        Assert.Equal("Sea Star", ship.Name);
+        Assert.Equal("Sea Star", g.gl.UserShip[0].name);
+        detail.OnShowShipStatistics();
+        Player.Frame();
+        Assert.Equal("Sea Star", Game.View<ShipStatisticsVC>().textName.text);
+
+        detail.sliderSpeed.value = 5;
+        detail.OnUpdateSliderSpeed();
+        Assert.Contains("fuel", Game.Message());
+        Ok();
+        Assert.Equal(3, detail.sliderSpeed.value);
+        detail.sliderSpeed.value = 2;
+        detail.OnUpdateSliderSpeed();
+        Game.RunUntil(() => g.gl.UserShip[0].speed == 2);
+        Assert.Equal(2, ship.Speed);
+        Assert.Equal(ship.ArrivalTime, g.gl.UserShip[0].arrival_time);
+        Assert.Equal(20200107, ship.ArrivalTime / 100);
+        Assert.Empty(Player.Errors);
+    }
 }
