@@ -140,22 +140,28 @@ public class ShipTests
     }
 
     // A free ship of model 0 (tank 510 t, 12.9 t a day) sailing full from port 0 to port 1 with a contract on board.
-    static ServerShip SailingShip(Company company, int arrival_time, long fuel_tons)
+    static ServerShip SailingShip(int idx, int arrival_time, long fuel_tons)
     {
-        ServerShip ship = new ServerShip { Idx = 1, Model = 0, Name = "Sea Lark", Value = 6200000, Dwt = 8000, Loads = 8000, RegularSpeed = 13,
+        ServerShip ship = new ServerShip { Idx = idx, Model = 0, Name = "Sea Lark", Value = 6200000, Dwt = 8000, Loads = 8000, RegularSpeed = 13,
             FuelUse = 1290000, Status = 1, DepartTime = 2020010100, ArrivalTime = arrival_time, Fuel = fuel_tons * 100000, Maintenance = 8000000 };
         ship.Port[0] = 0; ship.Port[1] = 1;
         ship.CItem[0] = 35; ship.CWeight[0] = 800; ship.CTo[0] = 1; ship.CFare[0] = 50000;
-        company.Ships.Add(ship);
-        Game.Restart();
-        Game.RunUntil(() => SceneManager.GetActiveScene().name == "GameMain" && g.gl.User.ship_num == 1);
         return ship;
+    }
+
+    // The player logs in again with the company's ships.
+    static void LoadShips(Company company, params ServerShip[] ships)
+    {
+        company.Ships.AddRange(ships);
+        Game.Restart();
+        Game.RunUntil(() => SceneManager.GetActiveScene().name == "GameMain" && g.gl.User.ship_num == ships.Length);
     }
 
     [Fact]
     public void ShipDetailShowsTheShipRenamesItAndChangesSpeedAfterTheFuelCheck()
     {
-        ServerShip ship = SailingShip(NewPlayer("Detail Line"), 2020010600, 60);
+        ServerShip ship = SailingShip(1, 2020010600, 60);
+        LoadShips(NewPlayer("Detail Line"), ship);
         g.game_timer.StopTimer(0);
         g.gl.SelectedShipIdx = 0;
         ShipDetail1VC detail = Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ShipDetail1VC")).GetComponent<ShipDetail1VC>();
@@ -189,5 +195,26 @@ public class ShipTests
         Assert.Equal(ship.ArrivalTime, g.gl.UserShip[0].arrival_time);
         Assert.Equal(20200107, ship.ArrivalTime / 100);
         Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void TheClockTriggersAVoyageEventEndsMaintenanceAndBringsAShipIn()
+    {
+        ServerShip storm = SailingShip(1, 2020011000, 100), docked = SailingShip(2, 0, 100), sailing = SailingShip(3, 2020010130, 60);
+        storm.EventType = 1; storm.EventTime = 2020010110;
+        docked.Status = 2; docked.MaintenanceEnd = 2020010120;
+        LoadShips(NewPlayer("Voyage Line"), storm, docked, sailing);
+
+        Game.RunUntil(() => g.gl.UserShip[0].status == 4);
+        Assert.Equal(4, storm.Status);
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => g.gl.UserShip[1].status == 0);
+        Assert.Equal(0, docked.Status);
+        Assert.Equal(100f, g.gl.UserShip[1].maintenance);
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => g.gl.UserShip[2].status == 3);
+        Assert.Equal(3, sailing.Status);
+        Assert.True(sailing.Fuel < 60 * 100000 && sailing.Maintenance < 8000000 && sailing.Lifetime < 10000000);
+        Assert.Equal(sailing.Fuel, g.gl.UserShip[2].int_fuel_level);
     }
 }
