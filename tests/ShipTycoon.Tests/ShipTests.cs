@@ -217,4 +217,16 @@ public class ShipTests
         Assert.True(sailing.Fuel < 60 * 100000 && sailing.Maintenance < 8000000 && sailing.Lifetime < 10000000);
         Assert.Equal(sailing.Fuel, g.gl.UserShip[2].int_fuel_level);
     }
+
+    [Fact]
+    public void ShipControllerMoveComputesAStraightPathAndDrawsIt()
+    {
+        NewPlayer("Path Line");
+        ShipController controller = Game.View<ShipController>();
+        Player.Frame();
+        controller.Move(new Vector3(10, 1, 20), new Vector3(-40, 1, 60));
+        Game.RunUntil(() => controller.trCanvas.childCount > 0);
+        Assert.Equal("Default", controller.trCanvas.GetChild(0).name);
+        Assert.Equal(new[] { new Vector3(10, 1, 20), new Vector3(-40, 1, 60) }, controller.GetComponent<UnityEngine.AI.NavMeshAgent>().path.corners);
+    }
 }
