@@ -229,4 +229,57 @@ public class ShipTests
         Assert.Equal("Default", controller.trCanvas.GetChild(0).name);
         Assert.Equal(new[] { new Vector3(10, 1, 20), new Vector3(-40, 1, 60) }, controller.GetComponent<UnityEngine.AI.NavMeshAgent>().path.corners);
     }
+
+    [Fact]
+    public void OrdersNeedCashAndCreditAndAThirdShipInTheYardCostsExtraCredit()
+    {
+        Company company = NewPlayer("Order Line");
+        BuyShipVC yard = OpenShipyard();
+        g.gl.User.company_cash = 1000;
+        yard.OnBuy();
+        Assert.Contains("cash", Game.Message());
+        Ok();
+        Assert.Equal("", yard.textConfirmPrice.text);
+
+        g.gl.User.company_cash = company.Cash;
+        yard.OnBuy();
+        g.gl.User.credit = 19;
+        yard.OnConfirmBuy(1);
+        Assert.Contains("credit", Game.Message());
+        Game.View<MessageVC>().OnCancel();
+        Game.RunUntil(() => Game.View<MessageVC>() == null);
+        g.gl.User.credit = company.Credit;
+
+        for (int i = 0; i < 2; i++)
+        {
+            yard.OnBuy();
+            yard.OnConfirmBuy(0);
+            Assert.Contains("30 days", Game.Message());
+            Ok();
+        }
+        yard.OnBuy();
+        yard.OnConfirmBuy(0);
+        Assert.Contains("50 credit", Game.Message());
+        int credit = company.Credit;
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => g.gl.User.ship_num == 3);
+        Assert.Equal(credit - 50, company.Credit);
+        Assert.Equal(company.Credit, g.gl.User.credit);
+        Assert.Equal(new[] { -2, -2, -2 }, company.Ships.Select(s => s.Status));
+    }
+
+    [Fact]
+    public void AnArrivalTheServerHasNotReachedShowsMessage2AndLogsInAgain()
+    {
+        ServerShip ship = SailingShip(1, 2020010110, 60);
+        LoadShips(NewPlayer("Late Line"), ship);
+        ship.ArrivalTime = 2020010500;
+        Assert.Contains("out of step", Game.Message());
+        Assert.Equal(1, ship.Status);
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntilScene("Title");
+        Game.RunUntil(() => SceneManager.GetActiveScene().name == "GameMain" && g.gl.User.ship_num == 1);
+        Assert.Equal(2020010500, g.gl.UserShip[0].arrival_time);
+        Assert.Equal(1, g.gl.UserShip[0].status);
+    }
 }
