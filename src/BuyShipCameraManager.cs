@@ -195,6 +195,6 @@ public class BuyShipCameraManager : MonoBehaviour
 
 	void OnDisable()
 	{
-		StopCoroutine("CameraRotate");
+		StopCoroutine("AutoCameraRotate");
 	}
 }
