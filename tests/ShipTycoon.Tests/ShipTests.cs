@@ -158,10 +158,11 @@ public class ShipTests
     }
 
     [Fact]
-    public void ShipDetailShowsTheShipRenamesItAndChangesSpeedAfterTheFuelCheck()
+    public void ShipDetailShowsTheShipRenamesItChangesSpeedAfterTheFuelCheckAndSetsStops()
     {
-        ServerShip ship = SailingShip(1, 2020010600, 60);
-        LoadShips(NewPlayer("Detail Line"), ship);
+        ServerShip ship = SailingShip(1, 2020010600, 60), liner = SailingShip(2, 2020010100, 60);
+        liner.Regular = 1; liner.Status = 0; liner.Port[2] = 0; liner.Port[3] = 1;
+        LoadShips(NewPlayer("Detail Line"), ship, liner);
         g.game_timer.StopTimer(0);
         g.gl.SelectedShipIdx = 0;
         ShipDetail1VC detail = Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ShipDetail1VC")).GetComponent<ShipDetail1VC>();
@@ -195,6 +196,21 @@ public class ShipTests
         Assert.Equal(ship.ArrivalTime, g.gl.UserShip[0].arrival_time);
         Assert.Equal(20200107, ship.ArrivalTime / 100);
         Assert.Empty(Player.Errors);
+
+        detail.OnClose();
+        g.gl.SelectedShipIdx = 1;
+        detail = Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ShipDetail1VC")).GetComponent<ShipDetail1VC>();
+        detail.Load();
+        Assert.Equal(g.gl.PortInfo[1].name, detail.textRegularPortName[1].text);
+        Assert.True(detail.buttonStopNextPort.gameObject.activeSelf);
+        detail.OnStopNextPort();
+        Game.RunUntil(() => g.gl.UserShip[1].next_port_stop_time > 0);
+        Assert.Equal(g.gl.UserShip[1].next_port_stop_time, liner.NextPortStop);
+        Assert.True(detail.imageStopNextPortCheck.gameObject.activeSelf);
+        detail.OnStopEveryPort();
+        Game.RunUntil(() => g.gl.UserShip[1].every_port_stop == 1);
+        Assert.Equal(new[] { 0, 1 }, new[] { liner.NextPortStop, liner.EveryPortStop });
+        Assert.False(detail.imageStopNextPortCheck.gameObject.activeSelf);
     }
 
     [Fact]
