@@ -9,6 +9,9 @@ namespace UnityEngine
     {
         public int sortingOrder;
         public Camera worldCamera;
+
+        // A canvas fills the screen.
+        internal override void OnBlank() { ((RectTransform)transform).sizeDelta = new Vector2(Screen.width, Screen.height); }
     }
 
     public class CanvasGroup : Behaviour
@@ -91,6 +94,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn = true;
+        // Off until the player ticks it (the game's views start their toggles off).
+        public bool isOn;
     }
 }
