@@ -15,7 +15,7 @@ public static class Scenes
             Scene("CompanyProfile"),
             Scene("Headquarter"),
             Scene("GameMain", "Scene/GameMain/HUD", "Scene/GameMain/ShipActionList"),
-            Scene("Port"),
+            Scene("Port", "Scene/Port/PortVC", "Scene/GameMain/HUD"),
             Scene("BuyShip"),
         };
     }

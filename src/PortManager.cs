@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Dev_Script
 {
 	/// <summary>
-	/// The Port scene's 3D ships, one slot per ship type.
+	/// The Port scene's 3D ships: one slot per ship type, holding the selected ship's model when it
+	/// is of that type.
 	/// </summary>
 	public class PortManager : MonoBehaviour
 	{
@@ -11,7 +12,9 @@ namespace Dev_Script
 
 		public void updateSelectedShipModel(int model)
 		{
-			throw new System.NotImplementedException();
+			GameObject ship = new GameObject(string.Format("Ship_{0}", model));
+			ship.transform.SetParent(transform);
+			_Ships[g.gl.ShipInfo[model].type] = ship;
 		}
 	}
 }

@@ -1,8 +1,11 @@
 using Dev_Script;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The Port screen. g.port_vc is null outside Port.
+/// The Port screen, loaded by GameManager once get_port_data has filled the port's data and
+/// contracts. The selected ship is one of the ships lying in this port; the short-term contracts
+/// its pier offers are the items named by their index in PortContract. g.port_vc is null outside Port.
 /// </summary>
 public class PortVC : MonoBehaviour
 {
@@ -12,6 +15,13 @@ public class PortVC : MonoBehaviour
 	public ShipInfo _ShipInfo;
 	public GameObject leftButtonObjects;
 	public GameObject rightButtonObjects;
+
+	public Text textPortName;
+	public Text textPortValue;
+	public Text[] textPierLevel;
+	public Text textLongContractNum;
+	public Transform trContractItems;
+	public GameObject prefabContractItem;
 
 	public int selected_ship_type;
 	public bool show_port_sub_building;
@@ -26,18 +36,151 @@ public class PortVC : MonoBehaviour
 		g.port_vc = null;
 	}
 
-	public void updateCurrentPortData()
+	void Start()
 	{
-		throw new System.NotImplementedException();
+		for (int pier = 0; pier < (int)PortInfo.MAX_PIER_LEVEL; pier++)
+			for (int i = 0; i < g.gl.PortContractNum[pier]; i++)
+				g.gl.PortContract[pier, i].selected = false;
+		setDefault();
+		if (g.gl.SelectedShipIdx != -1)
+			_PortManager.updateSelectedShipModel(g.gl.UserShip[g.gl.SelectedShipIdx].model);
+		updateCurrentPortData();
 	}
 
+	// A ship lies in this port when it is not at sea (1, 4, 5) nor being built (-2).
+	bool IsShipInPort(int ship_idx)
+	{
+		int status = g.gl.UserShip[ship_idx].status;
+		return g.gl.UserShip[ship_idx].port[1] == g.gl.SelectedPortIdx && status != -2 && status != 1 && status != 4 && status != 5;
+	}
+
+	// Keeps the selected ship if it lies here, otherwise selects the first one that does (or none).
 	public void setDefault()
 	{
-		throw new System.NotImplementedException();
+		if (g.gl.SelectedShipIdx < 0 || g.gl.SelectedShipIdx >= g.gl.User.ship_num || !IsShipInPort(g.gl.SelectedShipIdx))
+		{
+			g.gl.SelectedShipIdx = -1;
+			for (int i = 0; i < g.gl.User.ship_num && g.gl.SelectedShipIdx == -1; i++)
+				if (IsShipInPort(i))
+					g.gl.SelectedShipIdx = i;
+		}
+		selected_ship_type = g.gl.SelectedShipIdx == -1 ? 0 : g.gl.ShipInfo[g.gl.UserShip[g.gl.SelectedShipIdx].model].type;
 	}
 
+	public void updateCurrentPortData()
+	{
+		int p = g.gl.SelectedPortIdx;
+		textPortName.text = g.gl.PortInfo[p].name;
+		textPortValue.text = "$" + Currency.currency(g.gl.PortInfo[p].value);
+		for (int i = 0; i < (int)PortInfo.MAX_PIER_LEVEL; i++)
+			textPierLevel[i].text = g.gl.PortInfo[p].pier_level[i].ToString();
+
+		int long_num = 0;
+		for (int i = 0; i < (int)PortInfo.MAX_PIER_LEVEL; i++)
+			long_num += g.gl.PortLongContractNum[i];
+		textLongContractNum.text = long_num.ToString();
+
+		_ShipInfo.gameObject.SetActive(g.gl.SelectedShipIdx != -1 && show_port_sub_building == false);
+		if (g.gl.SelectedShipIdx != -1)
+			_ShipInfo.updateView();
+		updateContractItems();
+	}
+
+	// The pier of the selected ship's type: the kind less one, as the contract sizes count.
+	int SelectedPier()
+	{
+		return Mathf.Max(selected_ship_type - 1, 0);
+	}
+
+	void updateContractItems()
+	{
+		for (int i = trContractItems.childCount - 1; i >= 0; i--)
+			Destroy(trContractItems.GetChild(i).gameObject);
+		if (g.gl.SelectedShipIdx == -1)
+			return;
+
+		int pier = SelectedPier();
+		for (int i = 0; i < g.gl.PortContractNum[pier]; i++)
+		{
+			if (Function.IsValidShipment(g.gl.UserShip[g.gl.SelectedShipIdx].model, g.gl.PortContract[pier, i].item) == false)
+				continue;
+			GameObject item = Instantiate(prefabContractItem, trContractItems);
+			item.name = i.ToString();
+			updateContractItem(item, i);
+		}
+	}
+
+	void updateContractItem(GameObject item, int i)
+	{
+		Global.contract_list c = g.gl.PortContract[SelectedPier(), i];
+		item.GetComponentInChildren<Text>().text = string.Format("{0}{1} {2}t > {3} ${4}", c.selected ? "* " : "",
+			g.sub_lang.getString("item_" + c.item), Currency.currency(c.weight), g.gl.PortInfo[c.port_to].name, Currency.currency(c.fare));
+	}
+
+	// A tap on a contract item picks it for the selected ship's cargo, or puts it back.
 	public void OnItems(int item_idx)
 	{
-		throw new System.NotImplementedException();
+		int pier = SelectedPier();
+		g.gl.PortContract[pier, item_idx].selected = !g.gl.PortContract[pier, item_idx].selected;
+
+		g.gl.SelectedContractListNum = 0;
+		for (int i = 0; i < g.gl.PortContractNum[pier]; i++)
+			if (g.gl.PortContract[pier, i].selected)
+				g.gl.SelectedContractList[g.gl.SelectedContractListNum++] = g.gl.PortContract[pier, i];
+		g.gl.IsChangedContractList = true;
+
+		updateContractItem(trContractItems.Find(item_idx.ToString()).gameObject, item_idx);
+	}
+
+	// The next ship lying in this port.
+	public void OnNextShip()
+	{
+		for (int k = 1; k <= g.gl.User.ship_num; k++)
+		{
+			int i = (g.gl.SelectedShipIdx + k) % g.gl.User.ship_num;
+			if (IsShipInPort(i))
+			{
+				Destroy(_PortManager._Ships[selected_ship_type]);
+				g.gl.SelectedShipIdx = i;
+				setDefault();
+				_PortManager.updateSelectedShipModel(g.gl.UserShip[i].model);
+				updateCurrentPortData();
+				return;
+			}
+		}
+	}
+
+	public void OnLongTermContractList()
+	{
+		g.gl.LongTermContractListByPort = true;
+		_PortInfo.SetActive(false);
+		_ShipInfo.gameObject.SetActive(false);
+		Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+	}
+
+	public void OnBiddingList()
+	{
+		g.gl.BiddingListByPort = true;
+		Instantiate(Resources.Load<GameObject>("Subview/Port/BiddingListVC"));
+	}
+
+	public void OnRegularOperation()
+	{
+		if (g.gl.SelectedShipIdx == -1)
+			return;
+		_PortInfo.SetActive(false);
+		Instantiate(Resources.Load<GameObject>("Subview/Port/RegularOperationConfigurationVC"));
+	}
+
+	public void OnSellShip()
+	{
+		if (g.gl.SelectedShipIdx == -1)
+			return;
+		Instantiate(Resources.Load<GameObject>("Subview/Port/SellShipConfirmVC"));
+	}
+
+	public void OnGameMain()
+	{
+		g.game_mgr.LoadGameMainScene(0);
 	}
 }

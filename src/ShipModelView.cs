@@ -10,8 +10,13 @@ public class ShipModelView : MonoBehaviour
 		g.ship_model_view = this;
 	}
 
+	public int model = -1;
+	public int mode;
+
+	// The preview shows this model (no 3D here).
 	public void changeShipModel(int model, int mode)
 	{
-		throw new System.NotImplementedException();
+		this.model = model;
+		this.mode = mode;
 	}
 }

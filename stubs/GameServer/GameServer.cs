@@ -92,6 +92,13 @@ public static partial class GameServer
         // ships and voyages (ShipEndpoints.cs)
 
         // port, long-term contracts and regular routes (PortEndpoints.cs)
+        ["port/get_port_data_3.php"] = GetPortData,
+        ["port/get_contract_bidding_result_1.php"] = GetContractBiddingResult,
+        ["port/delete_long_term_contract.php"] = DeleteLongTermContract,
+        ["ship/start_regular_operation_2.php"] = StartRegularOperation,
+        ["ship/change_regular_port_1.php"] = ChangeRegularPort,
+        ["ship/cancel_regular_operation_1.php"] = CancelRegularOperation,
+        ["ship/sell_ship.php"] = SellShip,
 
         // rank and alarms (InfoEndpoints.cs)
 
