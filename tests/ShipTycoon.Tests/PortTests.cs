@@ -62,9 +62,138 @@ public class PortTests
         Assert.Equal(g.gl.PortContract[2, int.Parse(items[0].name)].idx, g.gl.SelectedContractList[0].idx);
         Assert.StartsWith("* ", items[0].GetComponent<UnityEngine.UI.Text>().text);
 
+        g.port_vc.OnLongTermContractList();
+        Game.RunUntil(() => g.long_term_contract_list_vc != null);
+        Assert.True(g.gl.LongTermContractListByPort);
+        Assert.True(g.long_term_contract_list_vc.buttonAll.gameObject.activeSelf);
+        Assert.False(g.port_vc._PortInfo.activeSelf);
+        g.long_term_contract_list_vc.OnClose();
+        Assert.True(g.port_vc._PortInfo.activeSelf && g.port_vc._ShipInfo.gameObject.activeSelf);
+
         g.port_vc.OnGameMain();
         Game.RunUntilScene("GameMain");
         Assert.Null(g.port_vc);
+        Assert.Empty(Player.Errors);
+    }
+
+    static T[] Rows<T>(ScrollViewController list) where T : Component
+    {
+        Player.Frame();
+        return list.rectTrScrollLayer.GetComponentsInChildren<T>();
+    }
+
+    [Fact]
+    public void ContractListHasItsTabsSortsDetailAndDeletesAFinishedContractWithItsAlarms()
+    {
+        ServerShip tern = Ship(1, 14, "Tern", 0);
+        tern.Regular = 1; tern.Port[2] = 2; tern.Port[3] = 3;
+        Game.Start();
+        Game.Register("Contract Line");
+        Game.RunUntilScene("GameMain");
+        Company company = Company();
+        company.Ships.Add(tern);
+        company.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 1, Item = 35, Status = 1, Period = 3, WeightYear = 20000, FareYear = 900000, StartTime = 2019080100, CurrentPeriod = 1 });
+        company.LongContracts.Add(new LongContract { Idx = 2, From = 1, To = 0, Item = 95, Status = 2, Period = 1, WeightYear = 10000, FareYear = 500000 });
+        company.LongContracts.Add(new LongContract { Idx = 3, From = 2, To = 3, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019120100 });
+        company.Alarms.Add(new Alarm { Idx = 5, Msg = 6, Arg0 = 2, Date = 20191201 });
+        Game.Restart();
+        Game.RunUntil(() => g.money_vc != null && g.gl.UserLongContractNum == 3);
+
+        // GameMainVC.OnTouchBottomButton(0)
+        g.gl.LongTermContractListByPort = false;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+        Game.RunUntil(() => g.long_term_contract_list_vc != null);
+        LongTermContractListVC list = g.long_term_contract_list_vc;
+        Assert.Equal(new[] { "3", "1", "", "1", "1" }, list.textContractNum.Select(t => t.text));
+        Assert.False(list.imageContractNum[2].gameObject.activeSelf);
+
+        list.OnChangeSortBy(1);
+        string[] by_arrival = Rows<LongTermContractListUnit>(list.scrollView).OrderBy(r => -r.transform.localPosition.y).Select(r => r.textToPort.text).ToArray();
+        Assert.Equal(by_arrival.OrderBy(x => x, StringComparer.Ordinal), by_arrival);
+        list.OnChangeSortOrder();
+        Assert.Equal(by_arrival.Reverse(), Rows<LongTermContractListUnit>(list.scrollView).OrderBy(r => -r.transform.localPosition.y).Select(r => r.textToPort.text));
+        Assert.Equal(1, PlayerPrefs.GetInt("SAVE_ALL_LONG_CONTRACT_TYPE"));
+
+        list.SelectedShipType(3);
+        LongTermContractListUnit row = Rows<LongTermContractListUnit>(list.scrollView).Single();
+        Assert.Equal(g.gl.PortInfo[3].name, row.textToPort.text);
+        Assert.Equal("1", row.textShipNum.text);
+        row.OnSelectUnit();
+        Game.RunUntil(() => g.long_term_contract_detail_vc != null);
+        Assert.Equal("Tern", Rows<LongTermContractDetailUnit>(g.long_term_contract_detail_vc.scrollView).Single().textShipName.text);
+        Assert.Equal("Waiting to start", g.long_term_contract_detail_vc.textProcessTime.text);
+        g.long_term_contract_detail_vc.OnClose();
+
+        list.SelectedShipType(4);
+        row = Rows<LongTermContractListUnit>(list.scrollView).Single();
+        Assert.True(row.buttonDelete.gameObject.activeSelf);
+        row.OnDeleteUnit();
+        Assert.Equal(2, g.gl.UserLongContractNum);
+        Assert.DoesNotContain(g.gl.Alarm, a => a.arg[0] == 2);
+        Assert.Empty(Rows<LongTermContractListUnit>(list.scrollView));
+        Game.RunUntil(() => company.LongContracts.Count == 2);
+        Assert.DoesNotContain(company.Alarms, a => a.Arg0 == 2);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AContractNotStartedInItsYearFailsWithAPenaltyAndItsAlarm()
+    {
+        Game.Start();
+        Game.Register("Late Line");
+        Game.RunUntilScene("GameMain");
+        Company company = Company();
+        company.Ships.Add(Ship(1, 14, "Tern", company.MainPort));
+        company.LongContracts.Add(new LongContract { Idx = 4, From = 2, To = 3, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019010200 });
+        Game.Restart();
+        Game.RunUntil(() => g.money_vc != null && g.gl.UserLongContractNum == 1);
+        long cash = g.gl.User.company_cash;
+
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => Game.View<LongTermContractAlarmVC>() != null, 20f);
+        Assert.Equal("The contract was not started in time.\nPenalty : " + Currency.currencyS(210000), Game.View<LongTermContractAlarmVC>().textMessage.text);
+        Assert.Equal(cash - 210000, g.gl.User.company_cash);
+        Assert.Equal(3, g.gl.UserLongContract[0].status);
+        Assert.Contains(g.gl.Alarm, a => a.msg_index == 2 && a.arg[0] == 4);
+        Game.View<LongTermContractAlarmVC>().OnClose();
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ABidReachingItsEndShowsTheResultAndAWonBidBecomesAContractWaitingToStart()
+    {
+        DateTime now = new DateTime(2026, 3, 1, 10, 0, 56);
+        Game.Start(new ServerSettings { Clock = () => now });
+        Game.Register("Rival Line");
+        Game.RunUntilScene("GameMain");
+        Company rival = Company();
+        Game.NewDevice();
+        Game.Register("Bidder Line");
+        Game.RunUntilScene("GameMain");
+        Company company = Company();
+        rival.Bids.Add(new Bid { Idx = 9, From = 0, To = 3, Item = 75, Period = 2, WeightYear = 30000, BidPrice = 500000, WinCompanyNum = 2, EarnExp = 30 });
+        company.Bids.Add(new Bid { Idx = 9, From = 0, To = 3, Item = 75, Period = 2, WeightYear = 30000, BidPrice = 600000, WinCompanyNum = 2, EarnExp = 30,
+            MaxBidPrice = 900000, BidEndTime = 20260301100100 });
+        Game.Restart();
+        Game.RunUntil(() => g.money_vc != null && g.gl.ContractBidNum == 1);
+        // GameMainVC.OnTouchBottomButton(5)
+        g.gl.BiddingListByPort = false;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/BiddingListVC"));
+        Game.RunUntil(() => g.bidding_list_vc != null && g.bidding_list_vc.textBiddingList.text.Contains("00:00:0"));
+        Game.RunUntil(() => Game.View<ContractBiddingResultVC>() != null, 15f);
+        ContractBiddingResultVC result = Game.View<ContractBiddingResultVC>();
+        Assert.Equal("Bidders: 2", result.textBidders.text);
+        Assert.Equal("Winners:\nRival Line $" + Currency.currency(500000) + "\nBidder Line $" + Currency.currency(600000), result.textWinners.text);
+        Assert.Equal(1, g.gl.ContractBid[0].win);
+        Assert.Equal(1, g.gl.UserLongContractNum);
+        Assert.Equal((int)LONG_CONTRACT_STATUS.WAITING_FOR_START, g.gl.UserLongContract[0].status);
+        Assert.Equal(600000, g.gl.UserLongContract[0].fare_year);
+        LongContract made = company.LongContracts.Single();
+        Assert.Equal(g.gl.UserLongContract[0].idx, made.Idx);
+        Assert.Equal(g.gl.UserLongContract[0].contract_time, made.ContractTime);
+        Assert.Single(rival.LongContracts);
+        Assert.EndsWith("Won\n", g.bidding_list_vc.textBiddingList.text);
+        result.OnClose();
         Assert.Empty(Player.Errors);
     }
 }
