@@ -11,19 +11,19 @@ public class PortTests
 {
     static Company Company() { return Game.World.Companies.Single(c => c.UserID == g.gl.UserID); }
 
-    // A company whose ships lie in its main port (0: small, tanker and large piers): a type-3 ship "Tern",
-    // then the given ones; logged in again (no bonus the second time) so that the client holds them.
-    static Company StartWithShips(params ServerShip[] more)
+    // A company whose type-3 ship "Tern" lies in its main port (0, Busan: small, tanker and large piers), with what the
+    // setup adds; logged in again (no bonus the second time) so that the client holds it all.
+    static Company StartWith(Action<Company> setup = null)
     {
         Game.Start();
         Game.Register("Harbour Line");
         Game.RunUntilScene("GameMain");
         Company company = Company();
         company.Ships.Add(Ship(1, 14, "Tern", company.MainPort));
-        company.Ships.AddRange(more);
+        setup?.Invoke(company);
         Game.Restart();
         Game.RunUntilScene("GameMain");
-        Game.RunUntil(() => g.money_vc != null && g.gl.User.ship_num == company.Ships.Count);
+        Game.RunUntil(() => g.money_vc != null && g.gl.User.ship_num == company.Ships.Count && g.gl.UserLongContractNum == company.LongContracts.Count);
         return company;
     }
 
@@ -46,7 +46,7 @@ public class PortTests
     [Fact]
     public void EnteringAPortShowsItsDataAndContractsAndTappingAnItemPicksIt()
     {
-        Company company = StartWithShips();
+        Company company = StartWith();
         GoPort(company.MainPort);
         Assert.Equal(g.gl.PortInfo[company.MainPort].name, g.port_vc.textPortName.text);
         Assert.Equal("$" + Currency.currency(Game.World.Ports[company.MainPort].Value), g.port_vc.textPortValue.text);
@@ -194,6 +194,74 @@ public class PortTests
         Assert.Single(rival.LongContracts);
         Assert.EndsWith("Won\n", g.bidding_list_vc.textBiddingList.text);
         result.OnClose();
+        Assert.Empty(Player.Errors);
+    }
+
+    // As PortVC's regular route button: the view for the selected ship.
+    static RegularOperationConfigurationVC OpenRoute()
+    {
+        g.port_vc.OnRegularOperation();
+        Game.RunUntil(() => g.regular_operation_vc != null);
+        return g.regular_operation_vc;
+    }
+
+    // Taps the row of a contract (row i shows longTermContractList[i]).
+    static void Pick(RegularOperationConfigurationVC route, int contract_idx)
+    {
+        RegularOperationConfigurationUnit[] rows = Rows<RegularOperationConfigurationUnit>(route.scrollView);
+        rows[Enumerable.Range(0, rows.Length).Single(i => g.gl.UserLongContract[route.longTermContractList[i]].idx == contract_idx)].OnSelectUnit();
+    }
+
+    [Fact]
+    public void RegularRouteIsBuiltFromMatchingContractsThenStartedChangedAndCancelled()
+    {
+        Company company = StartWith(c =>
+        {
+            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 2, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019120100 });
+            c.LongContracts.Add(new LongContract { Idx = 2, From = 2, To = 3, Item = 80, Status = 1, Period = 2, WeightYear = 20000, FareYear = 500000, StartTime = 2019100100, CurrentPeriod = 1 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 1, To = 2, Item = 35, Status = 0, Period = 2, WeightYear = 20000, FareYear = 500000 });
+        });
+        ServerShip tern = company.Ships[0];
+        GoPort(0);
+        RegularOperationConfigurationVC route = OpenRoute();
+        Assert.False(g.port_vc._PortInfo.activeSelf);
+        Assert.Equal(2, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
+        Assert.False(route.buttonConfirm.gameObject.activeSelf);
+
+        Pick(route, 1);
+        Assert.Equal("Busan", route.textPortA.text);
+        Assert.Equal("Shanghai", route.textPortB.text);
+        float days = g.gl.RouteDistance[0, 2] / (16 * 1.0f) / 24;
+        Assert.Equal(string.Format("{0} nm", Currency.currency((int)g.gl.RouteDistance[0, 2])), route.textDistanceAToB.text);
+        Assert.Equal(string.Format("{0:f1} day", days), route.textSailingDayAToB.text);
+        route.sliderSpeed.value = 4;
+        route.OnSetShipSpeed();
+        Assert.Equal("18.4 kn", route.textSpeed.text);
+        Assert.True(route.buttonConfirm.gameObject.activeSelf);
+        route.OnOk();
+        Game.RunUntil(() => g.regular_operation_vc == null);
+        Assert.Equal(1, tern.Regular);
+        Assert.Equal(new[] { 0, 2, -1 }, tern.Port.Skip(2));
+        Assert.Equal(4, tern.Speed);
+        Assert.Equal(1, g.gl.UserShip[0].regular_operation);
+        Assert.Equal("Regular route: Busan - Shanghai", g.port_vc._ShipInfo.textOperation.text);
+        Assert.True(g.port_vc._PortInfo.activeSelf);
+
+        route = OpenRoute();
+        Pick(route, 2);
+        Assert.Equal("Ningbo", route.textPortC.text);
+        route.OnOk();
+        Game.RunUntil(() => g.regular_operation_vc == null);
+        Assert.Equal(new[] { 0, 2, 3 }, tern.Port.Skip(2));
+        Assert.Equal(3, g.gl.UserShip[0].port[4]);
+
+        route = OpenRoute();
+        route.OnResetRoute();
+        route.OnOk();
+        Game.RunUntil(() => g.regular_operation_vc == null);
+        Assert.Equal(0, tern.Regular);
+        Assert.Equal(new[] { -1, -1, -1 }, tern.Port.Skip(2));
+        Assert.Equal(0, g.gl.UserShip[0].regular_operation);
         Assert.Empty(Player.Errors);
     }
 }
