@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Dev_Script
 {
 	/// <summary>
-	/// The Port scene's 3D ships: one slot per ship type, holding the selected ship's model when it
-	/// is of that type.
+	/// The Port scene's 3D ships: one berth per ship type. Only the selected ship is shown, in the
+	/// berth of its type.
 	/// </summary>
 	public class PortManager : MonoBehaviour
 	{
@@ -12,6 +12,8 @@ namespace Dev_Script
 
 		public void updateSelectedShipModel(int model)
 		{
+			for (int i = 0; i < _Ships.Length; i++)
+				Destroy(_Ships[i]);
 			GameObject ship = new GameObject(string.Format("Ship_{0}", model));
 			ship.transform.SetParent(transform);
 			_Ships[g.gl.ShipInfo[model].type] = ship;

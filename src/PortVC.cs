@@ -54,7 +54,8 @@ public class PortVC : MonoBehaviour
 		return g.gl.UserShip[ship_idx].port[1] == g.gl.SelectedPortIdx && status != -2 && status != 1 && status != 4 && status != 5;
 	}
 
-	// Keeps the selected ship if it lies here, otherwise selects the first one that does (or none).
+	// Keeps the selected ship if it lies here, otherwise selects the first one that does (or none),
+	// and shows its panel and the contracts its pier offers.
 	public void setDefault()
 	{
 		if (g.gl.SelectedShipIdx < 0 || g.gl.SelectedShipIdx >= g.gl.User.ship_num || !IsShipInPort(g.gl.SelectedShipIdx))
@@ -64,7 +65,18 @@ public class PortVC : MonoBehaviour
 				if (IsShipInPort(i))
 					g.gl.SelectedShipIdx = i;
 		}
-		selected_ship_type = g.gl.SelectedShipIdx == -1 ? 0 : g.gl.ShipInfo[g.gl.UserShip[g.gl.SelectedShipIdx].model].type;
+		if (g.gl.SelectedShipIdx != -1)
+			selected_ship_type = g.gl.ShipInfo[g.gl.UserShip[g.gl.SelectedShipIdx].model].type;
+		else
+			// no ship left: the berth of the one still shown (SellShipConfirmVC takes it away)
+			for (int i = 0; i < _PortManager._Ships.Length; i++)
+				if (_PortManager._Ships[i] != null)
+					selected_ship_type = i;
+
+		_ShipInfo.gameObject.SetActive(g.gl.SelectedShipIdx != -1 && show_port_sub_building == false);
+		if (g.gl.SelectedShipIdx != -1)
+			_ShipInfo.updateView();
+		updateContractItems();
 	}
 
 	public void updateCurrentPortData()
@@ -80,10 +92,6 @@ public class PortVC : MonoBehaviour
 			long_num += g.gl.PortLongContractNum[i];
 		textLongContractNum.text = long_num.ToString();
 
-		_ShipInfo.gameObject.SetActive(g.gl.SelectedShipIdx != -1 && show_port_sub_building == false);
-		if (g.gl.SelectedShipIdx != -1)
-			_ShipInfo.updateView();
-		updateContractItems();
 	}
 
 	// The pier of the selected ship's type: the kind less one, as the contract sizes count.
@@ -140,11 +148,9 @@ public class PortVC : MonoBehaviour
 			int i = (g.gl.SelectedShipIdx + k) % g.gl.User.ship_num;
 			if (IsShipInPort(i))
 			{
-				Destroy(_PortManager._Ships[selected_ship_type]);
 				g.gl.SelectedShipIdx = i;
 				setDefault();
 				_PortManager.updateSelectedShipModel(g.gl.UserShip[i].model);
-				updateCurrentPortData();
 				return;
 			}
 		}

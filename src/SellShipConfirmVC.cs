@@ -81,6 +81,7 @@ public class SellShipConfirmVC : NetworkObject
 
                 int temp_ship_idx = g.gl.UserShip[g.gl.SelectedShipIdx].idx;
 
+                int before_model = g.gl.UserShip[g.gl.SelectedShipIdx].model;
                 for (int i = g.gl.SelectedShipIdx; i < g.gl.User.ship_num - 1; i++)
                 {
                     g.gl.CopyUserShipData(i, i + 1);
@@ -94,7 +95,6 @@ public class SellShipConfirmVC : NetworkObject
                     g.gl.UserShipArrayIndex.Add(g.gl.UserShip[i].idx, i);
                 }
 
-                int before_model = g.gl.UserShip[g.gl.SelectedShipIdx].model;
 
 
                 g.gl.SelectedShipIdx = -1;

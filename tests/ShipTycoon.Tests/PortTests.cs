@@ -264,4 +264,41 @@ public class PortTests
         Assert.Equal(0, g.gl.UserShip[0].regular_operation);
         Assert.Empty(Player.Errors);
     }
+
+    [Fact]
+    public void SellingTheSelectedShipPaysItsValueRemovesItAndItsLifetimeAlarms()
+    {
+        Company company = StartWith(c =>
+        {
+            c.Ships.Add(Ship(2, 5, "Gull", c.MainPort));
+            c.Alarms.Add(new Alarm { Idx = 8, Msg = 7, Arg0 = 1, Date = 20191201 });
+            c.Alarms.Add(new Alarm { Idx = 9, Msg = 7, Arg0 = 2, Date = 20191201 });
+        });
+        long cash = company.Cash, value = company.Value;
+        GoPort(company.MainPort);
+        Assert.Equal("Ship_14", g.port_vc._PortManager._Ships[3].name);
+
+        g.port_vc.OnSellShip();
+        Game.RunUntil(() => Game.View<SellShipConfirmVC>()?.textPrice.text.Length > 0);
+        SellShipConfirmVC sell = Game.View<SellShipConfirmVC>();
+        Assert.Equal(Currency.currencyS(11120000), sell.textPrice.text);
+        sell.OnYes();
+        Game.RunUntil(() => Game.View<SellShipConfirmVC>() == null);
+        Assert.Equal(cash + 11120000, company.Cash);
+        Assert.Equal(value - 13900000, company.Value);
+        Assert.Equal("Gull", company.Ships.Single().Name);
+        Assert.Equal(new long[] { 9 }, company.Alarms.Select(a => a.Idx));
+        Assert.Equal(cash + 11120000, g.gl.User.company_cash);
+        Assert.Equal("$" + Currency.currency(cash + 11120000), g.money_vc.textCash.text);
+        Assert.Equal(1, g.gl.User.ship_num);
+        Assert.Equal(0, g.gl.UserShipArrayIndex[2]);
+        Assert.DoesNotContain(g.gl.Alarm, a => a.msg_index == 7 && a.arg[0] == 1);
+        Assert.Equal(0, g.gl.SelectedShipIdx);
+        Assert.Equal("Gull", g.port_vc._ShipInfo.textShipName.text);
+        Assert.Equal(1, g.port_vc.selected_ship_type);
+        Player.Frame();
+        Assert.Equal("Ship_5", g.port_vc._PortManager._Ships[1].name);
+        Assert.True(g.port_vc._PortManager._Ships[3] == null);
+        Assert.Empty(Player.Errors);
+    }
 }
