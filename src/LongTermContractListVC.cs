@@ -573,7 +573,8 @@ public class LongTermContractListVC : NetworkObject
             bool first_add = false;
 
             // 항로별 출도착항 정렬
-            for (int i = 0; i < list_num; i++)
+            // A pass places the group that the pass before it chose: one pass more than rows.
+            for (int i = 0; i <= list_num && list_num > 0; i++)
             {
                 if (i > 0)  // 두번째 부터
                 {

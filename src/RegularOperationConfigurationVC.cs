@@ -380,7 +380,8 @@ public class RegularOperationConfigurationVC : NetworkObject
             int port_from = -1, port_to = -1;
             bool change_sprite_flag = false;
 
-            for (int k = 0; k < contract_num2; k++)
+            // A pass places the group that the pass before it chose: one pass more than entries.
+            for (int k = 0; k <= contract_num2 && contract_num2 > 0; k++)
             {
                 if (k > 0)
                 {

@@ -136,25 +136,23 @@ public class PortTests
         Assert.Empty(Player.Errors);
     }
 
-    [Fact]
-    public void AContractNotStartedInItsYearFailsWithAPenaltyAndItsAlarm()
+    // A contract year ends unfulfilled: waiting (0) pays 30 % of the year's fare; running (1) twice the fare's share of the
+    // weight not carried (here 18 of 30 kt); the contract fails (3) with its alarm.
+    [Theory]
+    [InlineData(0, 210000, 2, "The contract was not started in time.")]
+    [InlineData(1, 840000, 4, "Year 1: not enough cargo was shipped.")]
+    public void AContractYearEndingUnfulfilledFailsWithItsPenaltyAndAlarm(int status, int penalty, int alarm, string message)
     {
-        Game.Start();
-        Game.Register("Late Line");
-        Game.RunUntilScene("GameMain");
-        Company company = Company();
-        company.Ships.Add(Ship(1, 14, "Tern", company.MainPort));
-        company.LongContracts.Add(new LongContract { Idx = 4, From = 2, To = 3, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019010200 });
-        Game.Restart();
-        Game.RunUntil(() => g.money_vc != null && g.gl.UserLongContractNum == 1);
+        StartWith(c => c.LongContracts.Add(new LongContract { Idx = 4, From = 2, To = 3, Item = 75, Status = status, Period = 2, WeightYear = 30000,
+            FareYear = 700000, ContractTime = 2019010200, StartTime = 2019010200, CurrentPeriod = status, CompleteWeight = 12000 }));
         long cash = g.gl.User.company_cash;
 
         g.game_timer.OnPlayPause();
         Game.RunUntil(() => Game.View<LongTermContractAlarmVC>() != null, 20f);
-        Assert.Equal("The contract was not started in time.\nPenalty : " + Currency.currencyS(210000), Game.View<LongTermContractAlarmVC>().textMessage.text);
-        Assert.Equal(cash - 210000, g.gl.User.company_cash);
+        Assert.Equal(message + "\nPenalty : " + Currency.currencyS(penalty), Game.View<LongTermContractAlarmVC>().textMessage.text);
+        Assert.Equal(cash - penalty, g.gl.User.company_cash);
         Assert.Equal(3, g.gl.UserLongContract[0].status);
-        Assert.Contains(g.gl.Alarm, a => a.msg_index == 2 && a.arg[0] == 4);
+        Assert.Contains(g.gl.Alarm, a => a.msg_index == alarm && a.arg[0] == 4);
         Game.View<LongTermContractAlarmVC>().OnClose();
         Assert.Empty(Player.Errors);
     }
@@ -300,5 +298,58 @@ public class PortTests
         Assert.Equal("Ship_5", g.port_vc._PortManager._Ships[1].name);
         Assert.True(g.port_vc._PortManager._Ships[3] == null);
         Assert.Empty(Player.Errors);
+    }
+
+    // The route sort gives each contract its own row (here three routes with no common port), in the
+    // contract list and in the route view alike.
+    [Fact]
+    public void SortingByRouteGivesEveryContractItsOwnRow()
+    {
+        StartWith(c =>
+        {
+            int[,] routes = { { 0, 1 }, { 2, 3 }, { 4, 5 } };
+            for (int i = 0; i < 3; i++)
+                c.LongContracts.Add(new LongContract { Idx = i + 1, From = routes[i, 0], To = routes[i, 1], Item = 75, Status = 0, Period = 2, WeightYear = 30000 });
+        });
+        PlayerPrefs.SetInt("SAVE_ALL_LONG_CONTRACT_TYPE", 0);
+        g.gl.LongTermContractListByPort = false;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+        Game.RunUntil(() => g.long_term_contract_list_vc != null);
+        g.long_term_contract_list_vc.OnChangeSortBy(0);
+        Assert.Equal(new[] { "Incheon", "Ningbo", "Qingdao" },
+            Rows<LongTermContractListUnit>(g.long_term_contract_list_vc.scrollView).OrderBy(r => -r.transform.localPosition.y).Select(r => r.textToPort.text));
+        g.long_term_contract_list_vc.OnClose();
+
+        GoPort(0);
+        RegularOperationConfigurationVC route = OpenRoute();
+        Assert.Equal(new float[] { 0, -14, -28 }, Rows<RegularOperationConfigurationUnit>(route.scrollView).Select(r => r.transform.localPosition.y).OrderByDescending(y => y));
+    }
+
+    // The route view lists the contracts of the ship's type, all or only those waiting; cargo that needs an upgrade
+    // the ship lacks gives message 36 and leaves the route unset.
+    [Theory]
+    [InlineData(0, false)]
+    [InlineData(1000, true)]
+    public void RouteViewListsTheShipTypesContractsAndRefrigeratedCargoNeedsItsUpgrade(int upgrade, bool taken)
+    {
+        StartWith(c =>
+        {
+            c.Ships[0] = Ship(1, 5, "Gull", c.MainPort);
+            c.Ships[0].Upgrade = upgrade;
+            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 2, Item = 55, Status = 0, Period = 2, WeightYear = 30000 });
+            c.LongContracts.Add(new LongContract { Idx = 2, From = 0, To = 3, Item = 40, Status = 1, Period = 2, WeightYear = 30000, StartTime = 2019100100, CurrentPeriod = 1 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 0, To = 2, Item = 75, Status = 0, Period = 2, WeightYear = 30000 });
+        });
+        GoPort(0);
+        RegularOperationConfigurationVC route = OpenRoute();
+        Assert.Equal(2, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
+        route.OnContractState();
+        Assert.Equal(1, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
+
+        Pick(route, 1);
+        Assert.Equal(taken ? 0 : -1, route.temp_port_a);
+        Assert.Equal(taken, Game.View<MessageVC>() == null);
+        if (!taken)
+            Assert.Equal("This ship needs an upgrade to carry this cargo.", Game.Message());
     }
 }
