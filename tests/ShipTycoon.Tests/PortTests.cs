@@ -17,7 +17,7 @@ public class PortTests
     {
         Game.Start();
         Game.Register("Harbour Line");
-        Game.RunUntilScene("GameMain");
+        Game.RunUntilScene("GameMain", 120f); // the first request of a run may wait for the server's start
         Company company = Company();
         company.Ships.Add(Ship(1, 14, "Tern", company.MainPort));
         setup?.Invoke(company);
@@ -85,19 +85,14 @@ public class PortTests
     [Fact]
     public void ContractListHasItsTabsSortsDetailAndDeletesAFinishedContractWithItsAlarms()
     {
-        ServerShip tern = Ship(1, 14, "Tern", 0);
-        tern.Regular = 1; tern.Port[2] = 2; tern.Port[3] = 3;
-        Game.Start();
-        Game.Register("Contract Line");
-        Game.RunUntilScene("GameMain");
-        Company company = Company();
-        company.Ships.Add(tern);
-        company.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 1, Item = 35, Status = 1, Period = 3, WeightYear = 20000, FareYear = 900000, StartTime = 2019080100, CurrentPeriod = 1 });
-        company.LongContracts.Add(new LongContract { Idx = 2, From = 1, To = 0, Item = 95, Status = 2, Period = 1, WeightYear = 10000, FareYear = 500000 });
-        company.LongContracts.Add(new LongContract { Idx = 3, From = 2, To = 3, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019120100 });
-        company.Alarms.Add(new Alarm { Idx = 5, Msg = 6, Arg0 = 2, Date = 20191201 });
-        Game.Restart();
-        Game.RunUntil(() => g.money_vc != null && g.gl.UserLongContractNum == 3);
+        Company company = StartWith(c =>
+        {
+            c.Ships[0].Regular = 1; c.Ships[0].Port[2] = 2; c.Ships[0].Port[3] = 3;
+            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 1, Item = 35, Status = 1, Period = 3, WeightYear = 20000, FareYear = 900000, StartTime = 2019080100, CurrentPeriod = 1 });
+            c.LongContracts.Add(new LongContract { Idx = 2, From = 1, To = 0, Item = 95, Status = 2, Period = 1, WeightYear = 10000, FareYear = 500000 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 2, To = 3, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019120100 });
+            c.Alarms.Add(new Alarm { Idx = 5, Msg = 6, Arg0 = 2, Date = 20191201 });
+        });
 
         // GameMainVC.OnTouchBottomButton(0)
         g.gl.LongTermContractListByPort = false;
@@ -163,7 +158,7 @@ public class PortTests
         DateTime now = new DateTime(2026, 3, 1, 10, 0, 56);
         Game.Start(new ServerSettings { Clock = () => now });
         Game.Register("Rival Line");
-        Game.RunUntilScene("GameMain");
+        Game.RunUntilScene("GameMain", 120f);
         Company rival = Company();
         Game.NewDevice();
         Game.Register("Bidder Line");
@@ -178,6 +173,9 @@ public class PortTests
         g.gl.BiddingListByPort = false;
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/BiddingListVC"));
         Game.RunUntil(() => g.bidding_list_vc != null && g.bidding_list_vc.textBiddingList.text.Contains("00:00:0"));
+        g.bidding_list_vc.OnSelectBid(0);
+        Game.RunUntil(() => g.bidding_detail_vc != null);
+        Assert.Equal("Cargo 75  30,000 ton / year  2 year", g.bidding_detail_vc.textContract.text);
         Game.RunUntil(() => Game.View<ContractBiddingResultVC>() != null, 15f);
         ContractBiddingResultVC result = Game.View<ContractBiddingResultVC>();
         Assert.Equal("Bidders: 2", result.textBidders.text);
@@ -191,6 +189,7 @@ public class PortTests
         Assert.Equal(g.gl.UserLongContract[0].contract_time, made.ContractTime);
         Assert.Single(rival.LongContracts);
         Assert.EndsWith("Won\n", g.bidding_list_vc.textBiddingList.text);
+        Game.RunUntil(() => g.bidding_detail_vc.textTime.text == "Won", 2f);
         result.OnClose();
         Assert.Empty(Player.Errors);
     }
