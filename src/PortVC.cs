@@ -91,7 +91,6 @@ public class PortVC : MonoBehaviour
 		for (int i = 0; i < (int)PortInfo.MAX_PIER_LEVEL; i++)
 			long_num += g.gl.PortLongContractNum[i];
 		textLongContractNum.text = long_num.ToString();
-
 	}
 
 	// The pier of the selected ship's type: the kind less one, as the contract sizes count.
