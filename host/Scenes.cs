@@ -15,7 +15,7 @@ public static class Scenes
             Scene("CompanyProfile"),
             Scene("Headquarter"),
             Scene("GameMain", "Scene/GameMain/HUD", "Scene/GameMain/ShipActionList", "Scene/GameMain/ShipModelView", "Scene/GameMain/ShipController"),
-            Scene("Port"),
+            Scene("Port", "Scene/Port/PortVC", "Scene/GameMain/HUD", "Scene/GameMain/ShipModelView"),
             Scene("BuyShip", "Scene/GameMain/HUD", "Scene/GameMain/ShipModelView", "Scene/BuyShip/BuyShipVC", "Scene/BuyShip/BuyShipCameraManager",
                 "Scene/BuyShip/0", "Scene/BuyShip/1", "Scene/BuyShip/2", "Scene/BuyShip/3", "Scene/BuyShip/4"),
         };

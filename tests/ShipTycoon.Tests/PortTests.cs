@@ -1,0 +1,354 @@
+using System;
+using System.Linq;
+using ServerState;
+using ServerShip = ServerState.Ship;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// J14-J16 and J10: the port with its contracts, long-term contracts and their bidding, regular routes, selling a ship.
+public class PortTests
+{
+    static Company Company() { return Game.World.Companies.Single(c => c.UserID == g.gl.UserID); }
+
+    // A company whose type-3 ship "Tern" lies in its main port (0, Busan: small, tanker and large piers), with what the
+    // setup adds; logged in again (no bonus the second time) so that the client holds it all.
+    static Company StartWith(Action<Company> setup = null)
+    {
+        Game.Start();
+        Game.Register("Harbour Line");
+        Game.RunUntilScene("GameMain", 120f); // the first request of a run may wait for the server's start
+        Company company = Company();
+        company.Ships.Add(Ship(1, 14, "Tern", company.MainPort));
+        setup?.Invoke(company);
+        Game.Restart();
+        Game.RunUntilScene("GameMain");
+        Game.RunUntil(() => g.money_vc != null && g.gl.User.ship_num == company.Ships.Count && g.gl.UserLongContractNum == company.LongContracts.Count);
+        return company;
+    }
+
+    static ServerShip Ship(int idx, int model, string name, int port)
+    {
+        Model m = Game.World.Models[model];
+        return new ServerShip { Idx = idx, Model = model, Name = name, Value = m.Price, Dwt = m.Dwt, RegularSpeed = m.Speed, FuelUse = m.FuelUse,
+            Fuel = m.FuelTank, Status = 0, Port = new[] { port, port, -1, -1, -1 } };
+    }
+
+    // As GameMainVC.OnGoPort or a ship action: the selected port, then GameManager.GoPort.
+    static void GoPort(int port)
+    {
+        g.gl.SelectedPortIdx = port;
+        g.game_mgr.GoPort();
+        Game.RunUntilScene("Port");
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text != "");
+    }
+
+    [Fact]
+    public void EnteringAPortShowsItsDataAndContractsAndTappingAnItemPicksIt()
+    {
+        Company company = StartWith();
+        GoPort(company.MainPort);
+        Assert.Equal(g.gl.PortInfo[company.MainPort].name, g.port_vc.textPortName.text);
+        Assert.Equal("$" + Currency.currency(Game.World.Ports[company.MainPort].Value), g.port_vc.textPortValue.text);
+        Assert.Equal("Tern", g.port_vc._ShipInfo.textShipName.text);
+        Assert.Equal(3, g.port_vc.selected_ship_type);
+        Assert.True(g.port_vc.textLongContractNum.text != "0");
+
+        SelectedContractItem[] items = g.port_vc.trContractItems.GetComponentsInChildren<SelectedContractItem>();
+        Assert.NotEmpty(items);
+        Assert.All(items, i => Assert.True(Function.IsValidShipment(14, g.gl.PortContract[2, int.Parse(i.name)].item)));
+        items[0].OnPointerDown(null);
+        Assert.Equal(1, g.gl.SelectedContractListNum);
+        Assert.Equal(g.gl.PortContract[2, int.Parse(items[0].name)].idx, g.gl.SelectedContractList[0].idx);
+        Assert.StartsWith("* ", items[0].GetComponent<UnityEngine.UI.Text>().text);
+
+        g.port_vc.OnLongTermContractList();
+        Game.RunUntil(() => g.long_term_contract_list_vc != null);
+        Assert.True(g.gl.LongTermContractListByPort);
+        Assert.True(g.long_term_contract_list_vc.buttonAll.gameObject.activeSelf);
+        Assert.False(g.port_vc._PortInfo.activeSelf);
+        g.long_term_contract_list_vc.OnClose();
+        Assert.True(g.port_vc._PortInfo.activeSelf && g.port_vc._ShipInfo.gameObject.activeSelf);
+
+        g.port_vc.OnGameMain();
+        Game.RunUntilScene("GameMain");
+        Assert.Null(g.port_vc);
+        Assert.Empty(Player.Errors);
+    }
+
+    static T[] Rows<T>(ScrollViewController list) where T : Component
+    {
+        Player.Frame();
+        return list.rectTrScrollLayer.GetComponentsInChildren<T>();
+    }
+
+    [Fact]
+    public void ContractListHasItsTabsSortsDetailAndDeletesAFinishedContractWithItsAlarms()
+    {
+        Company company = StartWith(c =>
+        {
+            c.Ships[0].Regular = 1; c.Ships[0].Port[2] = 2; c.Ships[0].Port[3] = 3;
+            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 1, Item = 35, Status = 1, Period = 3, WeightYear = 20000, FareYear = 900000, StartTime = 2019080100, CurrentPeriod = 1 });
+            c.LongContracts.Add(new LongContract { Idx = 2, From = 1, To = 0, Item = 95, Status = 2, Period = 1, WeightYear = 10000, FareYear = 500000 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 2, To = 3, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019120100 });
+            c.Alarms.Add(new Alarm { Idx = 5, Msg = 6, Arg0 = 2, Date = 20191201 });
+        });
+
+        // GameMainVC.OnTouchBottomButton(0)
+        g.gl.LongTermContractListByPort = false;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+        Game.RunUntil(() => g.long_term_contract_list_vc != null);
+        LongTermContractListVC list = g.long_term_contract_list_vc;
+        Assert.Equal(new[] { "3", "1", "", "1", "1" }, list.textContractNum.Select(t => t.text));
+        Assert.False(list.imageContractNum[2].gameObject.activeSelf);
+
+        list.OnChangeSortBy(1);
+        string[] by_arrival = Rows<LongTermContractListUnit>(list.scrollView).OrderBy(r => -r.transform.localPosition.y).Select(r => r.textToPort.text).ToArray();
+        Assert.Equal(by_arrival.OrderBy(x => x, StringComparer.Ordinal), by_arrival);
+        list.OnChangeSortOrder();
+        Assert.Equal(by_arrival.Reverse(), Rows<LongTermContractListUnit>(list.scrollView).OrderBy(r => -r.transform.localPosition.y).Select(r => r.textToPort.text));
+        Assert.Equal(1, PlayerPrefs.GetInt("SAVE_ALL_LONG_CONTRACT_TYPE"));
+
+        list.SelectedShipType(3);
+        LongTermContractListUnit row = Rows<LongTermContractListUnit>(list.scrollView).Single();
+        Assert.Equal(g.gl.PortInfo[3].name, row.textToPort.text);
+        Assert.Equal("1", row.textShipNum.text);
+        row.OnSelectUnit();
+        Game.RunUntil(() => g.long_term_contract_detail_vc != null);
+        Assert.Equal("Tern", Rows<LongTermContractDetailUnit>(g.long_term_contract_detail_vc.scrollView).Single().textShipName.text);
+        Assert.Equal("Waiting to start", g.long_term_contract_detail_vc.textProcessTime.text);
+        g.long_term_contract_detail_vc.OnClose();
+
+        list.SelectedShipType(4);
+        row = Rows<LongTermContractListUnit>(list.scrollView).Single();
+        Assert.True(row.buttonDelete.gameObject.activeSelf);
+        row.OnDeleteUnit();
+        Assert.Equal(2, g.gl.UserLongContractNum);
+        Assert.DoesNotContain(g.gl.Alarm, a => a.arg[0] == 2);
+        Assert.Empty(Rows<LongTermContractListUnit>(list.scrollView));
+        Game.RunUntil(() => company.LongContracts.Count == 2);
+        Assert.DoesNotContain(company.Alarms, a => a.Arg0 == 2);
+        Assert.Empty(Player.Errors);
+    }
+
+    // A contract year ends unfulfilled: waiting (0) pays 30 % of the year's fare; running (1) twice the fare's share of the
+    // weight not carried (here 18 of 30 kt); the contract fails (3) with its alarm.
+    [Theory]
+    [InlineData(0, 210000, 2, "The contract was not started in time.")]
+    [InlineData(1, 840000, 4, "Year 1: not enough cargo was shipped.")]
+    public void AContractYearEndingUnfulfilledFailsWithItsPenaltyAndAlarm(int status, int penalty, int alarm, string message)
+    {
+        StartWith(c => c.LongContracts.Add(new LongContract { Idx = 4, From = 2, To = 3, Item = 75, Status = status, Period = 2, WeightYear = 30000,
+            FareYear = 700000, ContractTime = 2019010200, StartTime = 2019010200, CurrentPeriod = status, CompleteWeight = 12000 }));
+        long cash = g.gl.User.company_cash;
+
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => Game.View<LongTermContractAlarmVC>() != null, 20f);
+        Assert.Equal(message + "\nPenalty : " + Currency.currencyS(penalty), Game.View<LongTermContractAlarmVC>().textMessage.text);
+        Assert.Equal(cash - penalty, g.gl.User.company_cash);
+        Assert.Equal(3, g.gl.UserLongContract[0].status);
+        Assert.Contains(g.gl.Alarm, a => a.msg_index == alarm && a.arg[0] == 4);
+        Game.View<LongTermContractAlarmVC>().OnClose();
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ABidReachingItsEndShowsTheResultAndAWonBidBecomesAContractWaitingToStart()
+    {
+        DateTime now = new DateTime(2026, 3, 1, 10, 0, 56);
+        Game.Start(new ServerSettings { Clock = () => now });
+        Game.Register("Rival Line");
+        Game.RunUntilScene("GameMain", 120f);
+        Company rival = Company();
+        Game.NewDevice();
+        Game.Register("Bidder Line");
+        Game.RunUntilScene("GameMain");
+        Company company = Company();
+        rival.Bids.Add(new Bid { Idx = 9, From = 0, To = 3, Item = 75, Period = 2, WeightYear = 30000, BidPrice = 500000, WinCompanyNum = 2, EarnExp = 30 });
+        company.Bids.Add(new Bid { Idx = 9, From = 0, To = 3, Item = 75, Period = 2, WeightYear = 30000, BidPrice = 600000, WinCompanyNum = 2, EarnExp = 30,
+            MaxBidPrice = 900000, BidEndTime = 20260301100100 });
+        Game.Restart();
+        Game.RunUntil(() => g.money_vc != null && g.gl.ContractBidNum == 1);
+        // GameMainVC.OnTouchBottomButton(5)
+        g.gl.BiddingListByPort = false;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/BiddingListVC"));
+        Game.RunUntil(() => g.bidding_list_vc != null && g.bidding_list_vc.textBiddingList.text.Contains("00:00:0"));
+        g.bidding_list_vc.OnSelectBid(0);
+        Game.RunUntil(() => g.bidding_detail_vc != null);
+        Assert.Equal("Cargo 75  30,000 ton / year  2 year", g.bidding_detail_vc.textContract.text);
+        Game.RunUntil(() => Game.View<ContractBiddingResultVC>() != null, 15f);
+        ContractBiddingResultVC result = Game.View<ContractBiddingResultVC>();
+        Assert.Equal("Bidders: 2", result.textBidders.text);
+        Assert.Equal("Winners:\nRival Line $" + Currency.currency(500000) + "\nBidder Line $" + Currency.currency(600000), result.textWinners.text);
+        Assert.Equal(1, g.gl.ContractBid[0].win);
+        Assert.Equal(1, g.gl.UserLongContractNum);
+        Assert.Equal((int)LONG_CONTRACT_STATUS.WAITING_FOR_START, g.gl.UserLongContract[0].status);
+        Assert.Equal(600000, g.gl.UserLongContract[0].fare_year);
+        LongContract made = company.LongContracts.Single();
+        Assert.Equal(g.gl.UserLongContract[0].idx, made.Idx);
+        Assert.Equal(g.gl.UserLongContract[0].contract_time, made.ContractTime);
+        Assert.Single(rival.LongContracts);
+        Assert.EndsWith("Won\n", g.bidding_list_vc.textBiddingList.text);
+        Game.RunUntil(() => g.bidding_detail_vc.textTime.text == "Won", 2f);
+        result.OnClose();
+        Assert.Empty(Player.Errors);
+    }
+
+    // As PortVC's regular route button: the view for the selected ship.
+    static RegularOperationConfigurationVC OpenRoute()
+    {
+        g.port_vc.OnRegularOperation();
+        Game.RunUntil(() => g.regular_operation_vc != null);
+        return g.regular_operation_vc;
+    }
+
+    // Taps the row of a contract (row i shows longTermContractList[i]).
+    static void Pick(RegularOperationConfigurationVC route, int contract_idx)
+    {
+        RegularOperationConfigurationUnit[] rows = Rows<RegularOperationConfigurationUnit>(route.scrollView);
+        rows[Enumerable.Range(0, rows.Length).Single(i => g.gl.UserLongContract[route.longTermContractList[i]].idx == contract_idx)].OnSelectUnit();
+    }
+
+    [Fact]
+    public void RegularRouteIsBuiltFromMatchingContractsThenStartedChangedAndCancelled()
+    {
+        Company company = StartWith(c =>
+        {
+            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 2, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019120100 });
+            c.LongContracts.Add(new LongContract { Idx = 2, From = 2, To = 3, Item = 80, Status = 1, Period = 2, WeightYear = 20000, FareYear = 500000, StartTime = 2019100100, CurrentPeriod = 1 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 1, To = 2, Item = 35, Status = 0, Period = 2, WeightYear = 20000, FareYear = 500000 });
+        });
+        ServerShip tern = company.Ships[0];
+        GoPort(0);
+        RegularOperationConfigurationVC route = OpenRoute();
+        Assert.False(g.port_vc._PortInfo.activeSelf);
+        Assert.Equal(2, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
+        Assert.False(route.buttonConfirm.gameObject.activeSelf);
+
+        Pick(route, 1);
+        Assert.Equal("Busan", route.textPortA.text);
+        Assert.Equal("Shanghai", route.textPortB.text);
+        float days = g.gl.RouteDistance[0, 2] / (16 * 1.0f) / 24;
+        Assert.Equal(string.Format("{0} nm", Currency.currency((int)g.gl.RouteDistance[0, 2])), route.textDistanceAToB.text);
+        Assert.Equal(string.Format("{0:f1} day", days), route.textSailingDayAToB.text);
+        route.sliderSpeed.value = 4;
+        route.OnSetShipSpeed();
+        Assert.Equal("18.4 kn", route.textSpeed.text);
+        Assert.True(route.buttonConfirm.gameObject.activeSelf);
+        route.OnOk();
+        Game.RunUntil(() => g.regular_operation_vc == null);
+        Assert.Equal(1, tern.Regular);
+        Assert.Equal(new[] { 0, 2, -1 }, tern.Port.Skip(2));
+        Assert.Equal(4, tern.Speed);
+        Assert.Equal(1, g.gl.UserShip[0].regular_operation);
+        Assert.Equal("Regular route: Busan - Shanghai", g.port_vc._ShipInfo.textOperation.text);
+        Assert.True(g.port_vc._PortInfo.activeSelf);
+
+        route = OpenRoute();
+        Pick(route, 2);
+        Assert.Equal("Ningbo", route.textPortC.text);
+        route.OnOk();
+        Game.RunUntil(() => g.regular_operation_vc == null);
+        Assert.Equal(new[] { 0, 2, 3 }, tern.Port.Skip(2));
+        Assert.Equal(3, g.gl.UserShip[0].port[4]);
+
+        route = OpenRoute();
+        route.OnResetRoute();
+        route.OnOk();
+        Game.RunUntil(() => g.regular_operation_vc == null);
+        Assert.Equal(0, tern.Regular);
+        Assert.Equal(new[] { -1, -1, -1 }, tern.Port.Skip(2));
+        Assert.Equal(0, g.gl.UserShip[0].regular_operation);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void SellingTheSelectedShipPaysItsValueRemovesItAndItsLifetimeAlarms()
+    {
+        Company company = StartWith(c =>
+        {
+            c.Ships.Add(Ship(2, 5, "Gull", c.MainPort));
+            c.Alarms.Add(new Alarm { Idx = 8, Msg = 7, Arg0 = 1, Date = 20191201 });
+            c.Alarms.Add(new Alarm { Idx = 9, Msg = 7, Arg0 = 2, Date = 20191201 });
+        });
+        long cash = company.Cash, value = company.Value;
+        GoPort(company.MainPort);
+        Assert.Equal("Ship_14", g.port_vc._PortManager._Ships[3].name);
+
+        g.port_vc.OnSellShip();
+        Game.RunUntil(() => Game.View<SellShipConfirmVC>()?.textPrice.text.Length > 0);
+        SellShipConfirmVC sell = Game.View<SellShipConfirmVC>();
+        Assert.Equal(Currency.currencyS(11120000), sell.textPrice.text);
+        sell.OnYes();
+        Game.RunUntil(() => Game.View<SellShipConfirmVC>() == null);
+        Assert.Equal(cash + 11120000, company.Cash);
+        Assert.Equal(value - 13900000, company.Value);
+        Assert.Equal("Gull", company.Ships.Single().Name);
+        Assert.Equal(new long[] { 9 }, company.Alarms.Select(a => a.Idx));
+        Assert.Equal(cash + 11120000, g.gl.User.company_cash);
+        Assert.Equal("$" + Currency.currency(cash + 11120000), g.money_vc.textCash.text);
+        Assert.Equal(1, g.gl.User.ship_num);
+        Assert.Equal(0, g.gl.UserShipArrayIndex[2]);
+        Assert.DoesNotContain(g.gl.Alarm, a => a.msg_index == 7 && a.arg[0] == 1);
+        Assert.Equal(0, g.gl.SelectedShipIdx);
+        Assert.Equal("Gull", g.port_vc._ShipInfo.textShipName.text);
+        Assert.Equal(1, g.port_vc.selected_ship_type);
+        Player.Frame();
+        Assert.Equal("Ship_5", g.port_vc._PortManager._Ships[1].name);
+        Assert.True(g.port_vc._PortManager._Ships[3] == null);
+        Assert.Empty(Player.Errors);
+    }
+
+    // The route sort gives each contract its own row (here three routes with no common port), in the
+    // contract list and in the route view alike.
+    [Fact]
+    public void SortingByRouteGivesEveryContractItsOwnRow()
+    {
+        StartWith(c =>
+        {
+            int[,] routes = { { 0, 1 }, { 2, 3 }, { 4, 5 } };
+            for (int i = 0; i < 3; i++)
+                c.LongContracts.Add(new LongContract { Idx = i + 1, From = routes[i, 0], To = routes[i, 1], Item = 75, Status = 0, Period = 2, WeightYear = 30000 });
+        });
+        PlayerPrefs.SetInt("SAVE_ALL_LONG_CONTRACT_TYPE", 0);
+        g.gl.LongTermContractListByPort = false;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+        Game.RunUntil(() => g.long_term_contract_list_vc != null);
+        g.long_term_contract_list_vc.OnChangeSortBy(0);
+        Assert.Equal(new[] { "Incheon", "Ningbo", "Qingdao" },
+            Rows<LongTermContractListUnit>(g.long_term_contract_list_vc.scrollView).OrderBy(r => -r.transform.localPosition.y).Select(r => r.textToPort.text));
+        g.long_term_contract_list_vc.OnClose();
+
+        GoPort(0);
+        RegularOperationConfigurationVC route = OpenRoute();
+        Assert.Equal(new float[] { 0, -14, -28 }, Rows<RegularOperationConfigurationUnit>(route.scrollView).Select(r => r.transform.localPosition.y).OrderByDescending(y => y));
+    }
+
+    // The route view lists the contracts of the ship's type, all or only those waiting; cargo that needs an upgrade
+    // the ship lacks gives message 36 and leaves the route unset.
+    [Theory]
+    [InlineData(0, false)]
+    [InlineData(1000, true)]
+    public void RouteViewListsTheShipTypesContractsAndRefrigeratedCargoNeedsItsUpgrade(int upgrade, bool taken)
+    {
+        StartWith(c =>
+        {
+            c.Ships[0] = Ship(1, 5, "Gull", c.MainPort);
+            c.Ships[0].Upgrade = upgrade;
+            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 2, Item = 55, Status = 0, Period = 2, WeightYear = 30000 });
+            c.LongContracts.Add(new LongContract { Idx = 2, From = 0, To = 3, Item = 40, Status = 1, Period = 2, WeightYear = 30000, StartTime = 2019100100, CurrentPeriod = 1 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 0, To = 2, Item = 75, Status = 0, Period = 2, WeightYear = 30000 });
+        });
+        GoPort(0);
+        RegularOperationConfigurationVC route = OpenRoute();
+        Assert.Equal(2, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
+        route.OnContractState();
+        Assert.Equal(1, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
+
+        Pick(route, 1);
+        Assert.Equal(taken ? 0 : -1, route.temp_port_a);
+        Assert.Equal(taken, Game.View<MessageVC>() == null);
+        if (!taken)
+            Assert.Equal("This ship needs an upgrade to carry this cargo.", Game.Message());
+    }
+}
