@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class WaterAnimator : MonoBehaviour
 {
+	public Transform trWater;
+	public float waveSpeed = 0.05f;
+
+	private float wave_speed = 0f;
+
 	void Awake()
 	{
 		g.water_animator = this;
@@ -15,13 +20,20 @@ public class WaterAnimator : MonoBehaviour
 		g.water_animator = null;
 	}
 
+	void Update()
+	{
+		Vector3 pos = trWater.localPosition;
+		pos.x = (pos.x + wave_speed * Time.deltaTime) % 1f;
+		trWater.localPosition = pos;
+	}
+
 	public void SetWaveSpeed(int speed)
 	{
-		throw new System.NotImplementedException();
+		wave_speed = waveSpeed * speed;
 	}
 
 	public void Pause()
 	{
-		throw new System.NotImplementedException();
+		wave_speed = 0f;
 	}
 }

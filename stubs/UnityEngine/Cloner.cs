@@ -134,7 +134,7 @@ namespace UnityEngine
                 asset.name = name;
                 return asset;
             }
-            GameObject child = Child(go, name);
+            GameObject child = Child(d.panels.TryGetValue(field, out string panel) ? Child(go, panel) : go, name);
             List<Component> added = new List<Component>();
             if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
             if (d.extras.TryGetValue(field, out string[] extras))
@@ -152,13 +152,15 @@ namespace UnityEngine
             return child;
         }
 
-        // What a view description says beyond its root's components: array lengths ("field = N") and the
-        // components that the blank of a field carries besides its own type ("field: Type Type").
+        // What a view description says beyond its root's components: array lengths ("field = N"), the
+        // components that the blank of a field carries besides its own type ("field: Type Type") and the
+        // plain panel object its blank sits in ("field < panel").
         internal sealed class Description
         {
             public static readonly Description None = new Description();
             public readonly Dictionary<string, int> lengths = new Dictionary<string, int>();
             public readonly Dictionary<string, string[]> extras = new Dictionary<string, string[]>();
+            public readonly Dictionary<string, string> panels = new Dictionary<string, string>();
         }
 
         // A view that registers itself in a static field of its program (the registry) exists once.

@@ -64,6 +64,8 @@ namespace UnityEngine
                 if (line.Length == 0) continue;
                 int eq = line.IndexOf('=');
                 if (eq > 0) { d.lengths[line.Substring(0, eq).Trim()] = int.Parse(line.Substring(eq + 1).Trim()); continue; }
+                int lt = line.IndexOf('<');
+                if (lt > 0) { d.panels[line.Substring(0, lt).Trim()] = line.Substring(lt + 1).Trim(); continue; }
                 int colon = line.IndexOf(':');
                 if (colon > 0) { d.extras[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries); continue; }
                 Type type = TypeByName(line);
