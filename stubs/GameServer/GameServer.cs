@@ -88,6 +88,12 @@ public static partial class GameServer
         ["login/load_user_data4_2.php"] = LoadUserData4,
         ["login/load_user_data5_4.php"] = LoadUserData5,
         // the main screen and the clock (MainEndpoints.cs)
+        ["info/get_server_time.php"] = GetServerTime,
+        ["company/update_play_time.php"] = UpdatePlayTime,
+        ["company/update_company_data_1.php"] = UpdateCompanyData,
+        ["message/check_message.php"] = CheckMessage,
+        ["change_user_info/remove_userinfo_in_channel_1.php"] = RemoveUserinfoInChannel,
+        ["ship/update_regular_operation.php"] = UpdateRegularOperation,
 
         // ships and voyages (ShipEndpoints.cs)
 
