@@ -75,6 +75,9 @@ public static class Program
                 case "screen": Screen(); return 0;
                 case "call": Call(words[1], words.Skip(2).ToArray()); return 0;
                 case "type": Type(words[1], command.Substring(command.IndexOf(words[1]) + words[1].Length).Trim()); return 0;
+                case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); return 0;
+                case "pause": Send("OnApplicationFocus", false); Send("OnApplicationPause", true); return 0;
+                case "resume": Send("OnApplicationPause", false); Send("OnApplicationFocus", true); return 0;
                 default: Console.WriteLine("unknown command: " + words[0]); return 0;
             }
         }
@@ -111,6 +114,13 @@ public static class Program
     static MonoBehaviour Find(string view)
     {
         return Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).LastOrDefault(m => m.GetType().Name == view);
+    }
+
+    // The app goes to the background or comes back: every live script, enabled or not, gets the message.
+    static void Send(string message, bool value)
+    {
+        foreach (MonoBehaviour m in Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).ToArray())
+            m.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(m, new object[] { value });
     }
 
     // What a wired button does: calls the public handler View.Method on the live component.

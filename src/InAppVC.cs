@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Store window (Subview/GameMain/InAppVC), opened by GameManager.LoadInAppVC with the clock
@@ -7,9 +7,13 @@ using UnityEngine;
 /// </summary>
 public class InAppVC : BaseObject
 {
+    public Text textTitle;
+    public Text textCredit;
+
     public void Load()
     {
-        throw new NotImplementedException();
+        textTitle.text = g.sub_lang.getString("store");
+        textCredit.text = Currency.currency(g.gl.User.credit);
     }
 
     public void OnClose()
