@@ -61,4 +61,67 @@ public class MainScreenTests
         Assert.Equal(0, GameTimer.GetGameSpeed());
         Assert.Empty(Player.Errors);
     }
+
+    // A ship of the new company sailing from its main port to port 40 since the start, arriving in February.
+    static ServerShip Sailing()
+    {
+        Company c = Game.World.Companies.Last();
+        return new ServerShip { Idx = 1, Model = 0, Name = "Sea Lark", Status = 1, RegularSpeed = 13, Port = new[] { c.MainPort, 40, -1, -1, -1 },
+            DepartTime = 2020010100, ArrivalTime = 2020021500 };
+    }
+
+    static Company PlaySailing(string name)
+    {
+        Game.Start();
+        Game.Register(name);
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Company().Ships.Add(Sailing());
+        Game.Restart();
+        Game.RunUntil(() => g.game_main_vc != null && GameTimer.GetGameSpeed() == 1);
+        return Company();
+    }
+
+    [Fact]
+    public void MainScreenShowsTheShipOpensItsWindowsWithTheClockStoppedAndWithdrawsToTitle()
+    {
+        Company company = PlaySailing("Window Line");
+        Assert.Equal("0", g.game_main_vc.textUnregularAnchorShipNum.text);
+        Vector3 start = g.gm_mgr.GetShipPosition(0);
+        Player.RunFor(1f);
+        Assert.NotEqual(start, g.gm_mgr.GetShipPosition(0));
+        g.gm_mgr.ForceToSelectShip(0);
+        Assert.Equal("Sea Lark", g.game_main_vc.ship_simple.textShipName.text);
+        Assert.Contains("> Sea Lark - " + g.gl.PortInfo[40].name, g.game_main_vc.ship_list.textShips.text);
+
+        Game.World.News.Add(new News { Msg = 13, Arg1 = 7, Date = 20200101 });
+        g.gl.News.Add(new Global.news { msg_index = 13, arg = new[] { 7, 20200110, 0, 0 }, date = 20200101 });
+        g.gl.IsNewNews = true;
+        g.game_main_vc.OnTouchBottomButton(3);
+        Assert.False(g.game_main_vc.objNewNews.activeSelf);
+        Game.RunUntil(() => g.news_vc != null);
+        Assert.Contains("2020.01.01 Strike at port 7.", g.news_vc.textNews.text);
+        g.news_vc.OnClose();
+
+        g.game_main_vc.OnTouchUpperButton(2);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Game.View<MailVC>().OnClose();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+        g.game_main_vc.OnTouchSettingButton(1);
+        Game.View<OptionVC>().OnToggleAutoTimePlay();
+        Assert.Equal(0, PlayerPrefs.GetInt("AUTO_TIME_PLAY"));
+        Game.View<OptionVC>().OnClose();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+
+        g.game_mgr.LoadInAppVC();
+        Assert.Equal("108", Game.View<InAppVC>().textCredit.text);
+        Game.View<InAppVC>().OnClose();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+
+        g.game_main_vc.OnWithdrawFromChannel();
+        Assert.Equal("Your company will leave this channel. Continue?", Game.View<DoubleConfirmMessageVC>().textMessage.text);
+        Game.View<DoubleConfirmMessageVC>().OnConfirm();
+        Game.RunUntilScene("Title");
+        Assert.DoesNotContain(company, Game.World.Companies);
+        Assert.Empty(Player.Errors);
+    }
 }
