@@ -9,7 +9,7 @@ public class GameEndProcessingVC : MonoBehaviour
 {
 	public Text textMessage;
 
-	void Start()
+	void Awake()
 	{
 		g.game_mgr.SetGameEnd();
 		textMessage.text = g.sub_lang.getString("game_end_processing");

@@ -9,7 +9,7 @@ public class QuitVC : MonoBehaviour
 {
 	public Text textMessage;
 
-	void Start()
+	void Awake()
 	{
 		textMessage.text = g.sub_lang.getString("quit_game");
 	}

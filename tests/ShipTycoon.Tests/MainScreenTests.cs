@@ -124,4 +124,57 @@ public class MainScreenTests
         Assert.DoesNotContain(company, Game.World.Companies);
         Assert.Empty(Player.Errors);
     }
+
+    [Fact]
+    public void OnlyAResumeAfterMoreThanFiveSecondsLogsInAgainAndANewerServerVersionLogsOutWithTheUpdatePrompt()
+    {
+        PlaySailing("Pause Line");
+        GameObject manager = g.game_mgr.gameObject;
+        manager.SendMessage("OnApplicationPause", true);
+        manager.SendMessage("OnApplicationPause", false);
+        Player.RunFor(0.5f);
+        Assert.Equal("GameMain", SceneManager.GetActiveScene().name);
+
+        manager.SendMessage("OnApplicationPause", true);
+        PlayerPrefs.SetString("BACKGROUND_TIME", (g.game_mgr.UnixTimeNow() - 6).ToString());
+        manager.SendMessage("OnApplicationPause", false);
+        Game.RunUntilScene("Title");
+        Game.RunUntil(() => g.game_main_vc != null && GameTimer.GetGameSpeed() == 1);
+
+        Game.Settings.Version = "1.3.0";
+        g.game_mgr.CheckNewMail();
+        Assert.Contains("1.3.0", Game.Message());
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void EscapeTogglesTheQuitBoxWhoseOkSavesThePlayTimeAndEndsTheApp()
+    {
+        Company company = PlaySailing("Quit Line");
+        Player.RunFor(1f);
+        Input.PressKey(KeyCode.Escape);
+        Player.Frame();
+        Assert.Equal("Quit the game?", Game.View<QuitVC>().textMessage.text);
+        Input.PressKey(KeyCode.Escape);
+        Player.Frames(2);
+        Assert.Null(Game.View<QuitVC>());
+
+        Input.PressKey(KeyCode.Escape);
+        Player.Frame();
+        Game.View<QuitVC>().OnOk();
+        Game.RunUntil(() => Application.QuitRequested, 2f);
+        Application.QuitRequested = false;
+        Assert.Equal(g.gl.CurrentTime, company.Time);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+    }
+
+    [Fact]
+    public void ChannelEndStopsTheClockAndOpensTheGameEndBox()
+    {
+        PlaySailing("Last Day Line");
+        g.gl.ChannelEndTime = DateFunc.getTimeSince(g.gl.CurrentServerTime, 2);
+        Game.RunUntil(() => Game.View<GameEndProcessingVC>() != null, 4f);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.Equal("The channel has ended. The final results are being settled.", Game.View<GameEndProcessingVC>().textMessage.text);
+    }
 }
