@@ -14,7 +14,7 @@ public static class Scenes
             Scene("Title", "Scene/Title/Global", "Scene/Title/GameManager", "Scene/Title/TitleVC"),
             Scene("CompanyProfile"),
             Scene("Headquarter"),
-            Scene("GameMain", "Scene/GameMain/HUD", "Scene/GameMain/ShipActionList", "Scene/GameMain/GameMainManager", "Scene/GameMain/GameMainVC"),
+            Scene("GameMain", "Scene/GameMain/HUD", "Scene/GameMain/ShipActionList", "Scene/GameMain/GameMainManager", "Scene/GameMain/GameMainVC", "Scene/GameMain/ShipModelView"),
             Scene("Port"),
             Scene("BuyShip"),
         };

@@ -58,6 +58,7 @@ public class	ShipActionList : NetworkObject
 			// SetAlpha clamps it to 0.
 			float alpha = 1f - (i * Alpha_Change);
 			unit_list[i].SetAlpha(alpha);
+			unit_list[i].RectTr.anchoredPosition = new Vector2(i * 40f, -i * 20f);
 		}
 	}
 

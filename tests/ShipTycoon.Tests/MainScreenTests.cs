@@ -70,14 +70,17 @@ public class MainScreenTests
             DepartTime = 2020010100, ArrivalTime = 2020021500 };
     }
 
-    static Company PlaySailing(string name)
+    // The new company's ship loaded with a relogin: sailing (the clock then runs) or in another status.
+    static Company PlaySailing(string name, int status = 1)
     {
         Game.Start();
         Game.Register(name);
         Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
-        Company().Ships.Add(Sailing());
+        ServerShip ship = Sailing();
+        ship.Status = status;
+        Company().Ships.Add(ship);
         Game.Restart();
-        Game.RunUntil(() => g.game_main_vc != null && GameTimer.GetGameSpeed() == 1);
+        Game.RunUntil(() => g.game_main_vc != null && GameTimer.GetGameSpeed() == (status == 1 ? 1 : 0));
         return Company();
     }
 
@@ -176,5 +179,31 @@ public class MainScreenTests
         Game.RunUntil(() => Game.View<GameEndProcessingVC>() != null, 4f);
         Assert.Equal(0, GameTimer.GetGameSpeed());
         Assert.Equal("The channel has ended. The final results are being settled.", Game.View<GameEndProcessingVC>().textMessage.text);
+    }
+
+    [Fact(Skip = "ShipActionListUnit.Init calls ShipModelView.changeShipModel, which comes with issue 8")]
+    public void ShipActionsStackTheirUnitsAndClosingOneRestacksTheRest()
+    {
+        PlaySailing("Action Line", 3);
+        ShipActionList list = g.ship_action_list_vc;
+        ShipActionListUnit front = Game.View<ShipActionListUnit>();
+        Assert.Equal("Sea Lark has arrived at " + g.gl.PortInfo[40].name + ".", front.textMessage.text);
+        Assert.False(front.buttonClose.gameObject.activeSelf);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+
+        list.AddShipAction(1, ShipActionListUnit.ShipActionType.MaintainDone);
+        ShipActionListUnit second = list.trBackground.GetComponentsInChildren<ShipActionListUnit>().First();
+        Assert.Equal(0.9f, second.canvas_group.alpha, 3);
+        Assert.False(second.buttonConfirm.interactable);
+        Assert.Equal(new Vector2(40f, -20f), second.RectTr.anchoredPosition);
+
+        front.buttonConfirm.onClick.Invoke();
+        Player.Frame();
+        Assert.Equal(40, g.gl.SelectedPortIdx);
+        Assert.Equal(0, g.gl.SelectedShipIdx);
+        Assert.True(second.buttonConfirm.interactable);
+        Assert.Equal(1f, second.canvas_group.alpha, 3);
+        Assert.Equal(Vector2.zero, second.RectTr.anchoredPosition);
+        Assert.True(list.IsActionExist());
     }
 }
