@@ -62,12 +62,12 @@ public class MainScreenTests
         Assert.Empty(Player.Errors);
     }
 
-    // A ship of the new company sailing from its main port to port 40 since the start, arriving in February.
+    // A ship of the new company sailing from its main port to port 40 since the start, arriving in 2030.
     static ServerShip Sailing()
     {
         Company c = Game.World.Companies.Last();
         return new ServerShip { Idx = 1, Model = 0, Name = "Sea Lark", Status = 1, RegularSpeed = 13, Port = new[] { c.MainPort, 40, -1, -1, -1 },
-            DepartTime = 2020010100, ArrivalTime = 2020021500 };
+            DepartTime = 2020010100, ArrivalTime = 2030010100 };
     }
 
     // The new company's ship loaded with a relogin: sailing (the clock then runs) or in another status.
@@ -205,5 +205,62 @@ public class MainScreenTests
         Assert.Equal(1f, second.canvas_group.alpha, 3);
         Assert.Equal(Vector2.zero, second.RectTr.anchoredPosition);
         Assert.True(list.IsActionExist());
+    }
+
+    [Theory]
+    [InlineData(2020022899, 2020022900, "2020.02.29")]
+    [InlineData(2021022899, 2021030100, "2021.03.01")]
+    [InlineData(2020123199, 2021010100, "2021.01.01")]
+    public void TheCalendarRollsOverAtTheEndOfTheDayMonthAndYear(int time, int next_day, string date)
+    {
+        PlaySailing("Calendar Line");
+        g.gl.CurrentTime = time;
+        Game.RunUntil(() => g.gl.CurrentTime >= next_day && GameTimer.GetGameSpeed() == 1, 3f);
+        Assert.Equal(next_day / 100, g.gl.CurrentTime / 100);
+        Assert.Equal(date, g.money_vc.textDate.text);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AMonthEndBelowZeroCautionsAndRunsOnButBelowTheGameOverCashTheCompanyLeavesTheChannel()
+    {
+        Company company = PlaySailing("Deep Red");
+        company.Cash = -5;
+        g.gl.CurrentTime = 2020013199;
+        Assert.Equal("Caution: your cash is below zero. Below -$10,000,000 your company goes bankrupt.", Game.Message());
+        Assert.Equal(-5 - 31 * Game.World.Models[0].DailyCost, g.gl.User.company_cash);
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>() == null);
+
+        company.Cash = -20000000;
+        g.gl.CurrentTime = 2020022999;
+        Assert.Equal("Your company has gone bankrupt and leaves this channel.", Game.Message());
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntilScene("Title");
+        Assert.DoesNotContain(company, Game.World.Companies);
+    }
+
+    [Fact]
+    public void TheClockResumesOnlyWhenTheLastSubviewClosesAndNotAfterThePlayerPausedIt()
+    {
+        PlaySailing("Resume Line");
+        g.game_mgr.AddSubviewId(7);
+        g.game_mgr.AddSubviewId(8);
+        g.game_timer.StopTimer(0);
+        g.game_mgr.OnSubviewClose(7, true);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        g.gl.AutoTimePlay = false;
+        g.game_mgr.OnSubviewClose(8, false);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        g.game_timer.ResumeTimer(true);
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+
+        g.game_timer.OnPlayPause();
+        g.game_timer.ResumeTimer(true);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        g.game_timer.OnPlayPause();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
     }
 }
