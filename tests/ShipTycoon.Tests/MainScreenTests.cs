@@ -38,6 +38,8 @@ public class MainScreenTests
     {
         Company company = Play("Clock Line");
         company.Ports.Add(new UserPort { Port = company.MainPort, Branch = 1 });
+        Game.World.UserNews.Add(new UserNews { Company = "Rival Line", NewsIdx = 2, Arg0 = 40 });
+        Game.World.UserNews.Add(new UserNews { Company = "Clock Line", NewsIdx = 2, Arg0 = 41 });
         long cash = g.gl.User.company_cash;
         int fuel = g.gl.PortInfo[5].fuel_price[0];
         g.gl.CurrentTime = 2020013190;
@@ -52,6 +54,8 @@ public class MainScreenTests
         Assert.Equal(Game.World.C("BranchOperationCost"), g.gl.User.operation_exp[1]);
         Assert.Equal(fuel, g.gl.PortInfo[5].fuel_price[1]);
         Assert.True(g.game_main_vc.objNewReport.activeSelf);
+        Assert.Equal("Rival Line opened a branch in " + g.gl.PortInfo[40].name + ".", g.game_main_vc.textUserNews.text);
+        Assert.Single(g.gl.UserNews);
         Game.RunUntil(() => g.gl.CurrentTime >= 2020020110, 2f);
         Assert.Equal(2, GameTimer.GetGameSpeed());
         Assert.Equal("2020.02.01", g.money_vc.textDate.text);
@@ -262,5 +266,55 @@ public class MainScreenTests
         Assert.Equal(0, GameTimer.GetGameSpeed());
         g.game_timer.OnPlayPause();
         Assert.Equal(1, GameTimer.GetGameSpeed());
+    }
+
+    static int StormIcons() { return g.gm_mgr.GetComponentsInChildren<Transform>().Count(t => t.name == "prefabStormIcon(Clone)"); }
+
+    [Fact]
+    public void APendingPirateEventShowsItsPopupAndStormIconAndTheShipSailsOnAfterItsWait()
+    {
+        Game.Start();
+        Game.Register("Storm Line");
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        ServerShip ship = Sailing();
+        ship.Status = 4; ship.EventType = 3; ship.EventArg0 = 3000000; ship.EventPeriod = 200;
+        Company().Ships.Add(ship);
+        Game.Restart();
+        Game.RunUntil(() => Game.View<EventVC>() != null);
+        Assert.Equal("Pirates stopped Sea Lark on the way to " + g.gl.PortInfo[40].name + " and asked for $3,000,000. It waits at sea for a while.",
+            Game.View<EventVC>().textMessage.text);
+        Assert.Equal(1, StormIcons());
+
+        Game.View<EventVC>().OnClose();
+        Assert.Equal(5, g.gl.UserShip[0].status);
+        Assert.Equal(DateFunc.addSecToDate(g.gl.CurrentTime, 200), g.gl.UserShip[0].event_time);
+        g.game_timer.OnPlayPause();
+        g.game_timer.OnChangeGameSpeed(1);
+        g.game_timer.OnChangeGameSpeed(1);
+        Game.RunUntil(() => g.gl.UserShip[0].status == 1, 6f);
+        Player.Frame();
+        Assert.Equal(0, StormIcons());
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void TheTutorialGoesThroughItsStepsAndEndsDone()
+    {
+        Game.Start();
+        Game.Register("First Steps");
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Company().TutorialDone = false;
+        Game.Restart();
+        Game.RunUntil(() => g.tutorial_mgr != null);
+        Player.Frame();
+        Assert.Equal("Welcome! Open the shipyard to order your first ship.", g.tutorial_mgr.textMessage.text);
+        for (int i = 0; i < 10; i++) g.tutorial_mgr.updateNextTutorial();
+        Assert.Equal(64, g.gl.TutorialIdx);
+        Assert.True(g.gl.TutorialOn);
+        g.tutorial_mgr.updateNextTutorial();
+        Player.Frame();
+        Assert.False(g.gl.TutorialOn);
+        Assert.True(g.gl.TutorialDone);
+        Assert.Null(g.tutorial_mgr);
     }
 }
