@@ -13,19 +13,11 @@ public static partial class GameServer
         return J(World.Stamp(w.Settings.Clock()), w.ProceedTime, "get_server_time_ok");
     }
 
-    // The game time the player reached, up to the proceed time.
-    static string SetPlayTime(World w, Company c, string s)
-    {
-        int time = int.Parse(s);
-        if (time > w.ProceedTime) return "over_proceed_time";
-        c.Time = time;
-        return null;
-    }
-
-    // CurrentTime, UserID, Passwd
+    // CurrentTime, UserID, Passwd: the game time the player reached.
     static string UpdatePlayTime(World w, Company c, string[] f)
     {
-        return SetPlayTime(w, c, f[0]) ?? "update_play_time_ok";
+        c.Time = int.Parse(f[0]);
+        return "update_play_time_ok";
     }
 
     // RequestID, CurrentTime, UserID, Passwd: the month that just ended is settled. Each delivered ship costs
@@ -33,8 +25,7 @@ public static partial class GameServer
     // statement lines roll over ([1] -> [2], the month's sums to [1]) as do the value and volume histories.
     static string UpdateCompanyData(World w, Company c, string[] f)
     {
-        string error = SetPlayTime(w, c, f[1]);
-        if (error != null) return error;
+        c.Time = int.Parse(f[1]);
         DateTime month = new DateTime(c.Time / 1000000, c.Time / 10000 % 100, 1);
         DateTime ended = month.AddMonths(-1);
         int days = DateTime.DaysInMonth(ended.Year, ended.Month);
@@ -96,7 +87,8 @@ public static partial class GameServer
     // RequestID, CurrentTime, UserID, Passwd: the game time is kept before the player goes to the shipyard.
     static string UpdateRegularOperation(World w, Company c, string[] f)
     {
-        return SetPlayTime(w, c, f[1]) ?? "update_regular_operation_ok";
+        c.Time = int.Parse(f[1]);
+        return "update_regular_operation_ok";
     }
 }
 

@@ -317,4 +317,21 @@ public class MainScreenTests
         Assert.True(g.gl.TutorialDone);
         Assert.Null(g.tutorial_mgr);
     }
+
+    [Fact]
+    public void TheChannelLimitStopsTheClockWithItsMessageSavesThePlayTimeAndPlayCannotRestartIt()
+    {
+        Company company = PlaySailing("Limit Line");
+        g.gl.ChannelProceedTime = DateFunc.addSecToDate(g.gl.CurrentTime, 5);
+        Assert.StartsWith("You have used up your play time for now.", Game.Message());
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.Equal(g.gl.ChannelProceedTime, g.gl.CurrentTime);
+        Game.RunUntil(() => company.Time == g.gl.CurrentTime, 2f);
+
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>() == null);
+        g.game_timer.OnPlayPause();
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.StartsWith("You have used up your play time for now.", Game.Message());
+    }
 }
