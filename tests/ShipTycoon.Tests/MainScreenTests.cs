@@ -93,6 +93,7 @@ public class MainScreenTests
     {
         Company company = PlaySailing("Window Line");
         Assert.Equal("0", g.game_main_vc.textUnregularAnchorShipNum.text);
+        Assert.StartsWith("Game ends in : 29d 23h", g.game_main_vc.textChannelEndTime.text);
         Vector3 start = g.gm_mgr.GetShipPosition(0);
         Player.RunFor(1f);
         Assert.NotEqual(start, g.gm_mgr.GetShipPosition(0));
@@ -147,6 +148,10 @@ public class MainScreenTests
         manager.SendMessage("OnApplicationPause", false);
         Game.RunUntilScene("Title");
         Game.RunUntil(() => g.game_main_vc != null && GameTimer.GetGameSpeed() == 1);
+
+        Company().NewMail = 1;
+        g.game_mgr.CheckNewMail();
+        Game.RunUntil(() => g.game_main_vc.objNewMail.activeSelf, 2f);
 
         Game.Settings.Version = "1.3.0";
         g.game_mgr.CheckNewMail();
@@ -333,5 +338,18 @@ public class MainScreenTests
         g.game_timer.OnPlayPause();
         Assert.Equal(0, GameTimer.GetGameSpeed());
         Assert.StartsWith("You have used up your play time for now.", Game.Message());
+    }
+
+    [Fact]
+    public void TheShipyardWhileTheClockRunsAsksToStopItThenSavesTheTimeAndOpensBuyShip()
+    {
+        Company company = PlaySailing("Yard Line");
+        Player.RunFor(0.5f);
+        g.game_main_vc.OnTouchBottomButton(1);
+        Assert.Equal("Time stops while you are in the shipyard. Go to the shipyard?", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntilScene("BuyShip");
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.Equal(g.gl.CurrentTime, company.Time);
     }
 }
