@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using ServerState;
 using ServerShip = ServerState.Ship;
@@ -11,24 +10,15 @@ public class MainScreenTests
 {
     static Company Company() { return Game.World.Companies.Single(c => c.UserID == g.gl.UserID); }
 
-    // A new player in GameMain with the start popups closed; the ships given are loaded with a relogin.
-    static Company Play(string name, params ServerShip[] ships)
+    // A new player in GameMain with the start popups closed.
+    static Company Play(string name)
     {
         Game.Start();
         Game.Register(name);
         Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
-        if (ships.Length > 0)
-        {
-            Company().Ships.AddRange(ships);
-            Game.Restart();
-            Game.RunUntil(() => g.game_main_vc != null && g.gm_mgr != null);
-        }
-        else
-        {
-            Game.View<CreditBonusVC>().OnClose();
-            Game.RunUntil(() => Game.View<DailyBonusVC>() != null);
-            Game.View<DailyBonusVC>().OnClose();
-        }
+        Game.View<CreditBonusVC>().OnClose();
+        Game.RunUntil(() => Game.View<DailyBonusVC>() != null);
+        Game.View<DailyBonusVC>().OnClose();
         Player.RunFor(0.5f);
         return Company();
     }
