@@ -82,6 +82,9 @@ public static class Program
                 case "tap": Tap(command.Substring(4).Trim()); return 0;
                 case "drag": Drag(words.Skip(1).Select(F).ToArray()); return 0;
                 case "pinch": Pinch(words.Skip(1).Select(F).ToArray()); return 0;
+                case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); return 0;
+                case "pause": Send("OnApplicationFocus", false); Send("OnApplicationPause", true); return 0;
+                case "resume": Send("OnApplicationPause", false); Send("OnApplicationFocus", true); return 0;
                 default: Console.WriteLine("unknown command: " + words[0]); return 0;
             }
         }
@@ -171,6 +174,13 @@ public static class Program
     static MonoBehaviour Find(string view)
     {
         return Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).LastOrDefault(m => m.GetType().Name == view);
+    }
+
+    // The app goes to the background or comes back: every live script, enabled or not, gets the message.
+    static void Send(string message, bool value)
+    {
+        foreach (MonoBehaviour m in Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).ToArray())
+            m.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(m, new object[] { value });
     }
 
     // What a wired button does: calls the public handler View.Method on the live component.

@@ -1,0 +1,345 @@
+using System.Linq;
+using ServerState;
+using ServerShip = ServerState.Ship;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// J6 (the game clock), J7 (the main screen) and J13 (the ship action list) with the server stand-in in-process.
+public class MainScreenTests
+{
+    static Company Company() { return Game.World.Companies.Single(c => c.UserID == g.gl.UserID); }
+
+    // A new player in GameMain with the start popups closed.
+    static Company Play(string name)
+    {
+        Game.Start();
+        Game.Register(name);
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Game.View<CreditBonusVC>().OnClose();
+        Game.RunUntil(() => Game.View<DailyBonusVC>() != null);
+        Game.View<DailyBonusVC>().OnClose();
+        Player.RunFor(0.5f);
+        return Company();
+    }
+
+    [Fact]
+    public void ClockRunsADayAndAMonthEndSettlesTheAccountsThenStopsAndSavesThePlayTime()
+    {
+        Company company = Play("Clock Line");
+        company.Ports.Add(new UserPort { Port = company.MainPort, Branch = 1 });
+        Game.World.UserNews.Add(new UserNews { Company = "Rival Line", NewsIdx = 2, Arg0 = 40 });
+        Game.World.UserNews.Add(new UserNews { Company = "Clock Line", NewsIdx = 2, Arg0 = 41 });
+        long cash = g.gl.User.company_cash;
+        int fuel = g.gl.PortInfo[5].fuel_price[0];
+        g.gl.CurrentTime = 2020013190;
+
+        g.game_timer.OnPlayPause();
+        g.game_timer.OnChangeGameSpeed(1);
+        Assert.Equal(2, GameTimer.GetGameSpeed());
+        Game.RunUntil(() => g.gl.User.company_cash != cash, 5f);
+        Assert.Equal(cash - Game.World.C("BranchOperationCost"), g.gl.User.company_cash);
+        Assert.Equal(company.Cash, g.gl.User.company_cash);
+        Assert.Equal("$" + Currency.currency(company.Cash), g.money_vc.textCash.text);
+        Assert.Equal(Game.World.C("BranchOperationCost"), g.gl.User.operation_exp[1]);
+        Assert.Equal(fuel, g.gl.PortInfo[5].fuel_price[1]);
+        Assert.True(g.game_main_vc.objNewReport.activeSelf);
+        Assert.Equal("Rival Line opened a branch in " + g.gl.PortInfo[40].name + ".", g.game_main_vc.textUserNews.text);
+        Assert.Single(g.gl.UserNews);
+        Game.RunUntil(() => g.gl.CurrentTime >= 2020020110, 2f);
+        Assert.Equal(2, GameTimer.GetGameSpeed());
+        Assert.Equal("2020.02.01", g.money_vc.textDate.text);
+
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => company.Time == g.gl.CurrentTime, 2f);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.Empty(Player.Errors);
+    }
+
+    // A ship of the new company sailing from its main port to port 40 since the start, arriving in 2030.
+    static ServerShip Sailing()
+    {
+        Company c = Game.World.Companies.Last();
+        return new ServerShip { Idx = 1, Model = 0, Name = "Sea Lark", Status = 1, RegularSpeed = 13, Port = new[] { c.MainPort, 40, -1, -1, -1 },
+            DepartTime = 2020010100, ArrivalTime = 2030010100 };
+    }
+
+    // The new company's ship loaded with a relogin: sailing (the clock then runs) or in another status.
+    static Company PlaySailing(string name, int status = 1)
+    {
+        Game.Start();
+        Game.Register(name);
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        ServerShip ship = Sailing();
+        ship.Status = status;
+        Company().Ships.Add(ship);
+        Game.Restart();
+        Game.RunUntil(() => g.game_main_vc != null && GameTimer.GetGameSpeed() == (status == 1 ? 1 : 0));
+        return Company();
+    }
+
+    [Fact]
+    public void MainScreenShowsTheShipOpensItsWindowsWithTheClockStoppedAndWithdrawsToTitle()
+    {
+        Company company = PlaySailing("Window Line");
+        Assert.Equal("0", g.game_main_vc.textUnregularAnchorShipNum.text);
+        Assert.StartsWith("Game ends in : 29d 23h", g.game_main_vc.textChannelEndTime.text);
+        Vector3 start = g.gm_mgr.GetShipPosition(0);
+        Player.RunFor(1f);
+        Assert.NotEqual(start, g.gm_mgr.GetShipPosition(0));
+        g.gm_mgr.ForceToSelectShip(0);
+        Assert.Equal("Sea Lark", g.game_main_vc.ship_simple.textShipName.text);
+        Assert.Contains("> Sea Lark - " + g.gl.PortInfo[40].name, g.game_main_vc.ship_list.textShips.text);
+
+        Game.World.News.Add(new News { Msg = 13, Arg1 = 7, Date = 20200101 });
+        g.gl.News.Add(new Global.news { msg_index = 13, arg = new[] { 7, 20200110, 0, 0 }, date = 20200101 });
+        g.gl.IsNewNews = true;
+        g.game_main_vc.OnTouchBottomButton(3);
+        Assert.False(g.game_main_vc.objNewNews.activeSelf);
+        Game.RunUntil(() => g.news_vc != null);
+        Assert.Contains("2020.01.01 Strike at port 7.", g.news_vc.textNews.text);
+        g.news_vc.OnClose();
+
+        g.game_main_vc.OnTouchUpperButton(2);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Game.View<MailVC>().OnClose();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+        g.game_main_vc.OnTouchSettingButton(1);
+        Game.View<OptionVC>().OnToggleAutoTimePlay();
+        Assert.Equal(0, PlayerPrefs.GetInt("AUTO_TIME_PLAY"));
+        Game.View<OptionVC>().OnClose();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+
+        g.game_mgr.LoadInAppVC();
+        Assert.Equal("108", Game.View<InAppVC>().textCredit.text);
+        Game.View<InAppVC>().OnClose();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+
+        g.game_main_vc.OnWithdrawFromChannel();
+        Assert.Equal("Your company will leave this channel. Continue?", Game.View<DoubleConfirmMessageVC>().textMessage.text);
+        Game.View<DoubleConfirmMessageVC>().OnConfirm();
+        Game.RunUntilScene("Title");
+        Assert.DoesNotContain(company, Game.World.Companies);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void OnlyAResumeAfterMoreThanFiveSecondsLogsInAgainAndANewerServerVersionLogsOutWithTheUpdatePrompt()
+    {
+        PlaySailing("Pause Line");
+        GameObject manager = g.game_mgr.gameObject;
+        manager.SendMessage("OnApplicationPause", true);
+        manager.SendMessage("OnApplicationPause", false);
+        Player.RunFor(0.5f);
+        Assert.Equal("GameMain", SceneManager.GetActiveScene().name);
+
+        manager.SendMessage("OnApplicationPause", true);
+        PlayerPrefs.SetString("BACKGROUND_TIME", (g.game_mgr.UnixTimeNow() - 6).ToString());
+        manager.SendMessage("OnApplicationPause", false);
+        Game.RunUntilScene("Title");
+        Game.RunUntil(() => g.game_main_vc != null && GameTimer.GetGameSpeed() == 1);
+
+        Company().NewMail = 1;
+        g.game_mgr.CheckNewMail();
+        Game.RunUntil(() => g.game_main_vc.objNewMail.activeSelf, 2f);
+
+        Game.Settings.Version = "1.3.0";
+        g.game_mgr.CheckNewMail();
+        Assert.Contains("1.3.0", Game.Message());
+        Assert.Equal("Title", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void EscapeTogglesTheQuitBoxWhoseOkSavesThePlayTimeAndEndsTheApp()
+    {
+        Company company = PlaySailing("Quit Line");
+        Player.RunFor(1f);
+        Input.PressKey(KeyCode.Escape);
+        Player.Frame();
+        Assert.Equal("Quit the game?", Game.View<QuitVC>().textMessage.text);
+        Input.PressKey(KeyCode.Escape);
+        Player.Frames(2);
+        Assert.Null(Game.View<QuitVC>());
+
+        Input.PressKey(KeyCode.Escape);
+        Player.Frame();
+        Game.View<QuitVC>().OnOk();
+        Game.RunUntil(() => Application.QuitRequested, 2f);
+        Application.QuitRequested = false;
+        Assert.Equal(g.gl.CurrentTime, company.Time);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+    }
+
+    [Fact]
+    public void ChannelEndStopsTheClockAndOpensTheGameEndBox()
+    {
+        PlaySailing("Last Day Line");
+        g.gl.ChannelEndTime = DateFunc.getTimeSince(g.gl.CurrentServerTime, 2);
+        Game.RunUntil(() => Game.View<GameEndProcessingVC>() != null, 4f);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.Equal("The channel has ended. The final results are being settled.", Game.View<GameEndProcessingVC>().textMessage.text);
+    }
+
+    [Fact(Skip = "ShipActionListUnit.Init calls ShipModelView.changeShipModel, which comes with issue 8")]
+    public void ShipActionsStackTheirUnitsAndClosingOneRestacksTheRest()
+    {
+        PlaySailing("Action Line", 3);
+        ShipActionList list = g.ship_action_list_vc;
+        ShipActionListUnit front = Game.View<ShipActionListUnit>();
+        Assert.Equal("Sea Lark has arrived at " + g.gl.PortInfo[40].name + ".", front.textMessage.text);
+        Assert.False(front.buttonClose.gameObject.activeSelf);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+
+        list.AddShipAction(1, ShipActionListUnit.ShipActionType.MaintainDone);
+        ShipActionListUnit second = list.trBackground.GetComponentsInChildren<ShipActionListUnit>().First();
+        Assert.Equal(0.9f, second.canvas_group.alpha, 3);
+        Assert.False(second.buttonConfirm.interactable);
+        Assert.Equal(new Vector2(40f, -20f), second.RectTr.anchoredPosition);
+
+        front.buttonConfirm.onClick.Invoke();
+        Player.Frame();
+        Assert.Equal(40, g.gl.SelectedPortIdx);
+        Assert.Equal(0, g.gl.SelectedShipIdx);
+        Assert.True(second.buttonConfirm.interactable);
+        Assert.Equal(1f, second.canvas_group.alpha, 3);
+        Assert.Equal(Vector2.zero, second.RectTr.anchoredPosition);
+        Assert.True(list.IsActionExist());
+    }
+
+    [Theory]
+    [InlineData(2020022899, 2020022900, "2020.02.29")]
+    [InlineData(2021022899, 2021030100, "2021.03.01")]
+    [InlineData(2020123199, 2021010100, "2021.01.01")]
+    public void TheCalendarRollsOverAtTheEndOfTheDayMonthAndYear(int time, int next_day, string date)
+    {
+        PlaySailing("Calendar Line");
+        g.gl.CurrentTime = time;
+        Game.RunUntil(() => g.gl.CurrentTime >= next_day && GameTimer.GetGameSpeed() == 1, 3f);
+        Assert.Equal(next_day / 100, g.gl.CurrentTime / 100);
+        Assert.Equal(date, g.money_vc.textDate.text);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AMonthEndBelowZeroCautionsAndRunsOnButBelowTheGameOverCashTheCompanyLeavesTheChannel()
+    {
+        Company company = PlaySailing("Deep Red");
+        company.Cash = -5;
+        g.gl.CurrentTime = 2020013199;
+        Assert.Equal("Caution: your cash is below zero. Below -$10,000,000 your company goes bankrupt.", Game.Message());
+        Assert.Equal(-5 - 31 * Game.World.Models[0].DailyCost, g.gl.User.company_cash);
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>() == null);
+
+        company.Cash = -20000000;
+        g.gl.CurrentTime = 2020022999;
+        Assert.Equal("Your company has gone bankrupt and leaves this channel.", Game.Message());
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntilScene("Title");
+        Assert.DoesNotContain(company, Game.World.Companies);
+    }
+
+    [Fact]
+    public void TheClockResumesOnlyWhenTheLastSubviewClosesAndNotAfterThePlayerPausedIt()
+    {
+        PlaySailing("Resume Line");
+        g.game_mgr.AddSubviewId(7);
+        g.game_mgr.AddSubviewId(8);
+        g.game_timer.StopTimer(0);
+        g.game_mgr.OnSubviewClose(7, true);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        g.gl.AutoTimePlay = false;
+        g.game_mgr.OnSubviewClose(8, false);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        g.game_timer.ResumeTimer(true);
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+
+        g.game_timer.OnPlayPause();
+        g.game_timer.ResumeTimer(true);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        g.game_timer.OnPlayPause();
+        Assert.Equal(1, GameTimer.GetGameSpeed());
+    }
+
+    static int StormIcons() { return g.gm_mgr.GetComponentsInChildren<Transform>().Count(t => t.name == "prefabStormIcon(Clone)"); }
+
+    [Fact]
+    public void APendingPirateEventShowsItsPopupAndStormIconAndTheShipSailsOnAfterItsWait()
+    {
+        Game.Start();
+        Game.Register("Storm Line");
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        ServerShip ship = Sailing();
+        ship.Status = 4; ship.EventType = 3; ship.EventArg0 = 3000000; ship.EventPeriod = 200;
+        Company().Ships.Add(ship);
+        Game.Restart();
+        Game.RunUntil(() => Game.View<EventVC>() != null);
+        Assert.Equal("Pirates stopped Sea Lark on the way to " + g.gl.PortInfo[40].name + " and asked for $3,000,000. It waits at sea for a while.",
+            Game.View<EventVC>().textMessage.text);
+        Assert.Equal(1, StormIcons());
+
+        Game.View<EventVC>().OnClose();
+        Assert.Equal(5, g.gl.UserShip[0].status);
+        Assert.Equal(DateFunc.addSecToDate(g.gl.CurrentTime, 200), g.gl.UserShip[0].event_time);
+        g.game_timer.OnPlayPause();
+        g.game_timer.OnChangeGameSpeed(1);
+        g.game_timer.OnChangeGameSpeed(1);
+        Game.RunUntil(() => g.gl.UserShip[0].status == 1, 6f);
+        Player.Frame();
+        Assert.Equal(0, StormIcons());
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void TheTutorialGoesThroughItsStepsAndEndsDone()
+    {
+        Game.Start();
+        Game.Register("First Steps");
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Company().TutorialDone = false;
+        Game.Restart();
+        Game.RunUntil(() => g.tutorial_mgr != null);
+        Player.Frame();
+        Assert.Equal("Welcome! Open the shipyard to order your first ship.", g.tutorial_mgr.textMessage.text);
+        for (int i = 0; i < 10; i++) g.tutorial_mgr.updateNextTutorial();
+        Assert.Equal(64, g.gl.TutorialIdx);
+        Assert.True(g.gl.TutorialOn);
+        g.tutorial_mgr.updateNextTutorial();
+        Player.Frame();
+        Assert.False(g.gl.TutorialOn);
+        Assert.True(g.gl.TutorialDone);
+        Assert.Null(g.tutorial_mgr);
+    }
+
+    [Fact]
+    public void TheChannelLimitStopsTheClockWithItsMessageSavesThePlayTimeAndPlayCannotRestartIt()
+    {
+        Company company = PlaySailing("Limit Line");
+        g.gl.ChannelProceedTime = DateFunc.addSecToDate(g.gl.CurrentTime, 5);
+        Assert.StartsWith("You have used up your play time for now.", Game.Message());
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.Equal(g.gl.ChannelProceedTime, g.gl.CurrentTime);
+        Game.RunUntil(() => company.Time == g.gl.CurrentTime, 2f);
+
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>() == null);
+        g.game_timer.OnPlayPause();
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.StartsWith("You have used up your play time for now.", Game.Message());
+    }
+
+    [Fact]
+    public void TheShipyardWhileTheClockRunsAsksToStopItThenSavesTheTimeAndOpensBuyShip()
+    {
+        Company company = PlaySailing("Yard Line");
+        Player.RunFor(0.5f);
+        g.game_main_vc.OnTouchBottomButton(1);
+        Assert.Equal("Time stops while you are in the shipyard. Go to the shipyard?", Game.Message());
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntilScene("BuyShip");
+        Assert.Equal(0, GameTimer.GetGameSpeed());
+        Assert.Equal(g.gl.CurrentTime, company.Time);
+    }
+}
