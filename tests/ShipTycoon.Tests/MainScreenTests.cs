@@ -180,7 +180,7 @@ public class MainScreenTests
         Assert.Equal("The channel has ended. The final results are being settled.", Game.View<GameEndProcessingVC>().textMessage.text);
     }
 
-    [Fact(Skip = "ShipActionListUnit.Init calls ShipModelView.changeShipModel, which comes with issue 8")]
+    [Fact]
     public void ShipActionsStackTheirUnitsAndClosingOneRestacksTheRest()
     {
         PlaySailing("Action Line", 3);
