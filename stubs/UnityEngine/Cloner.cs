@@ -142,9 +142,12 @@ namespace UnityEngine
                 return asset;
             }
             if (!d.extras.TryGetValue(go.name + "." + field, out string[] extras)) d.extras.TryGetValue(field, out extras);
-            // "@Name": the blank sits in a child Name of the view.
+            // "@Name" / "@Name/Name": the blank sits in that child (path) of the view, made once.
             string holder = extras == null ? null : Array.Find(extras, e => e[0] == '@');
-            GameObject child = Child(holder == null ? go : Child(go, holder.Substring(1)), name);
+            GameObject panel = go;
+            if (holder != null)
+                foreach (string part in holder.Substring(1).Split('/')) panel = panel.transform.Find(part)?.gameObject ?? Child(panel, part);
+            GameObject child = Child(panel, name);
             List<Component> added = new List<Component>();
             if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
             if (extras != null)

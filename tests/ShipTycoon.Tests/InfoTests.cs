@@ -7,7 +7,8 @@ using Xunit;
 using ServerShip = ServerState.Ship;
 using Vectrosity;
 
-// J17-J20: the rank window, alarms and notices, help, the world economy report and its graph.
+// J17-J20: the rank window, alarms and notices, help, the world economy report and its graph, opened by the
+// main screen's buttons.
 public class InfoTests
 {
     // A new player in GameMain; its company on the server.
@@ -15,18 +16,8 @@ public class InfoTests
     {
         Game.Start();
         Game.Register(nickname);
-        Game.RunUntilScene("GameMain");
-        Game.RunUntil(() => g.game_timer != null);
+        Game.RunUntil(() => g.game_main_vc != null, 120f); // the first request of a run may wait for the server's start
         return Game.World.Companies.Single(c => c.UserID == g.gl.UserID);
-    }
-
-    // What GameMainVC's upper buttons do to open a window.
-    static GameObject Open(string path)
-    {
-        GameObject obj = Object.Instantiate(Resources.Load<GameObject>(path));
-        g.game_mgr.AddSubviewId(obj.GetInstanceID());
-        g.game_timer.StopTimer(0);
-        return obj;
     }
 
     // The rows a list shows (its row template aside).
@@ -50,8 +41,9 @@ public class InfoTests
         Game.World.Companies.Add(new Company { UserIdx = 8, Nickname = "ann", CompanyName = "Ann Lines", Value = 90000000, TotalVolume = 1000000 });
         Game.World.Companies.Add(new Company { UserIdx = 9, Nickname = "bo", CompanyName = "Bo Freight", Value = 10000000, TotalVolume = 8000000, Star = 4 });
 
-        Open("Subview/GameMain/RankVC");
+        g.game_main_vc.OnTouchUpperButton(0);
         Game.RunUntil(() => RankedNames().Length == 3);
+        Assert.Equal(0, GameTimer.GetGameSpeed());
         Assert.Equal(new[] { "Ann Lines", "Rank Me", "Bo Freight" }, RankedNames());
         Assert.Equal("2", g.rank_vc.textMyRank.text);
         Assert.Equal("60,000K", g.rank_vc.textMyValue.text);
@@ -69,13 +61,9 @@ public class InfoTests
         Assert.Empty(Player.Errors);
     }
 
-    // What GameMainVC's alarm button does before it opens the window.
     static AlarmVC OpenAlarms()
     {
-        PlayerPrefs.SetInt("CHECK_ALARM_DATE", g.gl.CurrentTime);
-        g.gl.IsNewAlarm = false;
-        g.gl.IsNewNotice = false;
-        Open("Subview/GameMain/AlarmVC");
+        g.game_main_vc.OnTouchUpperButton(1);
         Game.RunUntil(() => g.alarm_vc != null);
         return g.alarm_vc;
     }
@@ -94,8 +82,7 @@ public class InfoTests
         me.Alarms.AddRange(more);
         Game.World.Notices.Add(new Notice { Title = "Welcome", Msg = "Fair winds", Date = 20191201093000 });
         Game.Restart();
-        Game.RunUntilScene("GameMain");
-        Game.RunUntil(() => g.game_timer != null);
+        Game.RunUntil(() => g.game_main_vc != null);
         return me;
     }
 
@@ -104,13 +91,17 @@ public class InfoTests
     {
         Company me = LoginWithAlarms("Alarm Line");
 
+        Assert.True(g.game_main_vc.objNewAnnounce.activeSelf);
         AlarmVC alarms = OpenAlarms();
+        Assert.False(g.game_main_vc.objNewAnnounce.activeSelf);
         Assert.True(alarms.imageNewNotice.gameObject.activeSelf);
         NoticeListUnit notice = Rows<NoticeListUnit>(alarms.scrollViewNotice).Single();
         Assert.Equal("Welcome", notice.textTitle.text);
         Assert.Equal("2019.12.01", notice.textDate.text);
+        Assert.Empty(Rows<AlarmListUnit>(alarms.scrollViewAlarm));
 
         alarms.OnTab(0);
+        Assert.Empty(Rows<NoticeListUnit>(alarms.scrollViewNotice));
         AlarmListUnit[] rows = Rows<AlarmListUnit>(alarms.scrollViewAlarm);
         // Newest first: the client's two warnings of today (in either order), then the server's.
         Assert.Equal(new[] { "Contract not started", "Shipments behind" }, rows.Take(2).Select(r => r.textMessageTitle.text).Order());
@@ -121,6 +112,10 @@ public class InfoTests
         Assert.False(rows[3].buttonDetail.gameObject.activeSelf);
         Assert.Equal("Sea Lark at " + g.gl.PortInfo[40].name + ": service life is over.", rows[3].textShipName.text);
 
+        rows[2].OnDetailUnit();
+        Game.RunUntil(() => g.long_term_contract_detail_vc?.textToPort.text == g.gl.PortInfo[40].name);
+        g.long_term_contract_detail_vc.OnClose();
+
         rows[2].OnDeleteUnit();
         Game.RunUntil(() => !me.Alarms.Any(a => a.Msg == 2));
         Game.RunUntil(() => Rows<AlarmListUnit>(alarms.scrollViewAlarm).Length == 3);
@@ -129,37 +124,37 @@ public class InfoTests
         Assert.Empty(Player.Errors);
     }
 
+    // Help 1 (opened by no window of the game yet) has the graph and a second paragraph below it.
     [Fact]
     public void HelpShowsTheTextOfItsIndexAndForHelp1TheGraphAndASecondParagraphBelowIt()
     {
         Login("Help Desk");
-        g.gl.HelpIdx = 1;
-        g.game_mgr.LoadHelpVC();
+        g.game_main_vc.OnTouchBottomButton(0);
+        Game.RunUntil(() => Game.View<LongTermContractListVC>() != null);
+        Game.View<LongTermContractListVC>().OnHelp();
         Game.RunUntil(() => Game.View<HelpVC>()?.textTitle.text == "Help");
         HelpVC help = Game.View<HelpVC>();
+        Assert.StartsWith("Your long-term contracts.", help.textMessage.text);
+        Assert.Equal("", help.textMessage1.text);
+        Assert.False(help.imageGraph.gameObject.activeSelf);
+        help.OnClose();
+
+        g.gl.HelpIdx = 1;
+        g.game_mgr.LoadHelpVC();
+        Game.RunUntil(() => Game.View<HelpVC>() != help && Game.View<HelpVC>()?.textTitle.text == "Help");
+        help = Game.View<HelpVC>();
         Assert.Contains("up to 100 ships", help.textMessage.text);
         Assert.Equal("The graph shows how your company grows.", help.textMessage1.text);
         Assert.True(help.imageGraph.gameObject.activeSelf);
         float height = help.textMessage.preferredHeight;
         Assert.Equal(-height - 10, help.imageGraph.rectTransform.localPosition.y, 3);
         Assert.Equal(-height - help.imageGraph.rectTransform.rect.height - 30, help.textMessage1.rectTransform.localPosition.y, 3);
-        help.OnClose();
-
-        g.gl.HelpIdx = 5;
-        g.game_mgr.LoadHelpVC(3);
-        Game.RunUntil(() => Game.View<HelpVC>() != help && Game.View<HelpVC>()?.textTitle.text == "Help");
-        help = Game.View<HelpVC>();
-        Assert.StartsWith("Your long-term contracts.", help.textMessage.text);
-        Assert.Equal("", help.textMessage1.text);
-        Assert.False(help.imageGraph.gameObject.activeSelf);
-        Assert.Equal(3, help.GetComponent<Canvas>().sortingOrder);
         Assert.Empty(Player.Errors);
     }
 
-    // What GameMainVC's report button opens; its world economy frame once filled.
     static ReportFrameWorldEconomy OpenReport()
     {
-        Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ReportVC"));
+        g.game_main_vc.OnTouchBottomButton(2);
         Game.RunUntil(() => Game.View<ReportVC>()?.textTitle.text == "Report");
         return Game.View<ReportVC>().frameWorldEconomy;
     }
@@ -199,7 +194,7 @@ public class InfoTests
         for (int i = 0; i < 120; i++)
             Game.World.Companies.Add(new Company { UserIdx = 100 + i, Nickname = "n" + i, CompanyName = "Co " + i, Value = 1000000 + i, TotalVolume = 1000 * (i % 7) });
 
-        Open("Subview/GameMain/RankVC");
+        g.game_main_vc.OnTouchUpperButton(0);
         Game.RunUntil(() => RankedNames().Length == 100);
         Assert.Equal("Co 119", RankedNames()[0]);
         Assert.Equal("Co 20", RankedNames()[99]);
@@ -211,6 +206,26 @@ public class InfoTests
         Assert.Equal(traffic.OrderByDescending(t => t), traffic);
         Assert.Equal("6", traffic[0].ToString());
         Assert.Equal("103", g.rank_vc.textMyRank.text);
+    }
+
+    // After the company's game end the server sends the value list alone; the window hides its tabs and stays.
+    [Fact]
+    public void AfterTheGameEndTheRankWindowShowsTheValueListWithoutTabs()
+    {
+        Company me = Login("Last Call");
+        Game.World.Companies.Add(new Company { UserIdx = 8, Nickname = "ann", CompanyName = "Ann Lines", Value = 90000000, TotalVolume = 9000000 });
+        me.GameEnd = true;
+        Game.Restart();
+        Game.RunUntil(() => g.game_main_vc != null);
+
+        g.game_main_vc.OnTouchUpperButton(0);
+        Game.RunUntil(() => RankedNames().Length == 2);
+        Assert.True(g.rank_vc.gameObject.activeInHierarchy);
+        Assert.False(g.rank_vc.textButtonTraffic.gameObject.activeInHierarchy);
+        g.rank_vc.OnChangeSortBy(1);
+        Assert.Equal(new[] { "Ann Lines", "Last Call" }, RankedNames());
+        Assert.EndsWith(": 2", g.rank_vc.textUserNumber.text);
+        Assert.Empty(Player.Errors);
     }
 
     // Warnings 1 and 3 are the client's own: deleting them sends nothing, so the server's alarm of kind 1
