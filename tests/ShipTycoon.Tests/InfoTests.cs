@@ -152,23 +152,21 @@ public class InfoTests
         Assert.Empty(Player.Errors);
     }
 
-    static ReportFrameWorldEconomy OpenReport()
-    {
-        g.game_main_vc.OnTouchBottomButton(2);
-        Game.RunUntil(() => Game.View<ReportVC>()?.textTitle.text == "Report");
-        return Game.View<ReportVC>().frameWorldEconomy;
-    }
-
     static VectorLine GraphLine(WorldEconomyGraphVC graph)
     {
         return graph.graphManager._RectGraphFrame.GetComponentsInChildren<VectorObject2D>().Single(o => o.name == "graph point").vectorLine;
     }
 
+    // A region's graph: the y axis runs in steps of 0.1 from below the lowest value to above the highest, a
+    // tick and label a step, the top one at the top of the frame; the newest value is the rightmost point.
+    // A flat index (the world's) still plots.
     [Fact]
     public void ReportShowsTheWorldAndRegionalIndicesWithTrendsAndARegionOpensItsGraph()
     {
         Login("Report Co");
-        ReportFrameWorldEconomy frame = OpenReport();
+        g.game_main_vc.OnTouchBottomButton(2);
+        Game.RunUntil(() => Game.View<ReportVC>()?.textTitle.text == "Report");
+        ReportFrameWorldEconomy frame = Game.View<ReportVC>().frameWorldEconomy;
         Assert.Equal("World", frame.textWorldEconomyText.text);
         Assert.Equal("109", frame.textWorldEconomy.text);
         Assert.Same(frame.spriteChange[1], frame.imageWorldEconomy.sprite);
@@ -182,7 +180,22 @@ public class InfoTests
         frame.OnEconomyGraph(1);
         WorldEconomyGraphVC graph = Game.View<WorldEconomyGraphVC>();
         Assert.Equal("East Asia", graph.textTitle.text);
-        Assert.Equal(40, GraphLine(graph).points2.Count);
+        Rect rect = graph.graphManager._RectGraphFrame.rect;
+        Text[] labels = graph.graphManager.textYGrid;
+        Assert.Equal(new[] { "0.7", "0.8", "0.9", "1.0", "1.1" }, labels.Select(t => t.text));
+        Assert.Equal(rect.height, labels[4].rectTransform.anchoredPosition.y, 3);
+        List<Vector2> points = GraphLine(graph).points2;
+        Assert.Equal(40, points.Count);
+        Assert.All(points, p => Assert.InRange(p.y, 0f, rect.height));
+        Assert.Equal(rect.width, points[39].x, 3);
+        Assert.Equal((1.033f - 0.7f) / 0.4f * rect.height, points[39].y, 2);
+        graph.OnClose();
+
+        frame.OnEconomyGraph(0);
+        Game.RunUntil(() => Game.View<WorldEconomyGraphVC>() != graph);
+        graph = Game.View<WorldEconomyGraphVC>();
+        Assert.Equal(new[] { "1.0", "1.1" }, graph.graphManager.textYGrid.Select(t => t.text));
+        Assert.All(GraphLine(graph).points2, p => Assert.Equal(0.9f * rect.height, p.y, 3));
         Assert.Empty(Player.Errors);
     }
 
@@ -246,32 +259,5 @@ public class InfoTests
         Game.RunUntil(() => !me.Alarms.Any(a => a.Msg == 2));
         Assert.Contains(me.Alarms, a => a.Msg == 1);
         Assert.Equal(new[] { 7 }, g.gl.Alarm.Select(a => a.msg_index));
-    }
-
-    // The y axis of an economy graph runs in steps of 0.1 from below the lowest value to above the highest,
-    // a tick and label a step, the top one at the top of the frame; the newest value is the rightmost point.
-    // A flat index (the world's) still plots.
-    [Fact]
-    public void EconomyGraphAxisSpansTheValuesInTenthsWithinTheFrame()
-    {
-        Login("Graph Co");
-        ReportFrameWorldEconomy frame = OpenReport();
-        frame.OnEconomyGraph(1);
-        WorldEconomyGraphVC graph = Game.View<WorldEconomyGraphVC>();
-        Rect rect = graph.graphManager._RectGraphFrame.rect;
-        Text[] labels = graph.graphManager.textYGrid;
-        Assert.Equal(new[] { "0.7", "0.8", "0.9", "1.0", "1.1" }, labels.Select(t => t.text));
-        Assert.Equal(rect.height, labels[4].rectTransform.anchoredPosition.y, 3);
-        List<Vector2> points = GraphLine(graph).points2;
-        Assert.All(points, p => Assert.InRange(p.y, 0f, rect.height));
-        Assert.Equal(rect.width, points[39].x, 3);
-        Assert.Equal((1.033f - 0.7f) / 0.4f * rect.height, points[39].y, 2);
-        graph.OnClose();
-
-        frame.OnEconomyGraph(0);
-        Game.RunUntil(() => Game.View<WorldEconomyGraphVC>() != graph);
-        graph = Game.View<WorldEconomyGraphVC>();
-        Assert.Equal(new[] { "1.0", "1.1" }, graph.graphManager.textYGrid.Select(t => t.text));
-        Assert.All(GraphLine(graph).points2, p => Assert.Equal(0.9f * rect.height, p.y, 3));
     }
 }
