@@ -31,7 +31,7 @@ public static partial class GameServer
         int day = int.Parse(f[2]) / 100;
         Random rnd = new Random(port.Id * 100003 + day);
         List<object> shorts = new List<object>();
-        foreach (int item in port.Export)
+        foreach (int item in port.Export.TakeWhile(x => x > 0))
         {
             List<Port> to = w.Ports.Where(p => p != port && Serves(w, c, p, Size(item)) && port.Pier[Size(item)] > 0).ToList();
             for (int k = 0; k < 2 && to.Count > 0; k++)
@@ -131,7 +131,7 @@ public static partial class GameServer
     }
 
     // Rq, ship idx, CurrentTime, UserID, Passwd: a ship in port is sold for 80 % of its value (the price the
-    // client shows); its value leaves the company's, and its service-life alarms (msg 7) go.
+    // client shows); the company's value, which holds its cash, loses the other 20 %, and its service-life alarms (msg 7) go.
     static string SellShip(World w, Company c, string[] f)
     {
         ServerState.Ship s = ShipOf(c, f[1]);
@@ -139,10 +139,10 @@ public static partial class GameServer
         int gain = (int)(s.Value * 0.8f);
         c.Ships.Remove(s);
         c.Cash += gain;
-        c.Value -= s.Value;
+        c.Value -= s.Value - gain;
         c.Statement[11][0] += gain;
         c.Alarms.RemoveAll(a => a.Msg == 7 && a.Arg0 == s.Idx);
-        return J(gain, s.Value, "sell_ship_ok");
+        return J(gain, s.Value - gain, "sell_ship_ok");
     }
 }
 

@@ -34,11 +34,11 @@ public class PortTests
             Fuel = m.FuelTank, Status = 0, Port = new[] { port, port, -1, -1, -1 } };
     }
 
-    // As GameMainVC.OnGoPort or a ship action: the selected port, then GameManager.GoPort.
+    // The main screen's port button for the selected port.
     static void GoPort(int port)
     {
         g.gl.SelectedPortIdx = port;
-        g.game_mgr.GoPort();
+        g.game_main_vc.OnGoPort();
         Game.RunUntilScene("Port");
         Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text != "");
     }
@@ -94,9 +94,7 @@ public class PortTests
             c.Alarms.Add(new Alarm { Idx = 5, Msg = 6, Arg0 = 2, Date = 20191201 });
         });
 
-        // GameMainVC.OnTouchBottomButton(0)
-        g.gl.LongTermContractListByPort = false;
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+        g.game_main_vc.OnTouchBottomButton(0);
         Game.RunUntil(() => g.long_term_contract_list_vc != null);
         LongTermContractListVC list = g.long_term_contract_list_vc;
         Assert.Equal(new[] { "3", "1", "", "1", "1" }, list.textContractNum.Select(t => t.text));
@@ -168,10 +166,8 @@ public class PortTests
         company.Bids.Add(new Bid { Idx = 9, From = 0, To = 3, Item = 75, Period = 2, WeightYear = 30000, BidPrice = 600000, WinCompanyNum = 2, EarnExp = 30,
             MaxBidPrice = 900000, BidEndTime = 20260301100100 });
         Game.Restart();
-        Game.RunUntil(() => g.money_vc != null && g.gl.ContractBidNum == 1);
-        // GameMainVC.OnTouchBottomButton(5)
-        g.gl.BiddingListByPort = false;
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/BiddingListVC"));
+        Game.RunUntil(() => g.game_main_vc != null && g.gl.ContractBidNum == 1);
+        g.game_main_vc.OnTouchBottomButton(5);
         Game.RunUntil(() => g.bidding_list_vc != null && g.bidding_list_vc.textBiddingList.text.Contains("00:00:0"));
         g.bidding_list_vc.OnSelectBid(0);
         Game.RunUntil(() => g.bidding_detail_vc != null);
@@ -252,6 +248,21 @@ public class PortTests
         Assert.Equal(new[] { 0, 2, 3 }, tern.Port.Skip(2));
         Assert.Equal(3, g.gl.UserShip[0].port[4]);
 
+        // the view-only map shows the route; stop at next port and a new speed (sent on closing) reach the server
+        route = OpenRoute();
+        route.OnSetRoute();
+        Game.RunUntil(() => Game.View<WorldMapVC>()?.textPortName[2].text == "Ningbo");
+        Assert.Equal(new[] { "Busan", "Shanghai" }, Game.View<WorldMapVC>().textPortName.Take(2).Select(t => t.text));
+        Game.View<WorldMapVC>().OnClose();
+        route.OnStopNextPort();
+        Game.RunUntil(() => tern.NextPortStop > 0);
+        route.sliderSpeed.value = 2;
+        route.OnSetShipSpeed();
+        route.OnClose();
+        Game.RunUntil(() => g.regular_operation_vc == null);
+        Assert.Equal(2, tern.Speed);
+        Assert.Equal(2, g.gl.UserShip[0].speed);
+
         route = OpenRoute();
         route.OnResetRoute();
         route.OnOk();
@@ -282,10 +293,11 @@ public class PortTests
         sell.OnYes();
         Game.RunUntil(() => Game.View<SellShipConfirmVC>() == null);
         Assert.Equal(cash + 11120000, company.Cash);
-        Assert.Equal(value - 13900000, company.Value);
+        Assert.Equal(value - 13900000 + 11120000, company.Value);
         Assert.Equal("Gull", company.Ships.Single().Name);
         Assert.Equal(new long[] { 9 }, company.Alarms.Select(a => a.Idx));
         Assert.Equal(cash + 11120000, g.gl.User.company_cash);
+        Assert.Equal(company.Value, g.gl.User.company_value);
         Assert.Equal("$" + Currency.currency(cash + 11120000), g.money_vc.textCash.text);
         Assert.Equal(1, g.gl.User.ship_num);
         Assert.Equal(0, g.gl.UserShipArrayIndex[2]);
@@ -311,8 +323,7 @@ public class PortTests
                 c.LongContracts.Add(new LongContract { Idx = i + 1, From = routes[i, 0], To = routes[i, 1], Item = 75, Status = 0, Period = 2, WeightYear = 30000 });
         });
         PlayerPrefs.SetInt("SAVE_ALL_LONG_CONTRACT_TYPE", 0);
-        g.gl.LongTermContractListByPort = false;
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+        g.game_main_vc.OnTouchBottomButton(0);
         Game.RunUntil(() => g.long_term_contract_list_vc != null);
         g.long_term_contract_list_vc.OnChangeSortBy(0);
         Assert.Equal(new[] { "Incheon", "Ningbo", "Qingdao" },
