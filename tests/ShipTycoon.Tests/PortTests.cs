@@ -73,6 +73,12 @@ public class PortTests
         g.port_vc.OnGameMain();
         Game.RunUntilScene("GameMain");
         Assert.Null(g.port_vc);
+
+        // a ship action's port button
+        g.ship_action_list_vc.AddShipAction(1, ShipActionListUnit.ShipActionType.NavigationDone);
+        g.ship_action_list_vc.OnCofirmUnit();
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text != "");
+        Assert.Equal("Tern", g.port_vc._ShipInfo.textShipName.text);
         Assert.Empty(Player.Errors);
     }
 
@@ -216,6 +222,7 @@ public class PortTests
         });
         ServerShip tern = company.Ships[0];
         GoPort(0);
+        g.game_timer.StopTimer(0); // the ship stays in port (a route's speed is sent only then)
         RegularOperationConfigurationVC route = OpenRoute();
         Assert.False(g.port_vc._PortInfo.activeSelf);
         Assert.Equal(2, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
@@ -354,7 +361,7 @@ public class PortTests
         RegularOperationConfigurationVC route = OpenRoute();
         Assert.Equal(2, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
         route.OnContractState();
-        Assert.Equal(1, Rows<RegularOperationConfigurationUnit>(route.scrollView).Length);
+        Assert.Single(Rows<RegularOperationConfigurationUnit>(route.scrollView));
 
         Pick(route, 1);
         Assert.Equal(taken ? 0 : -1, route.temp_port_a);
