@@ -158,8 +158,12 @@ public class PortVC : MonoBehaviour
 	public void OnLongTermContractList()
 	{
 		g.gl.LongTermContractListByPort = true;
-		_PortInfo.SetActive(false);
-		_ShipInfo.gameObject.SetActive(false);
+		// the list gives the panels back on closing only when a ship is selected
+		if (g.gl.SelectedShipIdx != -1)
+		{
+			_PortInfo.SetActive(false);
+			_ShipInfo.gameObject.SetActive(false);
+		}
 		Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
 	}
 

@@ -121,6 +121,9 @@ public class PortTests
         Game.RunUntil(() => g.long_term_contract_detail_vc != null);
         Assert.Equal("Tern", Rows<LongTermContractDetailUnit>(g.long_term_contract_detail_vc.scrollView).Single().textShipName.text);
         Assert.Equal("Waiting to start", g.long_term_contract_detail_vc.textProcessTime.text);
+        Rows<LongTermContractDetailUnit>(g.long_term_contract_detail_vc.scrollView).Single().OnSelectUnit();
+        Assert.Equal("Tern", g.ship_detail1_vc.textName.text);
+        g.ship_detail1_vc.OnClose();
         g.long_term_contract_detail_vc.OnClose();
 
         list.SelectedShipType(4);
