@@ -204,6 +204,10 @@ public class MainScreenTests
         Assert.Equal(1f, second.canvas_group.alpha, 3);
         Assert.Equal(Vector2.zero, second.RectTr.anchoredPosition);
         Assert.True(list.IsActionExist());
+        Game.RunUntilScene("Port");
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text == g.gl.PortInfo[40].name);
+        Assert.Equal("Sea Lark", g.port_vc._ShipInfo.textShipName.text);
+        Assert.Empty(Player.Errors);
     }
 
     [Theory]
