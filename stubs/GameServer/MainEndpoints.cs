@@ -23,6 +23,8 @@ public static partial class GameServer
     // RequestID, CurrentTime, UserID, Passwd: the month that just ended is settled. Each delivered ship costs
     // its daily cost for every day of that month, each branch and port facility its monthly cost; the
     // statement lines roll over ([1] -> [2], the month's sums to [1]) as do the value and volume histories.
+    // Not replayed here: the regular-route voyages that the client runs alone (no request), so their fares, fuel
+    // and docking costs and the long contracts' progress and penalties stay out of the month's cash.
     static string UpdateCompanyData(World w, Company c, string[] f)
     {
         c.Time = int.Parse(f[1]);
