@@ -17,9 +17,9 @@ namespace UnityEngine
         static IWebProxy client_proxy;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         volatile bool sent, done;
-        static int unsent;
-        // Requests not yet written to a connection (nor failed): a test waits for them in real time.
-        public static int Unsent { get { return unsent; } }
+        static int unanswered;
+        // Requests not yet answered (nor failed): a test waits for them in real time.
+        public static int Unanswered { get { return unanswered; } }
         string answer = "", failure;
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -30,7 +30,7 @@ namespace UnityEngine
                 if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
                     content.Headers.TryAddWithoutValidation(header.Key, header.Value);
             request.Content = content;
-            Interlocked.Increment(ref unsent);
+            Interlocked.Increment(ref unanswered);
             Send(Client(), request);
         }
 
@@ -59,13 +59,13 @@ namespace UnityEngine
             {
                 failure = cancel.IsCancellationRequested ? "Request aborted" : e.Message;
             }
-            if (!sent) Interlocked.Decrement(ref unsent);
             done = true;
+            Interlocked.Decrement(ref unanswered);
         }
 
         void Sent()
         {
-            if (!sent) { sent = true; Interlocked.Decrement(ref unsent); }
+            sent = true;
         }
 
         public bool isDone { get { return done; } }

@@ -75,7 +75,7 @@ public static class Game
     {
         for (float t = 0; t < seconds && !condition(); t += Player.FrameStep)
         {
-            for (int wait = 0; WWW.Unsent > 0 && wait < 10000; wait++) Thread.Sleep(1);
+            for (int wait = 0; WWW.Unanswered > 0 && wait < 10000; wait++) Thread.Sleep(1);
             Player.Frame();
             Thread.Sleep(1);
         }
