@@ -161,14 +161,16 @@ public static class Program
         }
     }
 
-    // Typing into a view's entry field: the Text (or string) field View.field gets the text.
+    // Typing into a view's entry field: the Text (or string) field View.field gets the text; a Slider its value.
     static void Type(string target, string text)
     {
         int dot = target.LastIndexOf('.');
         MonoBehaviour component = Find(target.Substring(0, dot));
         FieldInfo field = component?.GetType().GetField(target.Substring(dot + 1));
         if (field == null) { Console.WriteLine("no field " + target); return; }
-        if (field.GetValue(component) is Text entry) entry.text = text; else field.SetValue(component, text);
+        if (field.GetValue(component) is Text entry) entry.text = text;
+        else if (field.GetValue(component) is Slider slider) slider.value = F(text);
+        else field.SetValue(component, text);
     }
 
     static MonoBehaviour Find(string view)

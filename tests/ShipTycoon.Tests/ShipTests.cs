@@ -214,16 +214,26 @@ public class ShipTests
     }
 
     [Fact]
-    public void TheClockTriggersAVoyageEventEndsMaintenanceAndBringsAShipIn()
+    public void TheClockSailsTheShipMarkerTriggersAnEventEndsMaintenanceAndBringsTheShipIn()
     {
         ServerShip storm = SailingShip(1, 2020011000, 100), docked = SailingShip(2, 0, 100), sailing = SailingShip(3, 2020010130, 60);
-        storm.EventType = 1; storm.EventTime = 2020010110;
+        storm.EventType = 1; storm.EventTime = 2020010110; storm.EventArg0 = 12000;
         docked.Status = 2; docked.MaintenanceEnd = 2020010120;
         LoadShips(NewPlayer("Voyage Line"), storm, docked, sailing);
+        global::Ship marker = g.gm_mgr.GetComponentsInChildren<global::Ship>()[2];
+        Player.Frame();
+        Vector3[] start = marker.GetClonePosition().ToArray();
 
         Game.RunUntil(() => g.gl.UserShip[0].status == 4);
         Assert.Equal(4, storm.Status);
-        g.game_timer.OnPlayPause();
+        Vector3[] moved = marker.GetClonePosition().ToArray();
+        Assert.Equal(2, moved.Length);
+        Assert.True(Vector3.Distance(moved[0], g.gl.PortInfo[1].position) < Vector3.Distance(start[0], g.gl.PortInfo[1].position) - 0.1f);
+        Assert.Equal(moved[0].x - 267.8f, moved[1].x, 2);
+        EventVC event_vc = Game.View<EventVC>();
+        Assert.Equal("Sea Lark had to pay a hidden fee of $12,000 on the way to " + g.gl.PortInfo[1].name + ". It waits at sea for a while.", event_vc.textMessage.text);
+        event_vc.OnClose();
+
         Game.RunUntil(() => g.gl.UserShip[1].status == 0);
         Assert.Equal(0, docked.Status);
         Assert.Equal(100f, g.gl.UserShip[1].maintenance);
@@ -232,6 +242,7 @@ public class ShipTests
         Assert.Equal(3, sailing.Status);
         Assert.True(sailing.Fuel < 60 * 100000 && sailing.Maintenance < 8000000 && sailing.Lifetime < 10000000);
         Assert.Equal(sailing.Fuel, g.gl.UserShip[2].int_fuel_level);
+        Assert.Empty(Player.Errors);
     }
 
     [Fact]
