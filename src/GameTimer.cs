@@ -1519,7 +1519,7 @@ public class GameTimer : NetworkObject
                                                                 , Global.GetRequestID()
                                                                 , g.gl.UserShip[i].idx, g.gl.UserShip[i].tmp_event_type
                                                                 , g.gl.UserShip[i].tmp_event_time, g.gl.UserShip[i].tmp_event_period
-                                                                , g.gl.UserShip[i].event_arg0, g.gl.CurrentTime
+                                                                , g.gl.UserShip[i].tmp_event_arg0, g.gl.CurrentTime
                                                                 , g.gl.UserID, g.gl.Passwd);
                                 RequestToServer("ship/make_event.php", postData, true, (int)REQUEST.MAKE_EVENT);
                             }

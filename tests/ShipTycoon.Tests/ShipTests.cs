@@ -26,10 +26,10 @@ public class ShipTests
         Game.RunUntil(() => Game.View<MessageVC>() == null);
     }
 
-    // The shipyard, as GameMainVC opens it once the server has its regular routes.
+    // The shipyard from the main screen's bottom button.
     static BuyShipVC OpenShipyard()
     {
-        SceneManager.LoadScene("BuyShip");
+        g.game_main_vc.OnTouchBottomButton(1);
         Game.RunUntil(() => g.buy_ship_vc != null);
         return g.buy_ship_vc;
     }
@@ -104,7 +104,7 @@ public class ShipTests
         company.Ships.Add(new ServerShip { Idx = 1, Model = 5, Name = "Building", Dwt = 14000, ArrivalTime = 2020010100 });
         Game.Restart();
         Game.RunUntil(() => g.ship_action_list_vc != null && g.ship_action_list_vc.IsActionExist());
-        g.ship_action_list_vc.OnCofirmUnit();
+        g.ship_action_list_vc.trBackground.GetComponentInChildren<ShipActionListUnit>().buttonConfirm.onClick.Invoke();
         Game.RunUntil(() => Game.View<WorldMapVC>() != null);
         WorldMapVC map = Game.View<WorldMapVC>();
         Player.Frame();
@@ -157,6 +157,14 @@ public class ShipTests
         Game.RunUntil(() => SceneManager.GetActiveScene().name == "GameMain" && g.gl.User.ship_num == ships.Length);
     }
 
+    // The ship selected on the main screen (as an event or a contract's ship selects it), then its detail.
+    static ShipDetail1VC OpenShipDetail(int ship_ary_idx)
+    {
+        g.gm_mgr.ForceToSelectShip(ship_ary_idx);
+        g.game_main_vc.OnLoadShipDetail1VC();
+        return Game.View<ShipDetail1VC>();
+    }
+
     [Fact]
     public void ShipDetailShowsTheShipRenamesItChangesSpeedAfterTheFuelCheckAndSetsStops()
     {
@@ -164,9 +172,8 @@ public class ShipTests
         liner.Regular = 1; liner.Status = 0; liner.Port[2] = 0; liner.Port[3] = 1;
         LoadShips(NewPlayer("Detail Line"), ship, liner);
         g.game_timer.StopTimer(0);
-        g.gl.SelectedShipIdx = 0;
-        ShipDetail1VC detail = Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ShipDetail1VC")).GetComponent<ShipDetail1VC>();
-        detail.Load();
+        ShipDetail1VC detail = OpenShipDetail(0);
+        Assert.Equal(g.gl.PortInfo[0].name + " - " + g.gl.PortInfo[1].name, g.game_main_vc.ship_simple.textRoute.text);
         Assert.Equal("80.0", detail.textMaintenance.text);
         Assert.Equal("60 / 510 t", detail.textFuel.text);
         Assert.Equal(g.gl.PortInfo[1].name, detail.textPortName[0].text);
@@ -198,9 +205,7 @@ public class ShipTests
         Assert.Empty(Player.Errors);
 
         detail.OnClose();
-        g.gl.SelectedShipIdx = 1;
-        detail = Object.Instantiate(Resources.Load<GameObject>("Subview/GameMain/ShipDetail1VC")).GetComponent<ShipDetail1VC>();
-        detail.Load();
+        detail = OpenShipDetail(1);
         Assert.Equal(g.gl.PortInfo[1].name, detail.textRegularPortName[1].text);
         Assert.True(detail.buttonStopNextPort.gameObject.activeSelf);
         detail.OnStopNextPort();
@@ -213,14 +218,23 @@ public class ShipTests
         Assert.False(detail.imageStopNextPortCheck.gameObject.activeSelf);
     }
 
+    // A port's place at the height the ship markers sail.
+    static Vector3 OnMap(int port)
+    {
+        Vector3 p = g.gl.PortInfo[port].position;
+        return new Vector3(p.x, global::Ship.Ship_Pos_Y, p.z);
+    }
+
     [Fact]
     public void TheClockSailsTheShipMarkerTriggersAnEventEndsMaintenanceAndBringsTheShipIn()
     {
         ServerShip storm = SailingShip(1, 2020011000, 100), docked = SailingShip(2, 0, 100), sailing = SailingShip(3, 2020010130, 60);
         storm.EventType = 1; storm.EventTime = 2020010110; storm.EventArg0 = 12000;
         docked.Status = 2; docked.MaintenanceEnd = 2020010120;
-        LoadShips(NewPlayer("Voyage Line"), storm, docked, sailing);
-        global::Ship marker = g.gm_mgr.GetComponentsInChildren<global::Ship>()[2];
+        ServerShip liner = SailingShip(4, 0, 100);
+        liner.Regular = 1; liner.Status = 0; liner.NavigateReady = true; liner.Port = new[] { 5, 5, 0, 1, -1 };
+        LoadShips(NewPlayer("Voyage Line"), storm, docked, sailing, liner);
+        global::Ship marker = g.gm_mgr.GetComponentsInChildren<global::Ship>()[2], liner_marker = g.gm_mgr.GetComponentsInChildren<global::Ship>()[3];
         Player.Frame();
         Vector3[] start = marker.GetClonePosition().ToArray();
 
@@ -228,8 +242,10 @@ public class ShipTests
         Assert.Equal(4, storm.Status);
         Vector3[] moved = marker.GetClonePosition().ToArray();
         Assert.Equal(2, moved.Length);
-        Assert.True(Vector3.Distance(moved[0], g.gl.PortInfo[1].position) < Vector3.Distance(start[0], g.gl.PortInfo[1].position) - 0.1f);
+        Assert.True(Vector3.Distance(moved[0], OnMap(1)) < Vector3.Distance(start[0], OnMap(1)) - 0.1f);
         Assert.Equal(moved[0].x - 267.8f, moved[1].x, 2);
+        Assert.Equal(1, g.gl.UserShip[3].status);
+        Assert.True(Vector3.Distance(liner_marker.GetPosition(), OnMap(0)) < Vector3.Distance(OnMap(5), OnMap(0)) - 0.1f);
         EventVC event_vc = Game.View<EventVC>();
         Assert.Equal("Sea Lark had to pay a hidden fee of $12,000 on the way to " + g.gl.PortInfo[1].name + ". It waits at sea for a while.", event_vc.textMessage.text);
         event_vc.OnClose();
