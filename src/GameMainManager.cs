@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using System.Collections.Generic;
 
 /// <summary>
@@ -18,6 +19,8 @@ public class GameMainManager : MonoBehaviour
 	private SpriteRenderer[] port_dots;
 	private Dictionary<int, Transform> storm_icons = new Dictionary<int, Transform>();
 	private int selected_ship_idx = -1;
+	private PointerEventData pointer_event_data;
+	private List<RaycastResult> raycast_results = new List<RaycastResult>();
 
 	void Awake()
 	{
@@ -32,6 +35,7 @@ public class GameMainManager : MonoBehaviour
 		for (int i = 0; i < g.gl.User.ship_num; i++)
 		{
 			ships[i] = CreateShip(g.gl.UserShip[i].model, true);
+			ships[i].name = g.gl.UserShip[i].name;
 			SetShipNavigation(i);
 			SetShipStatus(i);
 		}
@@ -46,6 +50,7 @@ public class GameMainManager : MonoBehaviour
 			Transform dot = Instantiate<Transform>(prefabPortDot);
 			dot.SetParent(transform, false);
 			dot.position = g.gl.PortInfo[i].position;
+			dot.name = i.ToString();
 			port_dots[i] = dot.GetComponent<SpriteRenderer>();
 		}
 		UpdatePortDots();
@@ -58,6 +63,32 @@ public class GameMainManager : MonoBehaviour
 	void OnDestroy()
 	{
 		g.gm_mgr = null;
+	}
+
+	// A tap on the map selects the ship or shows the port under the finger.
+	void Update()
+	{
+		if (Input.touchCount != 1 || Input.GetTouch(0).phase != TouchPhase.Began || g.game_main_vc == null)
+			return;
+
+		if (pointer_event_data == null)
+			pointer_event_data = new PointerEventData(EventSystem.current);
+		pointer_event_data.position = Input.GetTouch(0).position;
+		EventSystem.current.RaycastAll(pointer_event_data, raycast_results);
+		if (raycast_results.Count == 0)
+			return;
+
+		GameObject hit = raycast_results[0].gameObject;
+		int ship_ary_idx = System.Array.IndexOf(ships, hit.GetComponentInParent<Ship>());
+		int port_idx;
+		if (ship_ary_idx >= 0)
+			ForceToSelectShip(ship_ary_idx);
+		else if (hit.transform.parent == transform && int.TryParse(hit.name, out port_idx))
+		{
+			DeselectShip();
+			g.gl.SelectedPortIdx = port_idx;
+			g.game_main_vc.ShowPortSimpleInfo(true);
+		}
 	}
 
 	Ship CreateShip(int model, bool is_touchable)

@@ -2,6 +2,7 @@ using System.Linq;
 using ServerState;
 using ServerShip = ServerState.Ship;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -87,7 +88,11 @@ public class MainScreenTests
         Vector3 start = g.gm_mgr.GetShipPosition(0);
         Player.RunFor(1f);
         Assert.NotEqual(start, g.gm_mgr.GetShipPosition(0));
-        g.gm_mgr.ForceToSelectShip(0);
+        Tap(g.gm_mgr.transform.Find("40").gameObject);
+        Assert.Equal(40, g.gl.SelectedPortIdx);
+        Assert.Equal(g.gl.PortInfo[40].name, g.game_main_vc.port_simple_info.textPortName.text);
+        Tap(g.gm_mgr.transform.Find("Sea Lark").gameObject);
+        Assert.False(g.game_main_vc.IsPortSimpleInfoActive());
         Assert.Equal("Sea Lark", g.game_main_vc.ship_simple.textShipName.text);
         Assert.Contains("> Sea Lark - " + g.gl.PortInfo[40].name, g.game_main_vc.ship_list.textShips.text);
 
@@ -265,6 +270,14 @@ public class MainScreenTests
         Assert.Equal(0, GameTimer.GetGameSpeed());
         g.game_timer.OnPlayPause();
         Assert.Equal(1, GameTimer.GetGameSpeed());
+    }
+
+    // A finger down on a map object, as the host's tap does.
+    static void Tap(GameObject target)
+    {
+        EventSystem.current.Tap(target);
+        Input.SetTouches(new[] { new Touch { position = target.transform.position, phase = TouchPhase.Began } });
+        Player.Frame();
     }
 
     static int StormIcons() { return g.gm_mgr.GetComponentsInChildren<Transform>().Count(t => t.name == "prefabStormIcon(Clone)"); }
