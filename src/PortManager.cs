@@ -14,8 +14,7 @@ namespace Dev_Script
 		{
 			for (int i = 0; i < _Ships.Length; i++)
 				Destroy(_Ships[i]);
-			GameObject ship = new GameObject(string.Format("Ship_{0}", model));
-			ship.transform.SetParent(transform);
+			GameObject ship = Instantiate(Resources.Load<GameObject>(string.Format("Ships/Ship_{0}", model)), transform);
 			_Ships[g.gl.ShipInfo[model].type] = ship;
 		}
 	}

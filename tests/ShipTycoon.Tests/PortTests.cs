@@ -294,7 +294,7 @@ public class PortTests
         });
         long cash = company.Cash, value = company.Value;
         GoPort(company.MainPort);
-        Assert.Equal("Ship_14", g.port_vc._PortManager._Ships[3].name);
+        Assert.Equal("Ship_14(Clone)", g.port_vc._PortManager._Ships[3].name);
 
         g.port_vc.OnSellShip();
         Game.RunUntil(() => Game.View<SellShipConfirmVC>()?.textPrice.text.Length > 0);
@@ -316,7 +316,7 @@ public class PortTests
         Assert.Equal("Gull", g.port_vc._ShipInfo.textShipName.text);
         Assert.Equal(1, g.port_vc.selected_ship_type);
         Player.Frame();
-        Assert.Equal("Ship_5", g.port_vc._PortManager._Ships[1].name);
+        Assert.Equal("Ship_5(Clone)", g.port_vc._PortManager._Ships[1].name);
         Assert.True(g.port_vc._PortManager._Ships[3] == null);
         Assert.Empty(Player.Errors);
     }
