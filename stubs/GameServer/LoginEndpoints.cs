@@ -66,6 +66,7 @@ public static partial class GameServer
     static string LoadUserData1(World w, Company c, string[] f)
     {
         DateTime now = w.Settings.Clock();
+        if (w.ChannelEnd > 0 && World.Stamp(now) >= w.ChannelEnd) c.GameEnd = true; // the channel is over, and every game in it
         // The first load of a real day brings the login bonus and a daily bonus of type 1 (credit).
         int login_bonus = c.BonusDay == now.Date ? 0 : 1;
         if (login_bonus == 1) { c.BonusDay = now.Date; c.Credit += (int)(w.C("LoginBonusCredit") + w.C("DAILY_BONUS_CREDIT")); }

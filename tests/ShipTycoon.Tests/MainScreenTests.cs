@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using ServerState;
 using ServerShip = ServerState.Ship;
@@ -183,6 +184,11 @@ public class MainScreenTests
         Game.RunUntil(() => Game.View<GameEndProcessingVC>() != null, 4f);
         Assert.Equal(0, GameTimer.GetGameSpeed());
         Assert.Equal("The channel has ended. The final results are being settled.", Game.View<GameEndProcessingVC>().textMessage.text);
+
+        Game.Settings.Clock = () => DateTime.Now.AddDays(31);
+        Game.View<GameEndProcessingVC>().OnOk();
+        Game.RunUntil(() => GameObject.Find("GameCompleteVC(Clone)") != null);
+        Assert.True(g.gl.IsGameEnd);
     }
 
     [Fact]
