@@ -50,7 +50,7 @@ public class GameMainManager : MonoBehaviour
 			Transform dot = Instantiate<Transform>(prefabPortDot);
 			dot.SetParent(transform, false);
 			dot.position = g.gl.PortInfo[i].position;
-			dot.name = i.ToString();
+			dot.name = g.gl.PortInfo[i].name;
 			port_dots[i] = dot.GetComponent<SpriteRenderer>();
 		}
 		UpdatePortDots();
@@ -80,10 +80,10 @@ public class GameMainManager : MonoBehaviour
 
 		GameObject hit = raycast_results[0].gameObject;
 		int ship_ary_idx = System.Array.IndexOf(ships, hit.GetComponentInParent<Ship>());
-		int port_idx;
+		int port_idx = System.Array.IndexOf(port_dots, hit.GetComponent<SpriteRenderer>());
 		if (ship_ary_idx >= 0)
 			ForceToSelectShip(ship_ary_idx);
-		else if (hit.transform.parent == transform && int.TryParse(hit.name, out port_idx))
+		else if (port_idx >= 0)
 		{
 			DeselectShip();
 			g.gl.SelectedPortIdx = port_idx;
@@ -187,9 +187,9 @@ public class GameMainManager : MonoBehaviour
 	public void SetShipNavigation(int ship_ary_idx)
 	{
 		Global.user_ship ship = g.gl.UserShip[ship_ary_idx];
-		ships[ship_ary_idx].gameObject.SetActive(ship.status >= 0);
+		ships[ship_ary_idx].gameObject.SetActive(ship.status != -2);
 
-		if (ship.status < 0)
+		if (ship.status == -2)
 			return;
 
 		if (ship.IsOnRoute() && ship.port[0] != ship.port[1])

@@ -89,7 +89,7 @@ public class MainScreenTests
         Vector3 start = g.gm_mgr.GetShipPosition(0);
         Player.RunFor(1f);
         Assert.NotEqual(start, g.gm_mgr.GetShipPosition(0));
-        Tap(g.gm_mgr.transform.Find("40").gameObject);
+        Tap(g.gm_mgr.transform.Find(g.gl.PortInfo[40].name).gameObject);
         Assert.Equal(40, g.gl.SelectedPortIdx);
         Assert.Equal(g.gl.PortInfo[40].name, g.game_main_vc.port_simple_info.textPortName.text);
         Tap(g.gm_mgr.transform.Find("Sea Lark").gameObject);
