@@ -265,7 +265,8 @@ public class PortTests
         Assert.Equal(new[] { "Busan", "Shanghai" }, Game.View<WorldMapVC>().textPortName.Take(2).Select(t => t.text));
         Game.View<WorldMapVC>().OnClose();
         route.OnStopNextPort();
-        Game.RunUntil(() => tern.NextPortStop > 0);
+        Game.RunUntil(() => g.gl.UserShip[0].next_port_stop_time > 0);
+        Assert.True(tern.NextPortStop > 0);
         route.sliderSpeed.value = 2;
         route.OnSetShipSpeed();
         route.OnClose();
