@@ -21,6 +21,8 @@ namespace UnityEngine
         // Requests not yet answered (nor failed): a test waits for them in real time.
         public static int Unanswered { get { return unanswered; } }
         string answer = "", failure;
+        // As in Unity, the answer is seen from the frame after the request's.
+        readonly int frame = Time.frameCount;
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -68,11 +70,11 @@ namespace UnityEngine
             sent = true;
         }
 
-        public bool isDone { get { return done; } }
+        public bool isDone { get { return done && Time.frameCount > frame; } }
         public float progress { get { return done ? 1f : sent ? 0.5f : 0f; } }
         public string error { get { return done ? failure : null; } }
         public string text { get { return done ? answer : ""; } }
-        public override bool keepWaiting { get { return !done; } }
+        public override bool keepWaiting { get { return !isDone; } }
         public void Dispose() { cancel.Cancel(); }
 
         // The body; once it is written to the connection, the request has been sent.
