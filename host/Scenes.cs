@@ -12,8 +12,8 @@ public static class Scenes
         {
             Scene("Logo", "Scene/Logo/CompanyLogoVC"),
             Scene("Title", "Scene/Title/Global", "Scene/Title/GameManager", "Scene/Title/TitleVC"),
-            Scene("CompanyProfile"),
-            Scene("Headquarter"),
+            Scene("CompanyProfile", "Subview/Option/CompanyProfile"),
+            Scene("Headquarter", "Scene/Headquarter/HeadquarterVC"),
             Scene("GameMain", "Scene/GameMain/HUD", "Scene/GameMain/ShipActionList", "Scene/GameMain/GameMainManager", "Scene/GameMain/GameMainVC", "Scene/GameMain/ShipModelView", "Scene/GameMain/ShipController"),
             Scene("Port", "Scene/Port/PortVC", "Scene/GameMain/HUD", "Scene/GameMain/ShipModelView"),
             Scene("BuyShip", "Scene/GameMain/HUD", "Scene/GameMain/ShipModelView", "Scene/BuyShip/BuyShipVC", "Scene/BuyShip/BuyShipCameraManager",

@@ -87,6 +87,11 @@ public static partial class GameServer
         ["login/load_user_data3_8.php"] = LoadUserData3,
         ["login/load_user_data4_2.php"] = LoadUserData4,
         ["login/load_user_data5_4.php"] = LoadUserData5,
+        // a new company's setup, after the nickname (LoginEndpoints.cs)
+        ["login/select_play_mode.php"] = SelectPlayMode,
+        ["login/register_company_name.php"] = RegisterCompanyName,
+        ["login/load_port_user_num.php"] = LoadPortUserNum,
+        ["login/register_headquarter.php"] = RegisterHeadquarter,
         // the main screen and the clock (MainEndpoints.cs)
         ["info/get_server_time.php"] = GetServerTime,
         ["company/update_play_time.php"] = UpdatePlayTime,

@@ -32,24 +32,57 @@ public static partial class GameServer
         return "register_social_ok";
     }
 
-    // nickname: a new account whose company (named after it) is ready to play at a main port, with no ships.
+    // nickname: a new account, with no ships; its play mode, company name and main port come from the setup steps below.
     static string RegisterNickname(World w, Company c, string[] f)
     {
         if (w.Companies.Any(x => x.Nickname == f[0])) return "exist_nickname";
-        List<Port> open_ports = w.Ports.Where(p => p.Exist == 1).ToList();
-        c = new Company { UserIdx = w.Companies.Count + 1, UserID = w.NewID(), Passwd = w.NewID(), Nickname = f[0], CompanyName = f[0],
+        c = new Company { UserIdx = w.Companies.Count + 1, UserID = w.NewID(), Passwd = w.NewID(), Nickname = f[0],
             Cash = w.C("START_CASH"), Value = w.C("START_CASH"), Credit = (int)w.C("START_CREDIT"), Time = (int)w.C("START_TIME"),
-            MainPort = open_ports[w.Companies.Count % open_ports.Count].Id, Colors = w.Const["SHIP_COLOR"].Select(x => (int)x).ToArray() };
+            Colors = w.Const["SHIP_COLOR"].Select(x => (int)x).ToArray() };
         w.Companies.Add(c);
         c.PreRank = w.Rank(c);
         return J(c.UserID, c.Passwd, "register_nickname_ok");
     }
 
-    // DeveloperLogin, 3, UserID, Passwd; the client reads field 1. Every account here is a company with its headquarters: ready to play.
+    // The account's setup stage: new, play mode chosen, company named, headquarters chosen (ready to play).
+    static readonly string[] login_forms = { "login_ok", "login_ok_ch", "login_ok_ch_co", "login_ok_ch_hq" };
+
+    // DeveloperLogin, 3, UserID, Passwd; the client reads field 1: paid_account for a new account, else PlayMode.
     static string CheckLogin(World w, Company c, string[] f)
     {
         c = w.Find(f[2], f[3]);
-        return c == null ? J(0, "no_userid") : J(c.UserIdx, c.PlayMode, "login_ok_ch_hq");
+        return c == null ? J(0, "no_userid") : J(c.UserIdx, c.Stage == 0 ? c.Paid : c.PlayMode, login_forms[c.Stage]);
+    }
+
+    // PlayMode, UserID, Passwd
+    static string SelectPlayMode(World w, Company c, string[] f)
+    {
+        c.PlayMode = int.Parse(f[0]);
+        c.Stage = 1;
+        return "select_play_mode_ok";
+    }
+
+    // company name, UserID, Passwd
+    static string RegisterCompanyName(World w, Company c, string[] f)
+    {
+        c.CompanyName = f[0];
+        c.Stage = 2;
+        return "register_company_name_ok";
+    }
+
+    // The open ports, each with the number of companies whose headquarters are there.
+    static string LoadPortUserNum(World w, Company c, string[] f)
+    {
+        List<Port> open_ports = w.Ports.Where(p => w.Exist(p, c) == 1).ToList();
+        return J(open_ports.Count, open_ports.Select(p => new object[] { p.Id, w.Companies.Count(x => x.Stage == 3 && x.MainPort == p.Id) }), "load_port_user_num_ok");
+    }
+
+    // port, UserID, Passwd: the company's main port.
+    static string RegisterHeadquarter(World w, Company c, string[] f)
+    {
+        c.MainPort = int.Parse(f[0]);
+        c.Stage = 3;
+        return "register_headquarter_ok";
     }
 
     // The world went on while the player was away: real time since the last request, in game days, up to the proceed time.

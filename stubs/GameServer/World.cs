@@ -145,6 +145,7 @@ namespace ServerState
     public partial class Company
     {
         public int UserIdx, Credit, MainPort, Time, Experience, Trust, License, TrustReward, BidBlockTime, Star, PreRank, PlayMode, Paid, InAppSum, NewMail;
+        public int Stage; // 0 new, 1 play mode chosen, 2 company named, 3 headquarters chosen
         public int GameEndRewardCredit, GameEndStarPoint;
         public bool TutorialDone = true, GameEnd;
         public string UserID, Passwd, Nickname, CompanyName;

@@ -100,11 +100,30 @@ public static class Game
         return View<MessageVC>().textMessage.text;
     }
 
-    // Title up to the open nickname view of a new player, then registers that nickname.
+    // Title up to the open nickname view of a new player, then registers that nickname and sets up its
+    // company of that name, unless a new message box comes first.
     public static void Register(string nickname)
     {
         RunUntil(() => View<RegisterNicknameVC>() != null);
+        MessageVC closed = View<MessageVC>();
         View<RegisterNicknameVC>().textNickname.text = nickname;
         View<RegisterNicknameVC>().OnConfirm();
+        RunUntil(() => View<SelectPlayModeVC>() != null || View<MessageVC>() != null && View<MessageVC>() != closed);
+        if (View<SelectPlayModeVC>() != null) SetUp(nickname);
+    }
+
+    // A new account's steps as their views open: play mode 0, the company's name, headquarters at Busan (0), the intro.
+    public static void SetUp(string company_name)
+    {
+        RunUntil(() => View<SelectPlayModeVC>() != null);
+        View<SelectPlayModeVC>().OnSelectPlayMode(0);
+        RunUntil(() => View<CompanyProfile>() != null);
+        View<CompanyProfile>().textCompanyName.text = company_name;
+        View<CompanyProfile>().OnConfirm();
+        RunUntil(() => View<WorldMapVC>()?.trPortContainer.childCount > 0);
+        View<WorldMapVC>().OnTouchPort(0);
+        View<WorldMapVC>().OnConfirm();
+        RunUntil(() => View<IntroVC>() != null);
+        View<IntroVC>().OnNext();
     }
 }

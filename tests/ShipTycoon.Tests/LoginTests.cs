@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J2-J5: the version check, a new player, a login with the saved ID and the social account link.
+// J2-J5: the version check, a new player, a login with the saved ID and the social account link; J25: a new company's setup.
 public class LoginTests
 {
     static Company Company(string user_id) { return Game.World.Companies.Single(c => c.UserID == user_id); }
@@ -158,7 +158,7 @@ public class LoginTests
         Assert.Null(Game.View<CreditBonusVC>());
     }
 
-    // A new player signed in as social_id registers and accepts the link: its "linked" box is open.
+    // A new player signed in as social_id registers, accepts the link, closes its "linked" box and sets up its company.
     static string RegisterLinkedTo(string social_id)
     {
         Social.LocalUserId = social_id;
@@ -166,6 +166,8 @@ public class LoginTests
         Assert.Contains("GooglePlay", Game.Message());
         Game.View<MessageVC>().OnOk();
         Game.RunUntil(() => Game.View<MessageVC>()?.textMessage.text.Contains("linked") == true);
+        Game.View<MessageVC>().OnOk();
+        Game.SetUp(social_id + " Line");
         return Game.World.Social[social_id];
     }
 
@@ -174,7 +176,6 @@ public class LoginTests
     {
         Game.Start();
         string alice = RegisterLinkedTo("alice");
-        Game.View<MessageVC>().OnOk();
         Game.RunUntilScene("GameMain");
         Assert.Equal(g.gl.UserID, alice);
 
@@ -205,6 +206,81 @@ public class LoginTests
         Game.RunUntilScene("GameMain");
         Assert.Equal(alice, g.gl.UserID);
         Assert.Equal(alice, PlayerPrefs.GetString("CHECK_USER_ID"));
+    }
+
+    // J25: a new company's play mode, name, headquarters (with the users there) and intro, up to GameMain.
+    [Fact]
+    public void NewPlayerChoosesPlayModeNamesTheCompanyPicksHeadquartersAndReadsTheIntro()
+    {
+        Game.Start();
+        Game.Register("Rival Line");
+        Game.RunUntilScene("GameMain");
+        Game.NewDevice();
+        Game.RunUntil(() => Game.View<RegisterNicknameVC>() != null);
+        Game.View<RegisterNicknameVC>().textNickname.text = "Blue Whale";
+        Game.View<RegisterNicknameVC>().OnConfirm();
+        Game.RunUntil(() => Game.View<SelectPlayModeVC>() != null);
+        Game.View<SelectPlayModeVC>().OnSelectPlayMode(0);
+        Game.RunUntil(() => Game.View<CompanyProfile>() != null);
+        Game.View<CompanyProfile>().textCompanyName.text = " ";
+        Game.View<CompanyProfile>().OnConfirm();
+        Assert.Contains("enter a name", Game.Message());
+        Company company = Company(g.gl.UserID);
+        Assert.Null(company.CompanyName);
+
+        Game.View<MessageVC>().OnOk();
+        Game.View<CompanyProfile>().textCompanyName.text = "Blue Whale Lines";
+        Game.View<CompanyProfile>().OnConfirm();
+        Game.RunUntil(() => Game.View<WorldMapVC>()?.trPortContainer.childCount > 0);
+        WorldMapVC map = Game.View<WorldMapVC>();
+        map.OnTouchPort(0);
+        Assert.Equal("1 users", map.textRouteDistance.text);
+        map.OnTouchPort(1);
+        Assert.Equal("0 users", map.textRouteDistance.text);
+        map.OnConfirm();
+        Game.RunUntil(() => Game.View<IntroVC>() != null);
+        Game.View<IntroVC>().OnNext();
+        Game.RunUntil(() => g.game_main_vc != null && g.gl.User.company_name == "Blue Whale Lines");
+        Assert.Equal(1, g.gl.User.main_port);
+        Assert.Equal(1, company.MainPort);
+        Assert.Empty(Player.Errors);
+    }
+
+    // check_login_1's forms as the account's stage gives them: each start resumes the setup at its step.
+    [Fact]
+    public void EachStartResumesTheSetUpAtTheStepTheLoginFormNames()
+    {
+        Game.Start();
+        Game.RunUntil(() => Game.View<RegisterNicknameVC>() != null);
+        Game.View<RegisterNicknameVC>().textNickname.text = "Slow Starter";
+        Game.View<RegisterNicknameVC>().OnConfirm();
+        Game.RunUntil(() => Game.View<SelectPlayModeVC>() != null);
+        Game.Restart();
+        Game.RunUntil(() => Game.View<SelectPlayModeVC>() != null);
+        Game.View<SelectPlayModeVC>().OnSelectPlayMode(1);
+        Game.RunUntilScene("CompanyProfile");
+
+        Game.Restart();
+        Game.RunUntilScene("CompanyProfile");
+        Assert.Equal(1, g.gl.PlayMode);
+        Game.View<CompanyProfile>().textCompanyName.text = "Slow Line";
+        Game.View<CompanyProfile>().OnConfirm();
+        Game.RunUntilScene("Headquarter");
+
+        Game.Restart();
+        Game.RunUntil(() => Game.View<WorldMapVC>()?.trPortContainer.childCount > 0);
+        Assert.Equal(1, g.gl.PlayMode);
+        Game.View<WorldMapVC>().OnTouchPort(2);
+        Assert.False(Game.View<WorldMapVC>().rectTrRouteDistanceBg.gameObject.activeSelf);
+        Game.View<WorldMapVC>().OnConfirm();
+        Game.RunUntil(() => Game.View<IntroVC>() != null);
+        Game.View<IntroVC>().OnNext();
+        Game.RunUntilScene("GameMain");
+
+        Game.Restart();
+        Game.RunUntil(() => g.game_main_vc != null && g.gl.User.company_name == "Slow Line");
+        Assert.Equal(2, g.gl.User.main_port);
+        Assert.Equal(1, g.gl.PlayMode);
     }
 
     [Fact]
