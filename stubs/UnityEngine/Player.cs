@@ -66,6 +66,8 @@ namespace UnityEngine
         {
             if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
             if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
+            // An object destroyed in its Awake gets no Start (nor Update), as in Unity.
+            if (destroy_queue.Contains(mb) || destroy_queue.Contains(mb.gameObject)) return;
             if (!mb.started && !pending_start.Contains(mb)) pending_start.Add(mb);
         }
 
