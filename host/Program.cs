@@ -31,6 +31,7 @@ public static class Program
             else if (args[i] == "--resources") Resources.Folder = args[++i];
             else if (args[i] == "--server") server = args[++i];
             else if (args[i] == "--server-version") settings.Version = args[++i];
+            else if (args[i] == "--channel-minutes") settings.ChannelMinutes = int.Parse(args[++i]);
             else if (args[i] == "--social-id") Social.LocalUserId = args[++i];
         }
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;

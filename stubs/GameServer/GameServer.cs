@@ -27,6 +27,7 @@ public static partial class GameServer
         {
             if (args[i] == "--urls") url = args[i + 1];
             else if (args[i] == "--version") settings.Version = args[i + 1];
+            else if (args[i] == "--channel-minutes") settings.ChannelMinutes = int.Parse(args[i + 1]);
         }
         WebApplication app = Start(url, settings);
         Console.WriteLine("Game server stand-in listening on " + string.Join(", ", app.Urls));
@@ -158,7 +159,7 @@ public class ServerSettings
     public string Version = "1.2.0";          // above "1.2.0": the client's update prompt; "0.0.0": maintenance
     public long MaintenanceTime;              // yyyyMMddHHmmss of the next maintenance, 0 = none
     public double SecondsPerGameDay = 3600;   // real seconds away that make one skipped game day
-    public int ChannelDays = 30;              // real days from the start to the channel's end, 0 = no end
+    public int ChannelMinutes = 30 * 24 * 60; // real minutes from the start to the channel's end, 0 = no end
     public string SeedFile = Path.Combine(AppContext.BaseDirectory, "seed.txt");
     public string PortFile = Path.Combine(AppContext.BaseDirectory, "port.txt"); // the client's Data/port.txt
     public Func<DateTime> Clock = () => DateTime.Now;

@@ -72,7 +72,7 @@ namespace ServerState
                     dx = Math.Min(dx, C("MAP_WIDTH") - dx);
                     Distance[i, j] = (int)Math.Round(C("NM_PER_UNIT") * Math.Sqrt(dx * dx + Math.Pow(Ports[i].Z - Ports[j].Z, 2)));
                 }
-            if (settings.ChannelDays > 0) ChannelEnd = Stamp(settings.Clock().AddDays(settings.ChannelDays));
+            if (settings.ChannelMinutes > 0) ChannelEnd = Stamp(settings.Clock().AddMinutes(settings.ChannelMinutes));
         }
 
         public long C(string name) { return Const[name][0]; }
