@@ -191,6 +191,37 @@ public class MainScreenTests
         Assert.True(g.gl.IsGameEnd);
     }
 
+    // J27: a start after the game end shows the result; closed, the main screen offers the withdraw, which leads
+    // to Title (with no connecting box left over it).
+    [Fact]
+    public void AStartAfterTheGameEndShowsTheResultThenTheMainScreenOffersTheWithdraw()
+    {
+        Company company = Play("Final Line");
+        company.Value = 80000000;
+        company.GameEnd = true;
+        company.GameEndStarPoint = 3;
+        company.GameEndRewardCredit = 150;
+        Game.Restart();
+        Game.RunUntil(() => g.ending_vc != null && g.ending_vc.textTitle.text != "");
+        Assert.Equal("Game complete", g.ending_vc.textTitle.text);
+        Assert.Equal("Ranking : 1", g.ending_vc.textRank.text);
+        Assert.Equal("Company value : $80,000,000", g.ending_vc.textValue.text);
+        Assert.Equal("Points : 3", g.ending_vc.textStarPoint.text);
+        Assert.Equal("Reward credit : 150", g.ending_vc.textRewardCredit.text);
+
+        GameObject window = g.ending_vc.gameObject;
+        g.ending_vc.OnClose();
+        Player.Frame();
+        Assert.Null(GameObject.Find(window.name));
+        Assert.True(g.game_main_vc.buttonWithdraw.gameObject.activeSelf);
+        g.game_main_vc.OnWithdrawFromChannel();
+        Game.View<DoubleConfirmMessageVC>().OnConfirm();
+        Game.RunUntilScene("Title");
+        Player.RunFor(2f);
+        Assert.Null(GameObject.Find("ConnectingVC(Clone)"));
+        Assert.Empty(Player.Errors);
+    }
+
     [Fact]
     public void ShipActionsStackTheirUnitsAndClosingOneRestacksTheRest()
     {
