@@ -43,13 +43,14 @@ public static partial class GameServer
         c.ValueHistory[1] = c.Value;
         c.VolumeHistory[1] = c.TotalVolume;
 
-        // The month's news: ports that open and ship models that come on sale in it, and the stored news dated in it.
-        int first = c.Time / 100, last = first + days - 1;
+        // The ended month's news: ports that open and ship models that come on sale in it, and the stored news dated
+        // in it that the last load did not send.
+        int first = ended.Year * 10000 + ended.Month * 100 + 1, last = first + days - 1;
         foreach (Port p in w.Ports.Where(p => p.Exist >= first && p.Exist <= last))
             AddNews(w, 1, p.Id, p.Exist);
         foreach (Model m in w.Models.Where(m => m.Release >= first && m.Release <= last))
             AddNews(w, 6, m.Id, m.Release);
-        List<News> news = w.News.Where(n => n.Date >= first && n.Date <= last).ToList();
+        List<News> news = w.News.Skip(c.NewsSeen).Where(n => n.Date >= first && n.Date <= last).ToList();
         List<UserNews> user_news = w.UserNews.Skip(c.UserNewsSeen).Where(n => n.Company != c.CompanyName).TakeLast(10).ToList();
         c.UserNewsSeen = w.UserNews.Count;
 
@@ -99,5 +100,6 @@ namespace ServerState
     public partial class Company
     {
         public int UserNewsSeen; // the other companies' news sent up to here
+        public int NewsSeen;     // the news sent at the last load
     }
 }

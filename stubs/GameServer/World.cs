@@ -54,6 +54,8 @@ namespace ServerState
                     Regions[r.Id] = r;
                 }
                 else if (c[0] == "wharf") Wharfs.Add(new Wharf { Level = I(1), Type = I(2), MaxDwt = I(3), Ratio = F(4) });
+                else if (c[0] == "notice") Notices.Add(new Notice { Date = long.Parse(c[1]), Title = c[2], Msg = c[3] });
+                else if (c[0] == "news") News.Add(new News { Msg = I(1), Arg1 = I(2), Arg2 = I(3), Arg3 = I(4), Arg4 = I(5), Date = I(6), Effect = I(7) });
             }
             // The client's port table: region in column 1, map x and z in columns 3 and 4.
             string[] rows = File.ReadAllText(settings.PortFile).Split('\n');

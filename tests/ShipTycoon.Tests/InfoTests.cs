@@ -80,6 +80,7 @@ public class InfoTests
         me.Alarms.Add(new Alarm { Idx = 11, Msg = 2, Arg0 = 7, Date = 2019120100 });
         me.Alarms.Add(new Alarm { Idx = 12, Msg = 7, Arg0 = 4, Date = 2019110100 });
         me.Alarms.AddRange(more);
+        Game.World.Notices.Clear();
         Game.World.Notices.Add(new Notice { Title = "Welcome", Msg = "Fair winds", Date = 20191201093000 });
         Game.Restart();
         Game.RunUntil(() => g.game_main_vc != null);

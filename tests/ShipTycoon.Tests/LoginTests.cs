@@ -120,6 +120,7 @@ public class LoginTests
         company.Bids.Add(new Bid { Idx = 3, From = 2, To = 41, Item = 64, BidEndTime = 20300101120000 });
         company.Alarms.Add(new Alarm { Idx = 11, Msg = 7, Arg0 = 4, Date = 20200101 });
         company.Ports.Add(new UserPort { Port = company.MainPort, Branch = 1 });
+        Game.World.Notices.Clear();
         Game.World.Notices.Add(new Notice { Title = "Welcome", Msg = "Fair winds", Date = 20200101000000 });
         Game.World.News.Add(new News { Msg = 1, Arg1 = 40, Date = 20200101, Effect = 1 });
 
