@@ -2011,6 +2011,13 @@ public class GameTimer : NetworkObject
                 // 정산시에 직전 회차 값을 이전 회차로 넘겨준다.
                 if (flag == 1)
                 {
+                    // The new month's own figures ([0]) start from nothing, as on the server.
+                    foreach (long[] line in new long[][] { g.gl.User.freight_income, g.gl.User.subsidiary_income, g.gl.User.port_income,
+                        g.gl.User.operation_exp, g.gl.User.docking_exp, g.gl.User.sailing_exp, g.gl.User.fuel_exp, g.gl.User.maintenance_exp,
+                        g.gl.User.depreciation_exp, g.gl.User.asset_sales_loss, g.gl.User.contract_penalty_exp, g.gl.User.sellship_income,
+                        g.gl.User.sellasset_income, g.gl.User.buyship_exp, g.gl.User.buyasset_exp })
+                        line[0] = 0;
+
                     g.gl.User.freight_income[2] = g.gl.User.freight_income[1];
                     g.gl.User.subsidiary_income[2] = g.gl.User.subsidiary_income[1];
                     g.gl.User.port_income[2] = g.gl.User.port_income[1];

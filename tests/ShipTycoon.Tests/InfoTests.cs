@@ -153,9 +153,9 @@ public class InfoTests
         Assert.Empty(Player.Errors);
     }
 
-    static VectorLine GraphLine(WorldEconomyGraphVC graph)
+    static VectorLine GraphLine(GraphManager graph)
     {
-        return graph.graphManager._RectGraphFrame.GetComponentsInChildren<VectorObject2D>().Single(o => o.name == "graph point").vectorLine;
+        return graph._RectGraphFrame.GetComponentsInChildren<VectorObject2D>().Single(o => o.name == "graph point").vectorLine;
     }
 
     // A region's graph: the y axis runs in steps of 0.1 from below the lowest value to above the highest, a
@@ -185,7 +185,7 @@ public class InfoTests
         Text[] labels = graph.graphManager.textYGrid;
         Assert.Equal(new[] { "0.7", "0.8", "0.9", "1.0", "1.1" }, labels.Select(t => t.text));
         Assert.Equal(rect.height, labels[4].rectTransform.anchoredPosition.y, 3);
-        List<Vector2> points = GraphLine(graph).points2;
+        List<Vector2> points = GraphLine(graph.graphManager).points2;
         Assert.Equal(40, points.Count);
         Assert.All(points, p => Assert.InRange(p.y, 0f, rect.height));
         Assert.Equal(rect.width, points[39].x, 3);
@@ -196,7 +196,56 @@ public class InfoTests
         Game.RunUntil(() => Game.View<WorldEconomyGraphVC>() != graph);
         graph = Game.View<WorldEconomyGraphVC>();
         Assert.Equal(new[] { "1.0", "1.1" }, graph.graphManager.textYGrid.Select(t => t.text));
-        Assert.All(GraphLine(graph).points2, p => Assert.Equal(0.9f * rect.height, p.y, 3));
+        Assert.All(GraphLine(graph.graphManager).points2, p => Assert.Equal(0.9f * rect.height, p.y, 3));
+        Assert.Empty(Player.Errors);
+    }
+
+    // J26: after a month end the income and expense page shows the month that ended as last month, the one before
+    // it, and this month from nothing; the value and volume graphs plot the last twelve month ends, the newest
+    // rightmost, each point at its value on the rounded axis (here 0 to 100M and 0 to 5M).
+    [Fact]
+    public void AfterAMonthEndTheReportShowsTheMonthsIncomeAndExpensesAndGraphsTheValueAndVolumeHistory()
+    {
+        Company me = Login("Books Co");
+        me.Ports.Add(new UserPort { Port = me.MainPort, Branch = 1 });
+        me.Statement[0][0] = 2500000;
+        me.Value = 60000000 + Game.World.C("BranchOperationCost");
+        me.TotalVolume = 3000000;
+        g.gl.User.freight_income[0] = 2500000;
+        g.gl.User.freight_income[1] = 1000000;
+        for (int i = 1; i <= 11; i++) g.gl.User.value_history[i] = (60 - 5 * i) * 1000000L;
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Game.View<CreditBonusVC>().OnClose();
+        Game.RunUntil(() => Game.View<DailyBonusVC>() != null);
+        Game.View<DailyBonusVC>().OnClose();
+        g.gl.CurrentTime = 2020013190;
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => g.gl.User.operation_exp[1] != 0, 10f);
+        g.game_timer.OnPlayPause();
+
+        g.game_main_vc.OnTouchBottomButton(2);
+        Game.RunUntil(() => Game.View<ReportVC>()?.textTitle.text == "Report");
+        ReportVC report = Game.View<ReportVC>();
+        ReportFrameIncomeExp books = report.frameIncomeExp;
+        Assert.True(books.gameObject.activeSelf);
+        Assert.Equal("Freight income", books.textItems[0].text);
+        Assert.Equal(new[] { "$0", "$2,500,000", "$1,000,000" }, new[] { books.textThisMonth[0].text, books.textLastMonth[0].text, books.textMonthBefore[0].text });
+        Assert.Equal("$100,000", books.textLastMonth[3].text);
+        Assert.Equal("", books.textMonthBefore[14].text);
+
+        report.OnTab(1);
+        Player.Frame();
+        Assert.False(books.gameObject.activeSelf);
+        GraphManager value = report.frameGraph.graphValue;
+        Rect rect = value._RectGraphFrame.rect;
+        Assert.Equal("100,000K", value.textYGrid[5].text);
+        List<Vector2> points = GraphLine(value).points2;
+        Assert.Equal(12, points.Count);
+        for (int i = 0; i < 12; i++) Assert.Equal((5 + 5 * i) / 100f * rect.height, points[i].y, 2);
+        Assert.Equal(rect.width, points[11].x, 3);
+        points = GraphLine(report.frameGraph.graphVolume).points2;
+        Assert.Equal(0.6f * rect.height, points[11].y, 2);
+        Assert.Equal(0f, points[10].y);
         Assert.Empty(Player.Errors);
     }
 
