@@ -120,8 +120,9 @@ public static partial class GameServer
 
     static string LoadUserData5(World w, Company c, string[] f)
     {
-        List<UserNews> user_news = w.UserNews.Skip(Math.Max(0, w.UserNews.Count - 10)).ToList();
+        List<UserNews> user_news = w.UserNews.Where(n => n.Company != c.CompanyName).TakeLast(10).ToList();
         c.NewsSeen = w.News.Count;
+        c.UserNewsSeen = w.UserNews.Count;
         return J(w.News.Count, w.News.Select(x => x.Fields()), c.Alarms.Count, c.Alarms.Select(x => x.Fields()),
             w.Notices.Count, w.Notices.Select(x => x.Fields()), user_news.Count, user_news.Select(x => x.Fields()),
             w.Wharfs.Count, w.Wharfs.Select(x => x.Fields()), credits.Select(w.C), w.Const["LicenseValue"],

@@ -41,6 +41,7 @@ public static partial class GameServer
             Value = m.Price, Dwt = m.Dwt, RegularSpeed = m.Speed, FuelUse = m.FuelUse, DepartTime = now,
             ArrivalTime = type == 1 ? now : AddDays(now, m.Delivery) };
         c.Ships.Add(ship);
+        w.UserNews.Add(new UserNews { Company = c.CompanyName, NewsIdx = 1, Arg0 = m.Id }); // the other companies' news line
         return J(ship.ArrivalTime, price, credit, "order_ship_ok");
     }
 
