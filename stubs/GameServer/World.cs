@@ -54,6 +54,8 @@ namespace ServerState
                     Regions[r.Id] = r;
                 }
                 else if (c[0] == "wharf") Wharfs.Add(new Wharf { Level = I(1), Type = I(2), MaxDwt = I(3), Ratio = F(4) });
+                else if (c[0] == "notice") Notices.Add(new Notice { Date = long.Parse(c[1]), Title = c[2], Msg = c[3] });
+                else if (c[0] == "news") News.Add(new News { Msg = I(1), Arg1 = I(2), Arg2 = I(3), Arg3 = I(4), Arg4 = I(5), Date = I(6), Effect = I(7) });
             }
             // The client's port table: region in column 1, map x and z in columns 3 and 4.
             string[] rows = File.ReadAllText(settings.PortFile).Split('\n');
@@ -72,7 +74,7 @@ namespace ServerState
                     dx = Math.Min(dx, C("MAP_WIDTH") - dx);
                     Distance[i, j] = (int)Math.Round(C("NM_PER_UNIT") * Math.Sqrt(dx * dx + Math.Pow(Ports[i].Z - Ports[j].Z, 2)));
                 }
-            if (settings.ChannelDays > 0) ChannelEnd = Stamp(settings.Clock().AddDays(settings.ChannelDays));
+            if (settings.ChannelMinutes > 0) ChannelEnd = Stamp(settings.Clock().AddMinutes(settings.ChannelMinutes));
         }
 
         public long C(string name) { return Const[name][0]; }
@@ -85,7 +87,8 @@ namespace ServerState
             return Companies.FirstOrDefault(c => c.UserID == user_id && c.Passwd == passwd);
         }
 
-        public int Rank(Company c) { return Companies.Count(x => x.Value > c.Value) + 1; }
+        // The place in the rank list's order (equal values in the order the companies joined).
+        public int Rank(Company c) { return Companies.OrderByDescending(x => x.Value).ToList().IndexOf(c) + 1; }
 
         // A port opens (1) once its opening date has come in this company's game time.
         public int Exist(Port p, Company c) { return p.Exist > 1 && p.Exist <= c.Time / 100 ? 1 : p.Exist; }
