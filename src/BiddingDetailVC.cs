@@ -26,7 +26,8 @@ public class BiddingDetailVC : MonoBehaviour
     // GameManager calls this every second.
     public void updateTimer()
     {
-        textTime.text = BiddingListVC.BidState(g.gl.ContractBid[g.gl.SelectedBiddingIdx]);
+        Global.contract_bid bid = g.gl.ContractBid[g.gl.SelectedBiddingIdx];
+        textTime.text = BiddingListVC.BidState(bid.win, bid.bid_end_time);
     }
 
     public void OnClose()

@@ -94,7 +94,7 @@ public class PortVC : MonoBehaviour
 	}
 
 	// The pier of the selected ship's type: the kind less one, as the contract sizes count.
-	int SelectedPier()
+	public int SelectedPier()
 	{
 		return Mathf.Max(selected_ship_type - 1, 0);
 	}
@@ -165,6 +165,11 @@ public class PortVC : MonoBehaviour
 			_ShipInfo.gameObject.SetActive(false);
 		}
 		Instantiate(Resources.Load<GameObject>("Subview/Port/LongTermContractListVC"));
+	}
+
+	public void OnPortLongContractList()
+	{
+		Instantiate(Resources.Load<GameObject>("Subview/Port/PortLongContractListVC"));
 	}
 
 	public void OnBiddingList()

@@ -115,6 +115,7 @@ public static partial class GameServer
         // port, long-term contracts and regular routes (PortEndpoints.cs)
         ["port/get_port_data_3.php"] = GetPortData,
         ["port/get_contract_bidding_result_1.php"] = GetContractBiddingResult,
+        ["port/bid_long_term_contract.php"] = BidLongTermContract,
         ["port/delete_long_term_contract.php"] = DeleteLongTermContract,
         ["ship/start_regular_operation_2.php"] = StartRegularOperation,
         ["ship/change_regular_port_1.php"] = ChangeRegularPort,

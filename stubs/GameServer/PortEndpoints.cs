@@ -50,12 +50,33 @@ public static partial class GameServer
                 Port dest = to[rnd.Next(to.Count)];
                 int weight_year = rnd.Next(10, 100) * 1000;
                 w.Auctions.Add(new Bid { Idx = w.Auctions.Count + 1, From = port.Id, To = dest.Id, Item = item, Period = rnd.Next(3, 6), WeightYear = weight_year,
-                    MaxBidPrice = weight_year / 1000 * w.Distance[port.Id, dest.Id] * 10, BidEndTime = World.Stamp(w.Settings.Clock().AddHours(1)), WinCompanyNum = rnd.Next(1, 4), EarnExp = weight_year / 1000 });
+                    MaxBidPrice = weight_year / 1000 * w.Distance[port.Id, dest.Id] * 10, WinCompanyNum = rnd.Next(1, 4), EarnExp = weight_year / 1000,
+                    // the client counts whole minutes (it reads the end time without its seconds)
+                    BidEndTime = World.Stamp(w.Settings.Clock().AddMinutes(w.C("BID_MINUTES"))) / 100 * 100 });
             }
         List<Bid> open = w.Auctions.Where(a => a.From == port.Id && a.BidEndTime > now).ToList();
         return J(now, w.ProceedTime, port.Value, 0, "", port.Pier, new long[5], new long[20], shorts.Count, shorts, open.Count,
             open.Select(a => new object[] { a.Item, a.To, a.Idx, a.Period, a.WeightYear, a.MaxBidPrice, a.BidEndTime / 100, a.WinCompanyNum,
-                w.Companies.Count(x => x.Bids.Any(b => b.Idx == a.Idx)), a.EarnExp }), "get_port_data_ok");
+                Bidders(w, a.Idx), a.EarnExp }), "get_port_data_ok");
+    }
+
+    static int Bidders(World w, int idx) { return w.Companies.Count(x => x.Bids.Any(b => b.Idx == idx)); }
+
+    // Rq, auction idx, bid price, CurrentTime, UserID, Passwd: one bid a company on an open auction, at a price from 1 up
+    // to its maximum, none before the company's bid_block_time (game time); the answer is the auction's bidder count.
+    static string BidLongTermContract(World w, Company c, string[] f)
+    {
+        Bid a = w.Auctions.FirstOrDefault(x => x.Idx == int.Parse(f[1]) && x.BidEndTime > World.Stamp(w.Settings.Clock()));
+        int price = int.Parse(f[2]);
+        if (a == null) return "bid_closed";
+        if (price <= 0 || price > a.MaxBidPrice) return "wrong_bid_price";
+        if (c.Bids.Any(b => b.Idx == a.Idx)) return "already_bid";
+        if (int.Parse(f[3]) < c.BidBlockTime) return "bid_blocked";
+        Bid bid = a.Copy();
+        bid.BidPrice = price;
+        c.Bids.Add(bid);
+        bid.BidCount = Bidders(w, a.Idx);
+        return J(bid.BidCount, "bid_long_term_contract_ok");
     }
 
     // Rq, bid idx, CurrentTime, UserID, Passwd: the lowest bids win, up to the auction's winner count; each winner
@@ -157,5 +178,6 @@ namespace ServerState
     public partial class Bid
     {
         public int ContractIdx; // the long-term contract a won bid made
+        public Bid Copy() { return (Bid)MemberwiseClone(); }
     }
 }

@@ -177,7 +177,7 @@ public class PortTests
         Game.Restart();
         Game.RunUntil(() => g.game_main_vc != null && g.gl.ContractBidNum == 1);
         g.game_main_vc.OnTouchBottomButton(5);
-        Game.RunUntil(() => g.bidding_list_vc != null && g.bidding_list_vc.textBiddingList.text.Contains("00:00:0"));
+        Game.RunUntil(() => g.bidding_list_vc?.scrollView.rectTrScrollLayer.GetComponentInChildren<BiddingListUnit>()?.textBid.text.Contains("00:00:0") == true);
         g.bidding_list_vc.OnSelectBid(0);
         Game.RunUntil(() => g.bidding_detail_vc != null);
         Assert.Equal("Cargo 75  30,000 ton / year  2 year", g.bidding_detail_vc.textContract.text);
@@ -193,9 +193,98 @@ public class PortTests
         Assert.Equal(g.gl.UserLongContract[0].idx, made.Idx);
         Assert.Equal(g.gl.UserLongContract[0].contract_time, made.ContractTime);
         Assert.Single(rival.LongContracts);
-        Assert.EndsWith("Won\n", g.bidding_list_vc.textBiddingList.text);
+        Assert.EndsWith("Won", Rows<BiddingListUnit>(g.bidding_list_vc.scrollView).Single().textBid.text);
         Game.RunUntil(() => g.bidding_detail_vc.textTime.text == "Won", 2f);
         result.OnClose();
+        Assert.Empty(Player.Errors);
+    }
+
+    // As PortVC's auction button: the port's long-term contract auctions.
+    static PortLongContractListVC OpenAuctions()
+    {
+        g.port_vc.OnPortLongContractList();
+        Game.RunUntil(() => Game.View<PortLongContractListVC>()?.textTitle.text.Length > 0);
+        return Game.View<PortLongContractListVC>();
+    }
+
+    static void Bid(PortLongContractListVC auctions, int row, int price)
+    {
+        auctions.textBidPrice.text = price.ToString();
+        auctions.OnBid(row);
+        Game.RunUntil(() => GameObject.Find("ConnectingVC(Clone)") == null);
+    }
+
+    [Fact]
+    public void BiddingOnThePortsAuctionsListsTheBidsAndAFareAboveTheMaximumIsRefused()
+    {
+        Game.Start();
+        Game.Register("Harbour Line");
+        Game.RunUntilScene("GameMain", 120f);
+        Company company = Company();
+        GoPort(company.MainPort);
+        PortLongContractListVC auctions = OpenAuctions();
+        PortLongContractListUnit[] rows = Rows<PortLongContractListUnit>(auctions.scrollView);
+        Assert.Equal(g.port_vc.textLongContractNum.text, rows.Length.ToString());
+        Global.long_contract_list first = auctions.GetContract(0), second = auctions.GetContract(1), third = auctions.GetContract(2);
+        Assert.StartsWith(string.Format("0. Cargo {0} > {1}  {2} ton / year  {3} year  Maximum fare ${4}", first.item, g.gl.PortInfo[first.port_to].name,
+            Currency.currency(first.weight_year), first.period, Currency.currency(first.max_bid_price)), rows[0].textContract.text);
+
+        Bid(auctions, 0, first.max_bid_price);
+        Bid(auctions, 1, 1000);
+        Bid(auctions, 2, third.max_bid_price + 1);
+        Assert.Equal("Bid a fare from $1 up to the auction's maximum fare.", Game.Message());
+        Assert.Equal(new[] { first.idx, second.idx }, company.Bids.Select(b => b.Idx));
+        Assert.Equal(new[] { first.max_bid_price, 1000 }, company.Bids.Select(b => b.BidPrice));
+        Assert.Equal(2, g.gl.ContractBidNum);
+        Assert.Equal(1, g.gl.ContractBid[1].bid_count);
+        Assert.EndsWith("Your bid $1,000", rows[1].textContract.text);
+        Game.View<MessageVC>().OnOk();
+        auctions.OnClose();
+
+        g.port_vc.OnBiddingList();
+        Game.RunUntil(() => g.bidding_list_vc != null);
+        BiddingListUnit[] bids = Rows<BiddingListUnit>(g.bidding_list_vc.scrollView);
+        Assert.Equal(2, bids.Length);
+        Assert.StartsWith("1. Busan > " + g.gl.PortInfo[second.port_to].name, bids[1].textBid.text);
+        bids[1].OnSelectUnit();
+        Game.RunUntil(() => g.bidding_detail_vc != null);
+        Assert.Equal(string.Format("Your bid $1,000 / ${0}  Bidders: 1", Currency.currency(second.max_bid_price)), g.bidding_detail_vc.textBid.text);
+        Assert.Matches(@"^00:0[01]:\d\d$", g.bidding_detail_vc.textTime.text);
+        string time = g.bidding_detail_vc.textTime.text;
+        Game.RunUntil(() => g.bidding_detail_vc.textTime.text != time, 2f);
+        g.bidding_detail_vc.OnClose();
+        g.bidding_list_vc.OnClose();
+
+        g.port_vc.OnGameMain();
+        Game.RunUntil(() => g.game_main_vc != null);
+        Assert.Equal("2", g.game_main_vc.objBiddingNumBg.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        Assert.Empty(Player.Errors);
+    }
+
+    // One bid a company on an auction; a contract failing unstarted blocks bidding for six months.
+    [Fact]
+    public void AnAuctionTakesOneBidACompanyAndAFailedContractBlocksBidding()
+    {
+        Company company = StartWith(c => c.LongContracts.Add(new LongContract { Idx = 4, From = 2, To = 3, Item = 75, Status = 0, Period = 2,
+            WeightYear = 30000, FareYear = 700000, ContractTime = 2019010200 }));
+        GoPort(0);
+        PortLongContractListVC auctions = OpenAuctions();
+        Bid(auctions, 0, 1000);
+        Bid(auctions, 0, 900);
+        Assert.Equal("You have already bid on this contract.", Game.Message());
+        Assert.Equal(1000, company.Bids.Single().BidPrice);
+        Assert.Equal(1, g.gl.ContractBidNum);
+        Game.View<MessageVC>().OnOk();
+        g.port_vc.OnGameMain();
+        Game.RunUntil(() => g.game_main_vc != null);
+
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => Game.View<LongTermContractAlarmVC>() != null, 20f);
+        Game.View<LongTermContractAlarmVC>().OnClose();
+        GoPort(0);
+        Bid(OpenAuctions(), 1, 1000);
+        Assert.Equal("After a failed contract you cannot bid until 2020.07.02.", Game.Message());
+        Assert.Single(company.Bids);
         Assert.Empty(Player.Errors);
     }
 
