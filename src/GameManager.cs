@@ -668,6 +668,12 @@ public class GameManager : NetworkObject {
             if (Data[Data.Length - 1].Equals("get_port_data_ok")) {
                 g.gl.SelectedPortIdx = selected_port_idx;
 
+                // 인도되었거나(-1) 항해를 마친(3) 배는 항구에 들어오면 정박(0) 상태가 된다.
+                for (int i = 0; i < g.gl.User.ship_num; i++) {
+                    if (g.gl.UserShip[i].port[1] == selected_port_idx && (g.gl.UserShip[i].status == -1 || g.gl.UserShip[i].status == 3))
+                        g.gl.UserShip[i].status = 0;
+                }
+
                 g.gl.CurrentServerTime = long.Parse(Data[t++]);
                 g.gl.ChannelProceedTime = int.Parse(Data[t++]);
                 g.money_vc.UpdateDate();

@@ -24,11 +24,14 @@ public static partial class GameServer
     }
 
     // portIdx, route_mode, CurrentTime, UserID, Passwd: short contracts drawn for this port and game day (two
-    // per export item, to open ports that fit), and the port's open auctions of long-term contracts.
+    // per export item, to open ports that fit), and the port's open auctions of long-term contracts. The company's
+    // delivered (-1) and arrived (3) ships in this port lie anchored (0) from now.
     static string GetPortData(World w, Company c, string[] f)
     {
         Port port = w.Ports[int.Parse(f[0])];
         int day = int.Parse(f[2]) / 100;
+        foreach (ServerState.Ship s in c.Ships)
+            if (s.Port[1] == port.Id && (s.Status == -1 || s.Status == 3)) s.Status = 0;
         Random rnd = new Random(port.Id * 100003 + day);
         List<object> shorts = new List<object>();
         foreach (int item in port.Export.TakeWhile(x => x > 0))

@@ -133,8 +133,8 @@ public class ShipTests
         Assert.True(map.buttonConfirm.interactable);
 
         map.OnConfirm();
-        Game.RunUntil(() => g.gl.UserShip[0].status == -1);
-        Assert.Equal(-1, company.Ships[0].Status);
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text != "");
+        Assert.Equal(new[] { 0, 0 }, new[] { g.gl.UserShip[0].status, company.Ships[0].Status }); // delivered (-1), anchored in the port
         Assert.Equal(1, company.Ships[0].Port[1]);
         Assert.Equal(1, g.gl.SelectedPortIdx);
     }
