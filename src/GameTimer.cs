@@ -20,7 +20,9 @@ public class GameTimer : NetworkObject
         GET_SERVER_TIME,
         TRIGGER_EVENT,
         MAKE_EVENT,
-        REMOVE_USERINFO_IN_CHANNEL
+        REMOVE_USERINFO_IN_CHANNEL,
+        NAVIGATE_START,
+        MAINTAIN_START
     };
 
     public static int game_speed = 0;
@@ -1556,6 +1558,122 @@ public class GameTimer : NetworkObject
         is_long_contract_updated = false;
     }
 
+    // 자유운항: 항구에 정박한 배가 선택한 단기계약 화물을 싣고 목적지로 출항한다.
+    public void NavigateShip(int i, int deptToPortNum)
+    {
+        int deptFromPortNum = g.gl.UserShip[i].port[1];
+
+        // 목적지로 가는 단기계약 화물 중 실을 수 있는 것을 배의 적재량과 슬롯수 안에서 적재한다.
+        g.gl.UserShip[i].loads = 0;
+        g.gl.UserShip[i].contract_num = 0;
+        string contract_ids = string.Empty;
+        for (int j = 0; j < g.gl.SelectedContractListNum && g.gl.UserShip[i].contract_num < Global.MaxShortContractNumInShip; j++)
+        {
+            Global.contract_list contract = g.gl.SelectedContractList[j];
+            if (contract.port_to != deptToPortNum || g.gl.UserShip[i].loads + contract.weight > g.gl.UserShip[i].dwt
+                || Function.IsValidShipment(g.gl.UserShip[i].model, contract.item) == false
+                || Function.IsBlockingRadiationItem(contract.item) && g.gl.UserShip[i].IsBlockingRadiationUpgraded() == false
+                || Function.IsRefrigerationItem(contract.item) && g.gl.UserShip[i].IsRefrigerationUpgraded() == false)
+                continue;
+
+            int k = g.gl.UserShip[i].contract_num++;
+            g.gl.UserShip[i].contract_id[k] = contract.idx;
+            g.gl.UserShip[i].contract_item[k] = contract.item;
+            g.gl.UserShip[i].contract_weight[k] = contract.weight;
+            g.gl.UserShip[i].contract_fare[k] = contract.fare;
+            g.gl.UserShip[i].contract_port_from[k] = deptFromPortNum;
+            g.gl.UserShip[i].contract_port_to[k] = deptToPortNum;
+            g.gl.UserShip[i].contract_deadline[k] = DateFunc.getDateSince(g.gl.CurrentTime, contract.deadline);
+            g.gl.UserShip[i].contract_earn_trust[k] = contract.earn_trust;
+            g.gl.UserShip[i].contract_earn_exp[k] = contract.earn_exp;
+            g.gl.UserShip[i].loads += contract.weight;
+            contract_ids += "` " + contract.idx;
+        }
+        g.gl.SelectedContractListNum = 0;
+
+        // 출항지 항구에서 연료를 가득 채운다.
+        long amount_of_fuel = g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank - g.gl.UserShip[i].int_fuel_level;
+        int fuel_cost;
+        if (g.gl.UserPort[deptFromPortNum].fuel_tank > 0)
+            fuel_cost = Mathf.RoundToInt(amount_of_fuel / 100000f * g.gl.PortInfo[deptFromPortNum].fuel_price[0] * 0.9f);
+        else
+            fuel_cost = Mathf.RoundToInt(amount_of_fuel / 100000f * g.gl.PortInfo[deptFromPortNum].fuel_price[0]);
+
+        g.gl.UserShip[i].avg_fuel_cost = (g.gl.UserShip[i].int_fuel_level * g.gl.UserShip[i].avg_fuel_cost + fuel_cost * 100000) / g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
+        g.gl.UserShip[i].int_fuel_level = g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
+        g.gl.UserShip[i].int_depart_fuel_level = g.gl.UserShip[i].int_fuel_level;
+
+        // 정박해 있던 시간만큼 정박료를 부과한다.
+        float stop_time = 0.0f;
+        if (g.gl.UserShip[i].arrival_time > 0 && g.gl.UserShip[i].arrival_time < g.gl.CurrentTime)
+            stop_time = DateFunc.getDayInterval(g.gl.UserShip[i].arrival_time, g.gl.CurrentTime);
+
+        int stop_pay = (int)(stop_time * g.gl.ShipInfo[g.gl.UserShip[i].model].docking_fee);
+
+        g.gl.UserShip[i].port[0] = deptFromPortNum;
+        g.gl.UserShip[i].port[1] = deptToPortNum;
+
+        g.gl.User.company_cash -= fuel_cost + stop_pay;
+        g.gl.User.company_value -= fuel_cost + stop_pay;
+
+        // 출항, 도착 시간 계산
+        g.gl.UserShip[i].status = 1;
+        g.gl.UserShip[i].depart_time = g.gl.CurrentTime;
+        g.gl.UserShip[i].int_depart_lifetime = g.gl.UserShip[i].int_lifetime;
+        g.gl.UserShip[i].int_depart_maintenance = g.gl.UserShip[i].int_maintenance;
+
+        int arrival_sec = ((int)g.gl.RouteDistance[deptFromPortNum, deptToPortNum] * 10000) / (g.gl.UserShip[i].regular_speed * g.gl.ShipSpeedLevel_Int[g.gl.UserShip[i].speed] * 24);
+        g.gl.UserShip[i].arrival_time = DateFunc.addSecToDate(g.gl.CurrentTime, arrival_sec);
+
+        // 항해 중 발생할 이벤트는 출항이 서버에 반영된 뒤에 전송한다.
+        g.game_mgr.MakeShipEvent(i, deptFromPortNum, deptToPortNum, (float)arrival_sec * 0.01f);
+
+        string postData = String.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}{7}` {8}` {9}` {10}", Global.GetRequestID(), g.gl.UserShip[i].idx, deptToPortNum,
+                                                        g.gl.UserShip[i].arrival_time, fuel_cost, stop_pay, g.gl.UserShip[i].contract_num, contract_ids,
+                                                        g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
+        RequestToServer("ship/navigate_start.php", postData, true, (int)REQUEST.NAVIGATE_START);
+
+        g.money_vc.UpdateValue();
+    }
+
+
+    // 자유운항: 항구에 정박한 배의 정비를 시작한다. 정비량과 비용은 자동배선의 정비와 같다.
+    public void MaintainShip(int i)
+    {
+        int time_q;
+
+        if (g.gl.UserShip[i].int_lifetime >= 8000000)
+            time_q = 10000000;
+        else
+            time_q = 10000000 - (8000000 - g.gl.UserShip[i].int_lifetime) / 4;
+
+        if (g.gl.UserShip[i].int_maintenance >= time_q)
+            return;
+
+        g.gl.UserShip[i].status = 2;
+        int cost;
+        if (g.gl.UserPort[g.gl.UserShip[i].port[1]].workshop > 0)
+            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((time_q - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f * 0.5f);
+        else
+            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((time_q - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f);
+
+        int sec = (((time_q - g.gl.UserShip[i].int_maintenance) * 30) / 100000);
+
+        g.gl.UserShip[i].int_depart_maintenance = g.gl.UserShip[i].int_maintenance;
+        g.gl.UserShip[i].depart_time = g.gl.CurrentTime;
+        g.gl.UserShip[i].maintenance_end_time = DateFunc.addSecToDate(g.gl.CurrentTime, sec);
+
+        g.gl.UserShip[i].profit[0] -= cost;
+        g.gl.User.company_cash -= cost;
+        g.gl.User.company_value -= cost;
+
+        string postData = String.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}` {7}", Global.GetRequestID(), g.gl.UserShip[i].idx, time_q,
+                                                        g.gl.UserShip[i].maintenance_end_time, cost, g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
+        RequestToServer("ship/maintain_start.php", postData, true, (int)REQUEST.MAINTAIN_START);
+
+        g.money_vc.UpdateValue();
+    }
+
     // 장기계약의 만료, 위약금, 경고를 처리한다.
     void ProcessLongContract()
     {
@@ -2206,6 +2324,20 @@ public class GameTimer : NetworkObject
                 ship_ary_idx = g.gl.UserShipArrayIndex[ship_idx];
 
                 g.gl.UserShip[ship_ary_idx].status = 3;
+
+                // 단기계약 화물의 운임, 신용도, 경험치를 받고 화물을 내린다.
+                for (int j = 0; j < g.gl.UserShip[ship_ary_idx].contract_num; j++)
+                {
+                    g.gl.User.company_cash += g.gl.UserShip[ship_ary_idx].contract_fare[j];
+                    g.gl.User.company_value += g.gl.UserShip[ship_ary_idx].contract_fare[j];
+                    g.gl.User.trust += g.gl.UserShip[ship_ary_idx].contract_earn_trust[j];
+                    g.gl.User.experience += g.gl.UserShip[ship_ary_idx].contract_earn_exp[j];
+                    g.gl.UserShip[ship_ary_idx].contract_item[j] = 0;
+                }
+                g.gl.UserShip[ship_ary_idx].contract_num = 0;
+                g.gl.UserShip[ship_ary_idx].loads = 0;
+                g.money_vc.UpdateValue();
+
                 ShowShipAction(g.gl.UserShip[ship_ary_idx].idx, ShipActionListUnit.ShipActionType.NavigationDone);
 
                 if (g.game_main_vc != null)
@@ -2338,6 +2470,39 @@ public class GameTimer : NetworkObject
             {
                 ShowNetworkErrorMessage(content);
             }
+        }
+        else if (request_idx == (int)REQUEST.NAVIGATE_START)
+        {
+            string[] tmp = Regex.Split(content, "` ");
+            if (tmp[tmp.Length - 1].Equals("navigate_start_ok"))
+            {
+                int ship_ary_idx = g.gl.UserShipArrayIndex[int.Parse(tmp[0])];
+
+                // 이벤트가 생성된 배의 정보를 서버로 전송한다.
+                if (g.gl.UserShip[ship_ary_idx].tmp_event_type > 0)
+                {
+                    string postData = String.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}` {7}` {8}"
+                                                    , Global.GetRequestID()
+                                                    , g.gl.UserShip[ship_ary_idx].idx, g.gl.UserShip[ship_ary_idx].tmp_event_type
+                                                    , g.gl.UserShip[ship_ary_idx].tmp_event_time, g.gl.UserShip[ship_ary_idx].tmp_event_period
+                                                    , g.gl.UserShip[ship_ary_idx].tmp_event_arg0, g.gl.CurrentTime
+                                                    , g.gl.UserID, g.gl.Passwd);
+                    RequestToServer("ship/make_event.php", postData, true, (int)REQUEST.MAKE_EVENT);
+                }
+
+                // 실린 화물이 빠진 항구 정보를 다시 받는다.
+                if (g.port_vc != null)
+                    g.game_mgr.GoPort();
+            }
+            else
+            {
+                ShowMessageBox((int)SHOW_MB_TYPE.OK, 2, null, true);
+            }
+        }
+        else if (request_idx == (int)REQUEST.MAINTAIN_START)
+        {
+            if (content.Equals("maintain_start_ok") == false)
+                ShowMessageBox((int)SHOW_MB_TYPE.OK, 2, null, true);
         }
         else if (request_idx == (int)REQUEST.REMOVE_USERINFO_IN_CHANNEL)
         {

@@ -105,6 +105,8 @@ public static partial class GameServer
         ["ship/maintain_done_1.php"] = ShipMaintainDone,
         ["ship/make_event.php"] = ShipMakeEvent,
         ["ship/trigger_event.php"] = ShipTriggerEvent,
+        ["ship/navigate_start.php"] = ShipNavigateStart,
+        ["ship/maintain_start.php"] = ShipMaintainStart,
 
         // port, long-term contracts and regular routes (PortEndpoints.cs)
         ["port/get_port_data_3.php"] = GetPortData,

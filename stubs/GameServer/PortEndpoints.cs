@@ -24,8 +24,8 @@ public static partial class GameServer
     }
 
     // portIdx, route_mode, CurrentTime, UserID, Passwd: short contracts drawn for this port and game day (two
-    // per export item, to open ports that fit), and the port's open auctions of long-term contracts. The company's
-    // delivered (-1) and arrived (3) ships in this port lie anchored (0) from now.
+    // per export item, to open ports that fit; those taken leave it), and the port's open auctions of long-term
+    // contracts. The company's delivered (-1) and arrived (3) ships in this port lie anchored (0) from now.
     static string GetPortData(World w, Company c, string[] f)
     {
         Port port = w.Ports[int.Parse(f[0])];
@@ -33,17 +33,20 @@ public static partial class GameServer
         foreach (ServerState.Ship s in c.Ships)
             if (s.Port[1] == port.Id && (s.Status == -1 || s.Status == 3)) s.Status = 0;
         Random rnd = new Random(port.Id * 100003 + day);
-        List<object> shorts = new List<object>();
+        List<int[]> shorts = new List<int[]>();
+        int drawn = 0;
         foreach (int item in port.Export.TakeWhile(x => x > 0))
         {
             List<Port> to = w.Ports.Where(p => p != port && Serves(w, c, p, Size(item)) && port.Pier[Size(item)] > 0).ToList();
             for (int k = 0; k < 2 && to.Count > 0; k++)
             {
                 Port dest = to[rnd.Next(to.Count)];
-                int weight = rnd.Next(5, 50) * 100, dist = w.Distance[port.Id, dest.Id];
-                shorts.Add(new object[] { Size(item), port.Id * 1000 + shorts.Count, item, weight, weight * dist / 40, dest.Id, 1, 1 + weight / 1000, 10 + dist / 300, 1, 0 });
+                int weight = rnd.Next(5, 50) * 100, dist = w.Distance[port.Id, dest.Id], idx = port.Id * 1000 + drawn++;
+                if (!w.TakenContracts.Contains((day, idx)))
+                    shorts.Add(new[] { Size(item), idx, item, weight, weight * dist / 40, dest.Id, 1, 1 + weight / 1000, 10 + dist / 300, 1, 0 });
             }
         }
+        c.PortContracts = shorts;
         long now = World.Stamp(w.Settings.Clock());
         foreach (int item in port.Export.Where(x => x >= 30))
             if (!w.Auctions.Any(a => a.From == port.Id && a.Item == item && a.BidEndTime > now))
@@ -155,6 +158,14 @@ namespace ServerState
     {
         // Open and ended auctions of long-term contracts, as the ports offer them (BidPrice unused).
         public readonly List<Bid> Auctions = new List<Bid>();
+        // The short contracts ships took: (game day, contract idx).
+        public readonly HashSet<(int, int)> TakenContracts = new HashSet<(int, int)>();
+    }
+
+    public partial class Company
+    {
+        // The short contracts the last get_port_data offered: size, idx, item, weight, fare, to, trust, exp, deadline (days), active, active_time.
+        public List<int[]> PortContracts = new List<int[]>();
     }
 
     public partial class Bid

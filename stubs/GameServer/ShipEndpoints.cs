@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using ServerState;
 
-// Stand-in of the game's server: ships and voyages (order, deploy, stops, speed, name, arrival, maintenance,
+// Stand-in of the game's server: ships and voyages (order, deploy, stops, speed, name, departure, arrival, maintenance,
 // voyage events), in the field order of the client's callers (BuyShipVC, WorldMapVC, ShipDetail1VC,
 // RegisterNicknameVC, GameTimer).
 public static partial class GameServer
@@ -96,7 +96,41 @@ public static partial class GameServer
         return "change_ship_name_ok";
     }
 
-    // RequestID, ship idx, lifetime, maintenance, fuel (x100000), CurrentTime, UserID, Passwd: the ship is in its destination port.
+    // RequestID, ship idx, port to, arrival time, fuel cost, docking fee, contract count, contract idxs, CurrentTime, UserID, Passwd:
+    // a ship anchored off a regular route sails with the tank full and the short contracts it took from its port's offer.
+    static string ShipNavigateStart(World w, Company c, string[] f)
+    {
+        Ship s = FleetShip(c, f, 1);
+        int n = int.Parse(f[6]), now = int.Parse(f[7 + n]);
+        int[][] taken = f.Skip(7).Take(n).Select(id => c.PortContracts.FirstOrDefault(x => x[1].ToString() == id)).ToArray();
+        if (s == null || s.Status != 0 || s.Regular == 1 || n > 6 || taken.Any(x => x == null || w.TakenContracts.Contains((now / 100, x[1])))) return "not_anchor";
+        int fuel = int.Parse(f[4]), docking = int.Parse(f[5]);
+        c.Cash -= fuel + docking;
+        c.Value -= fuel + docking;
+        c.Statement[6][0] += fuel;
+        c.Statement[4][0] += docking;
+        s.Status = 1;
+        s.Port[0] = s.Port[1];
+        s.Port[1] = int.Parse(f[2]);
+        s.DepartTime = now;
+        s.ArrivalTime = int.Parse(f[3]);
+        s.Fuel = s.DepartFuel = w.Models[s.Model].FuelTank;
+        s.DepartLifetime = s.Lifetime;
+        s.DepartMaintenance = s.Maintenance;
+        s.Loads = 0;
+        for (int k = 0; k < n; k++)
+        {
+            int[] x = taken[k];
+            s.CId[k] = x[1]; s.CItem[k] = x[2]; s.CWeight[k] = x[3]; s.CFare[k] = x[4]; s.CFrom[k] = s.Port[0]; s.CTo[k] = x[5];
+            s.CTrust[k] = x[6]; s.CExp[k] = x[7]; s.CDeadline[k] = AddDays(now, x[8]);
+            s.Loads += x[3];
+            w.TakenContracts.Add((now / 100, x[1]));
+        }
+        return J(s.Idx, "navigate_start_ok");
+    }
+
+    // RequestID, ship idx, lifetime, maintenance, fuel (x100000), CurrentTime, UserID, Passwd: the ship is in its destination port,
+    // where its short contracts are delivered: their fares, trust and experience go to the company.
     static string ShipNavigateDone(World w, Company c, string[] f)
     {
         Ship s = FleetShip(c, f, 1);
@@ -107,16 +141,44 @@ public static partial class GameServer
         s.Fuel = long.Parse(f[4]);
         s.TotalDistance += w.Distance[s.Port[0], s.Port[1]];
         s.EventType = s.EventTime = s.EventPeriod = s.EventArg0 = 0;
+        for (int k = 0; k < 6 && s.CItem[k] > 0; k++)
+        {
+            c.Cash += s.CFare[k];
+            c.Value += s.CFare[k];
+            c.Statement[0][0] += s.CFare[k];
+            c.Trust += s.CTrust[k];
+            c.Experience += s.CExp[k];
+        }
+        s.TotalVolume += s.Loads;
+        c.TotalVolume += s.Loads;
+        s.Loads = 0;
+        foreach (int[] field in new[] { s.CItem, s.CWeight, s.CFare, s.CFrom, s.CTo, s.CDeadline, s.CTrust, s.CExp, s.CId }) Array.Clear(field);
         return J(s.Idx, "navigate_done_ok");
     }
 
-    // RequestID, ship idx, CurrentTime, UserID, Passwd: maintenance ends with the ship as good as new.
+    // RequestID, ship idx, maintenance to reach (x100000), end time, cost, CurrentTime, UserID, Passwd: a ship anchored off a
+    // regular route goes into maintenance.
+    static string ShipMaintainStart(World w, Company c, string[] f)
+    {
+        Ship s = FleetShip(c, f, 1);
+        if (s == null || s.Status != 0 || s.Regular == 1) return "not_anchor";
+        int cost = int.Parse(f[4]);
+        c.Cash -= cost;
+        c.Value -= cost;
+        c.Statement[7][0] += cost;
+        s.Status = 2;
+        s.MaintainTo = int.Parse(f[2]);
+        s.MaintenanceEnd = int.Parse(f[3]);
+        return "maintain_start_ok";
+    }
+
+    // RequestID, ship idx, CurrentTime, UserID, Passwd: maintenance ends with the ship at the maintenance it was to reach.
     static string ShipMaintainDone(World w, Company c, string[] f)
     {
         Ship s = FleetShip(c, f, 1);
         if (s == null || s.Status != 2 || s.MaintenanceEnd > int.Parse(f[2])) return "not_maintained";
         s.Status = 0;
-        s.Maintenance = 10000000;
+        s.Maintenance = s.MaintainTo;
         s.MaintenanceEnd = 0;
         return J(s.Idx, s.Maintenance, "maintain_done_ok");
     }
@@ -140,5 +202,13 @@ public static partial class GameServer
         if (s == null || s.Status != 1 || !(s.EventType == 1 || s.EventType == 3) || s.EventTime > int.Parse(f[2])) return "no_event";
         s.Status = 4;
         return J(s.Idx, "trigger_event_ok");
+    }
+}
+
+namespace ServerState
+{
+    public partial class Ship
+    {
+        public int MaintainTo = 10000000; // the maintenance (x100000) it has when its maintenance ends
     }
 }
