@@ -36,6 +36,7 @@ public static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         // Every request of the game goes to the game server stand-in, whatever address the game names.
         HttpClient.DefaultProxy = new WebProxy(server);
+        settings.Tutorial = Array.IndexOf(args, "--tutorial") >= 0;
         if (Array.IndexOf(args, "--no-server") < 0) GameServer.Start(server, settings);
         UnityEngine.Debug.Verbose = Array.IndexOf(args, "--log") >= 0;
         new Thread(() =>

@@ -50,6 +50,9 @@ namespace Dev_Script
 		{
 			if (IsFreeShipAnchored() == false)
 				return;
+			// the map takes no port tap at step 26
+			if (g.gl.TutorialOn && g.gl.TutorialIdx == 26)
+				g.tutorial_mgr.updateNextTutorial();
 
 			navigate_port_to = -1;
 			world_map_vc = Instantiate(Resources.Load<GameObject>("Subview/Misc/WorldMapVC")).GetComponent<WorldMapVC>();

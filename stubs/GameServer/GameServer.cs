@@ -164,4 +164,5 @@ public class ServerSettings
     public string SeedFile = Path.Combine(AppContext.BaseDirectory, "seed.txt");
     public string PortFile = Path.Combine(AppContext.BaseDirectory, "port.txt"); // the client's Data/port.txt
     public Func<DateTime> Clock = () => DateTime.Now;
+    public bool Tutorial;                     // new companies get the tutorial (else theirs is done)
 }

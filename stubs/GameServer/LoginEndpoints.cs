@@ -40,6 +40,7 @@ public static partial class GameServer
         c = new Company { UserIdx = w.Companies.Count + 1, UserID = w.NewID(), Passwd = w.NewID(), Nickname = f[0], CompanyName = f[0],
             Cash = w.C("START_CASH"), Value = w.C("START_CASH"), Credit = (int)w.C("START_CREDIT"), Time = (int)w.C("START_TIME"),
             MainPort = open_ports[w.Companies.Count % open_ports.Count].Id, Colors = w.Const["SHIP_COLOR"].Select(x => (int)x).ToArray() };
+        c.TutorialDone = !w.Settings.Tutorial;
         w.Companies.Add(c);
         c.PreRank = w.Rank(c);
         return J(c.UserID, c.Passwd, "register_nickname_ok");
