@@ -316,27 +316,6 @@ public class MainScreenTests
     }
 
     [Fact]
-    public void TheTutorialGoesThroughItsStepsAndEndsDone()
-    {
-        Game.Start();
-        Game.Register("First Steps");
-        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
-        Company().TutorialDone = false;
-        Game.Restart();
-        Game.RunUntil(() => g.tutorial_mgr != null);
-        Player.Frame();
-        Assert.Equal("Welcome! Open the shipyard to order your first ship.", g.tutorial_mgr.textMessage.text);
-        for (int i = 0; i < 10; i++) g.tutorial_mgr.updateNextTutorial();
-        Assert.Equal(64, g.gl.TutorialIdx);
-        Assert.True(g.gl.TutorialOn);
-        g.tutorial_mgr.updateNextTutorial();
-        Player.Frame();
-        Assert.False(g.gl.TutorialOn);
-        Assert.True(g.gl.TutorialDone);
-        Assert.Null(g.tutorial_mgr);
-    }
-
-    [Fact]
     public void TheChannelLimitStopsTheClockWithItsMessageSavesThePlayTimeAndPlayCannotRestartIt()
     {
         Company company = PlaySailing("Limit Line");

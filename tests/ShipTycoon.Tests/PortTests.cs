@@ -6,7 +6,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J14-J16 and J10: the port with its contracts, long-term contracts and their bidding, regular routes, selling a ship.
+// J14-J16, J10 and J22: the port with its contracts, long-term contracts and their bidding, regular routes, selling a ship,
+// one-off voyages.
 public class PortTests
 {
     static Company Company() { return Game.World.Companies.Single(c => c.UserID == g.gl.UserID); }
@@ -372,5 +373,173 @@ public class PortTests
         Assert.Equal(taken, Game.View<MessageVC>() == null);
         if (!taken)
             Assert.Equal("This ship needs an upgrade to carry this cargo.", Game.Message());
+    }
+
+    // The port's navigate button and the map's destination.
+    static WorldMapVC Navigate(int port_to)
+    {
+        g.port_vc._ShipInfo.OnNavigate();
+        Game.RunUntil(() => Game.View<WorldMapVC>() != null);
+        WorldMapVC map = Game.View<WorldMapVC>();
+        Player.Frame();
+        map.OnTouchPort(port_to);
+        return map;
+    }
+
+    // The map's confirm: the ship sails, and the port comes again without the contracts it took.
+    static void Depart(WorldMapVC map)
+    {
+        PortVC port = g.port_vc;
+        map.OnConfirm();
+        Game.RunUntil(() => !ReferenceEquals(g.port_vc, port) && g.port_vc != null && g.port_vc.textPortName.text != "");
+    }
+
+    [Fact]
+    public void AShipPutToSeaWithPickedContractsSailsToItsPortIsPaidThereAndGoesIntoMaintenance()
+    {
+        Company company = StartWith(c =>
+        {
+            c.Ships[0] = Ship(1, 0, "Lark", c.MainPort);
+            c.Ships[0].Status = -1; c.Ships[0].Fuel = 0; c.Ships[0].ArrivalTime = 2019123100;
+        });
+        ServerShip lark = company.Ships[0];
+        g.ship_action_list_vc.OnCofirmUnit();
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text != "");
+        Assert.Equal(new[] { 0, 0 }, new[] { g.gl.UserShip[0].status, lark.Status });
+        SelectedContractItem item = g.port_vc.trContractItems.GetComponentsInChildren<SelectedContractItem>()[0];
+        item.OnPointerDown(null);
+        Global.contract_list picked = g.gl.SelectedContractList[0];
+        long cash = g.gl.User.company_cash;
+
+        WorldMapVC map = Navigate(picked.port_to);
+        Assert.Equal(Currency.currency((int)g.gl.RouteDistance[0, picked.port_to]) + " nm", map.textRouteDistance.text);
+        Depart(map);
+        Assert.Equal(cash - 510 * 400 - 4900, g.gl.User.company_cash);
+        Assert.Equal(company.Cash, g.gl.User.company_cash);
+        Assert.Equal(new[] { picked.idx, picked.item }, new[] { g.gl.UserShip[0].contract_id[0], g.gl.UserShip[0].contract_item[0] });
+        Assert.Equal(picked.idx, lark.CId[0]);
+        Assert.Equal(new[] { 0, picked.port_to }, lark.Port.Take(2));
+        Assert.Equal(lark.ArrivalTime, g.gl.UserShip[0].arrival_time);
+        Assert.False(g.port_vc._ShipInfo.gameObject.activeSelf);
+        Assert.DoesNotContain(Enumerable.Range(0, g.gl.PortContractNum[0]), i => g.gl.PortContract[0, i].idx == picked.idx);
+
+        g.port_vc.OnGameMain();
+        Game.RunUntilScene("GameMain");
+        g.game_timer.OnChangeGameSpeed(1);
+        g.game_timer.OnChangeGameSpeed(1);
+        cash = g.gl.User.company_cash;
+        Game.RunUntil(() => g.gl.UserShip[0].status == 3, 60f);
+        Assert.Equal(cash + picked.fare, g.gl.User.company_cash);
+        Assert.Equal(company.Cash, g.gl.User.company_cash);
+        Assert.Equal(new[] { picked.earn_exp, picked.earn_trust }, new[] { g.gl.User.experience, g.gl.User.trust });
+        Assert.Equal(new[] { picked.earn_exp, picked.earn_trust }, new[] { company.Experience, company.Trust });
+        Assert.True(lark.Fuel < 510 * 100000 && lark.Maintenance < 10000000);
+        Assert.Equal(0, g.gl.UserShip[0].contract_item[0]);
+
+        g.ship_action_list_vc.OnCofirmUnit();
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text == g.gl.PortInfo[picked.port_to].name);
+        Assert.Equal(0, lark.Status);
+        cash = g.gl.User.company_cash;
+        g.port_vc._ShipInfo.OnMaintenance();
+        Assert.Equal(2, g.gl.UserShip[0].status);
+        Game.RunUntil(() => lark.Status == 2);
+        Assert.True(g.gl.User.company_cash < cash);
+        Assert.Equal(company.Cash, g.gl.User.company_cash);
+        g.port_vc.OnGameMain();
+        Game.RunUntil(() => g.gl.UserShip[0].status == 0 && lark.Status == 0, 20f);
+        Assert.Equal(100f, g.gl.UserShip[0].maintenance);
+        Assert.Empty(Player.Errors);
+    }
+
+    // Picked for Incheon (1): 3000 t, 6000 t, 500 t of radioactive cargo (item 25) and six of 500 t; 500 t for Shanghai. The
+    // 8000 t ship without a radiation shield takes the first contract and five small ones (six slots); it pays the fuel to fill its tank (less 10 % with its own fuel tank
+    // there) and two days at the pier. Entering the port anchored (0) the arrived ship and the one delivered there, not the
+    // one delivered elsewhere.
+    [Theory]
+    [InlineData(0, 164000)]
+    [InlineData(1, 147600)]
+    public void TheDepartureLoadsPickedContractsForItsPortWithinDwtAndSlotsAndPaysFuelAndDocking(int fuel_tank, int fuel_cost)
+    {
+        Company company = StartWith(c =>
+        {
+            c.Ships[0] = Ship(1, 0, "Lark", 0);
+            c.Ships[0].Status = 3; c.Ships[0].Fuel = 100 * 100000; c.Ships[0].ArrivalTime = 2019123000;
+            c.Ships.Add(Ship(2, 0, "Gull", 0));
+            c.Ships.Add(Ship(3, 0, "Tern", 1));
+            c.Ships[1].Status = c.Ships[2].Status = -1;
+            if (fuel_tank == 1) c.Ports.Add(new UserPort { Port = 0, Branch = 1, FuelTank = 1 });
+        });
+        GoPort(0);
+        Assert.Equal(new[] { 0, 0, -1 }, g.gl.UserShip.Take(3).Select(s => s.status));
+        Assert.Equal(new[] { 0, 0, -1 }, company.Ships.Select(s => s.Status));
+
+        int[,] offers = { { 3000, 1, 9 }, { 500, 2, 9 }, { 6000, 1, 9 }, { 500, 1, 25 }, { 500, 1, 9 }, { 500, 1, 9 }, { 500, 1, 9 }, { 500, 1, 9 }, { 500, 1, 9 }, { 500, 1, 9 } };
+        company.PortContracts.Clear();
+        for (int i = 0; i < offers.GetLength(0); i++)
+        {
+            g.gl.PortContract[0, i] = new Global.contract_list { idx = 900 + i, item = offers[i, 2], weight = offers[i, 0], fare = 1000, port_from = 0, port_to = offers[i, 1], earn_trust = 1, earn_exp = 2, deadline = 10 };
+            company.PortContracts.Add(new[] { 0, 900 + i, offers[i, 2], offers[i, 0], 1000, offers[i, 1], 1, 2, 10, 1, 0 });
+        }
+        g.gl.PortContractNum[0] = offers.GetLength(0);
+        g.port_vc.setDefault();
+        for (int i = 0; i < offers.GetLength(0); i++)
+            g.port_vc.OnItems(i);
+        long cash = g.gl.User.company_cash;
+
+        Depart(Navigate(1));
+        int[] taken = { 900, 904, 905, 906, 907, 908 };
+        Assert.Equal(6, g.gl.UserShip[0].contract_num);
+        Assert.Equal(taken, g.gl.UserShip[0].contract_id);
+        Assert.Equal(taken, company.Ships[0].CId);
+        Assert.Equal(new[] { 5500, 5500 }, new[] { g.gl.UserShip[0].loads, company.Ships[0].Loads });
+        Assert.Equal(2020011100, g.gl.UserShip[0].contract_deadline[0]);
+        Assert.Equal(taken.Select(id => (20200101, id)), Game.World.TakenContracts.OrderBy(x => x.Item2));
+        Assert.Equal(cash - fuel_cost - 2 * 4900, g.gl.User.company_cash);
+        Assert.Equal(company.Cash, g.gl.User.company_cash);
+        Assert.Equal(510 * 100000, g.gl.UserShip[0].int_fuel_level);
+        Assert.Empty(Player.Errors);
+    }
+
+    // With the server's tutorial option a new company goes through the tutorial: the shipyard's rush order, the deployment
+    // at its main port, the first voyage from there and its arrival.
+    [Fact]
+    public void TheTutorialLeadsANewCompanyThroughItsFirstShipAndVoyageToItsEnd()
+    {
+        Game.Start(new ServerSettings { Tutorial = true });
+        Game.Register("Pilot Line");
+        Game.RunUntil(() => g.tutorial_mgr != null && g.game_main_vc != null, 120f);
+        Assert.Equal(0, g.gl.TutorialIdx);
+        g.tutorial_mgr.updateNextTutorial();
+        g.game_main_vc.OnTouchBottomButton(1);
+        Game.RunUntil(() => g.gl.TutorialIdx == 16);
+        g.buy_ship_vc.OnBuy();
+        g.buy_ship_vc.OnConfirmBuy(1);
+        Game.RunUntil(() => Game.View<MessageVC>() != null);
+        Game.View<MessageVC>().OnOk();
+        Assert.Equal(20, g.gl.TutorialIdx);
+        g.buy_ship_vc.OnWorldMap();
+        Game.RunUntil(() => g.gl.TutorialIdx == 22 && g.ship_action_list_vc.IsActionExist());
+        g.ship_action_list_vc.OnCofirmUnit();
+        Game.RunUntil(() => g.gl.TutorialIdx == 24);
+        Game.View<WorldMapVC>().OnTouchPort(g.gl.User.main_port);
+        Game.View<WorldMapVC>().OnConfirm();
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text != "");
+        Assert.Equal(26, g.gl.TutorialIdx);
+
+        g.port_vc.OnItems(0);
+        Depart(Navigate(g.gl.SelectedContractList[0].port_to));
+        Assert.Equal(56, g.gl.TutorialIdx);
+        g.port_vc.OnGameMain();
+        Game.RunUntil(() => g.gl.TutorialIdx == 58);
+        g.game_timer.OnChangeGameSpeed(1);
+        g.game_timer.OnChangeGameSpeed(1);
+        Game.RunUntil(() => g.gl.TutorialIdx == 64, 60f);
+        Assert.Equal("Your ship has arrived. The tutorial is over. Good luck!", g.tutorial_mgr.textMessage.text);
+        g.ship_action_list_vc.OnCofirmUnit();
+        Game.RunUntil(() => g.port_vc != null && g.port_vc.textPortName.text != "");
+        g.port_vc.OnGameMain();
+        Game.RunUntil(() => g.tutorial_mgr == null);
+        Assert.True(g.gl.TutorialDone && !g.gl.TutorialOn);
+        Assert.Empty(Player.Errors);
     }
 }
