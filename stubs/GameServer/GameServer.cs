@@ -111,6 +111,8 @@ public static partial class GameServer
         ["ship/maintain_done_1.php"] = ShipMaintainDone,
         ["ship/make_event.php"] = ShipMakeEvent,
         ["ship/trigger_event.php"] = ShipTriggerEvent,
+        ["ship/navigate_start.php"] = ShipNavigateStart,
+        ["ship/maintain_start.php"] = ShipMaintainStart,
 
         // port, long-term contracts and regular routes (PortEndpoints.cs)
         ["port/get_port_data_3.php"] = GetPortData,
@@ -168,4 +170,5 @@ public class ServerSettings
     public string SeedFile = Path.Combine(AppContext.BaseDirectory, "seed.txt");
     public string PortFile = Path.Combine(AppContext.BaseDirectory, "port.txt"); // the client's Data/port.txt
     public Func<DateTime> Clock = () => DateTime.Now;
+    public bool Tutorial;                     // new companies get the tutorial (else theirs is done)
 }
