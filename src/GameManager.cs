@@ -519,6 +519,12 @@ public class GameManager : NetworkObject {
 
     #region Score and News and Alarm checking
 
+    // call by TutorialManager
+    public void RequestTutorialDone() {
+        string parameter = string.Format("{0}` {1}` {2}` {3}", Global.GetRequestID(), g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
+        RequestToServer("company/update_tutorial_done.php", parameter, false, (int)REQUEST.UPDATE_TUTORIAL_DONE);
+    }
+
     public void CheckNewMail() {
         string parameter = string.Format("{0}` {1}` {2}` {3}", Global.GetRequestID(), g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
         RequestToServer("message/check_message.php", parameter, false, (int)REQUEST.CHECK_MESSAGE);
@@ -902,6 +908,7 @@ public class GameManager : NetworkObject {
         CHECK_MESSAGE,
         CHECK_SERVER_0,
         CHECK_SERVER_1,
+        UPDATE_TUTORIAL_DONE,
     }
 
     public enum LOGOUT_TYPE{

@@ -49,6 +49,7 @@ public class TutorialManager : MonoBehaviour
         {
             g.gl.TutorialOn = false;
             g.gl.TutorialDone = true;
+            g.game_mgr.RequestTutorialDone();
             Destroy(gameObject);
         }
     }

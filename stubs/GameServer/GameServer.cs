@@ -96,6 +96,7 @@ public static partial class GameServer
         // the main screen and the clock (MainEndpoints.cs)
         ["info/get_server_time.php"] = GetServerTime,
         ["company/update_play_time.php"] = UpdatePlayTime,
+        ["company/update_tutorial_done.php"] = UpdateTutorialDone,
         ["company/update_company_data_1.php"] = UpdateCompanyData,
         ["message/check_message.php"] = CheckMessage,
         ["change_user_info/remove_userinfo_in_channel_1.php"] = RemoveUserinfoInChannel,

@@ -20,6 +20,13 @@ public static partial class GameServer
         return "update_play_time_ok";
     }
 
+    // RequestID, CurrentTime, UserID, Passwd: the company's tutorial is over.
+    static string UpdateTutorialDone(World w, Company c, string[] f)
+    {
+        c.TutorialDone = true;
+        return "update_tutorial_done_ok";
+    }
+
     // RequestID, CurrentTime, UserID, Passwd: the month that just ended is settled. Each delivered ship costs
     // its daily cost for every day of that month, each branch and port facility its monthly cost; the
     // statement lines roll over ([1] -> [2], the month's sums to [1]) as do the value and volume histories.

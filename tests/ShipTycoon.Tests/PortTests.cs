@@ -540,6 +540,7 @@ public class PortTests
         g.port_vc.OnGameMain();
         Game.RunUntil(() => g.tutorial_mgr == null);
         Assert.True(g.gl.TutorialDone && !g.gl.TutorialOn);
+        Game.RunUntil(() => Game.World.Companies[0].TutorialDone);
         Assert.Empty(Player.Errors);
     }
 }
