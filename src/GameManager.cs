@@ -519,6 +519,12 @@ public class GameManager : NetworkObject {
 
     #region Score and News and Alarm checking
 
+    // call by TutorialManager
+    public void RequestTutorialDone() {
+        string parameter = string.Format("{0}` {1}` {2}` {3}", Global.GetRequestID(), g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
+        RequestToServer("company/update_tutorial_done.php", parameter, false, (int)REQUEST.UPDATE_TUTORIAL_DONE);
+    }
+
     public void CheckNewMail() {
         string parameter = string.Format("{0}` {1}` {2}` {3}", Global.GetRequestID(), g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
         RequestToServer("message/check_message.php", parameter, false, (int)REQUEST.CHECK_MESSAGE);
@@ -667,6 +673,12 @@ public class GameManager : NetworkObject {
 
             if (Data[Data.Length - 1].Equals("get_port_data_ok")) {
                 g.gl.SelectedPortIdx = selected_port_idx;
+
+                // 인도되었거나(-1) 항해를 마친(3) 배는 항구에 들어오면 정박(0) 상태가 된다.
+                for (int i = 0; i < g.gl.User.ship_num; i++) {
+                    if (g.gl.UserShip[i].port[1] == selected_port_idx && (g.gl.UserShip[i].status == -1 || g.gl.UserShip[i].status == 3))
+                        g.gl.UserShip[i].status = 0;
+                }
 
                 g.gl.CurrentServerTime = long.Parse(Data[t++]);
                 g.gl.ChannelProceedTime = int.Parse(Data[t++]);
@@ -896,6 +908,7 @@ public class GameManager : NetworkObject {
         CHECK_MESSAGE,
         CHECK_SERVER_0,
         CHECK_SERVER_1,
+        UPDATE_TUTORIAL_DONE,
     }
 
     public enum LOGOUT_TYPE{

@@ -96,6 +96,7 @@ public static partial class GameServer
         // the main screen and the clock (MainEndpoints.cs)
         ["info/get_server_time.php"] = GetServerTime,
         ["company/update_play_time.php"] = UpdatePlayTime,
+        ["company/update_tutorial_done.php"] = UpdateTutorialDone,
         ["company/update_company_data_1.php"] = UpdateCompanyData,
         ["message/check_message.php"] = CheckMessage,
         ["change_user_info/remove_userinfo_in_channel_1.php"] = RemoveUserinfoInChannel,
@@ -111,6 +112,8 @@ public static partial class GameServer
         ["ship/maintain_done_1.php"] = ShipMaintainDone,
         ["ship/make_event.php"] = ShipMakeEvent,
         ["ship/trigger_event.php"] = ShipTriggerEvent,
+        ["ship/navigate_start.php"] = ShipNavigateStart,
+        ["ship/maintain_start.php"] = ShipMaintainStart,
 
         // port, long-term contracts and regular routes (PortEndpoints.cs)
         ["port/get_port_data_3.php"] = GetPortData,
@@ -169,4 +172,5 @@ public class ServerSettings
     public string SeedFile = Path.Combine(AppContext.BaseDirectory, "seed.txt");
     public string PortFile = Path.Combine(AppContext.BaseDirectory, "port.txt"); // the client's Data/port.txt
     public Func<DateTime> Clock = () => DateTime.Now;
+    public bool Tutorial;                     // new companies get the tutorial (else theirs is done)
 }
