@@ -149,7 +149,7 @@ public static class Program
         gesture.Enqueue(Fingers(a[3], 0, TouchPhase.Ended));
     }
 
-    // The active scene, then each active object tree: its views and its Text values.
+    // The active scene, then each active object tree: its views, its Text values and its new-marks shown.
     static void Screen()
     {
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
@@ -159,6 +159,8 @@ public static class Program
             Console.WriteLine("[" + root.name + "] " + views);
             foreach (Text text in root.GetComponentsInChildren<Text>())
                 if (text.text.Length > 0) Console.WriteLine("  " + text.name + ": " + text.text.Replace("\n", "\\n"));
+            foreach (Transform mark in root.GetComponentsInChildren<Transform>())
+                if (mark.name.StartsWith("objNew")) Console.WriteLine("  " + mark.name + " (shown)");
         }
     }
 

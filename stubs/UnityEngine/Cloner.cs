@@ -142,11 +142,12 @@ namespace UnityEngine
                 return asset;
             }
             if (!d.extras.TryGetValue(go.name + "." + field, out string[] extras)) d.extras.TryGetValue(field, out extras);
-            // "@Name" / "@Name/Name": the blank sits in that child (path) of the view, made once.
+            // "@Name" / "@Name/Name": the blank sits in that child (path) of the view, made once; in an
+            // array's element, '#' stands for its index ("@button#": the blank of element 2 sits in button2).
             string holder = extras == null ? null : Array.Find(extras, e => e[0] == '@');
             GameObject panel = go;
             if (holder != null)
-                foreach (string part in holder.Substring(1).Split('/')) panel = panel.transform.Find(part)?.gameObject ?? Child(panel, part);
+                foreach (string part in holder.Substring(1).Replace("#", name.Substring(field.Length)).Split('/')) panel = panel.transform.Find(part)?.gameObject ?? Child(panel, part);
             GameObject child = Child(panel, name);
             List<Component> added = new List<Component>();
             if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
