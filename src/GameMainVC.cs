@@ -33,6 +33,7 @@ public class GameMainVC : NetworkObject
 	public GameObject objNewReport;
 	public GameObject objNewNews;
 	public GameObject objNewMail;
+	public GameObject objNewLicense;
 	public RectTransform rectTrUserNews;
 
 	public Sprite[] spriteSetting;
@@ -195,6 +196,7 @@ public class GameMainVC : NetworkObject
 		objNewAnnounce.SetActive(g.gl.IsNewNotice || g.gl.IsNewAlarm);
 		objNewNews.SetActive(g.gl.IsNewNews);
 		objNewMail.SetActive(g.gl.IsNewMail);
+		objNewLicense.SetActive(g.gl.IsNewLicense);
 	}
 
 	public void UpdateUserNews()

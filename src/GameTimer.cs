@@ -1815,6 +1815,9 @@ public class GameTimer : NetworkObject
                 g.gl.IsNewLicense = true;
             }
         }
+
+        if (g.game_main_vc != null)
+            g.game_main_vc.UpdateNewMark();
     }
 
 

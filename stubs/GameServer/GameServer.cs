@@ -100,6 +100,7 @@ public static partial class GameServer
         ["message/check_message.php"] = CheckMessage,
         ["change_user_info/remove_userinfo_in_channel_1.php"] = RemoveUserinfoInChannel,
         ["ship/update_regular_operation.php"] = UpdateRegularOperation,
+        ["company/get_license.php"] = GetLicense,
 
         // ships and voyages (ShipEndpoints.cs)
         ["ship/order_ship_1.php"] = ShipOrder,

@@ -4,7 +4,7 @@ using System.Linq;
 using ServerState;
 
 // Stand-in of the game's server: the main screen and the clock (server time, play time, the month end,
-// the mail and version poll, leaving the channel, the regular-route sync before the shipyard).
+// the mail and version poll, leaving the channel, the regular-route sync before the shipyard, the licences).
 public static partial class GameServer
 {
     // UserID, Passwd
@@ -85,6 +85,27 @@ public static partial class GameServer
         w.Companies.Remove(c);
         foreach (string key in w.Social.Where(x => x.Value == c.UserID).Select(x => x.Key).ToList()) w.Social.Remove(key);
         return "remove_userinfo_in_channel_ok";
+    }
+
+    // type (0 the next licence, 1 the trust reward), UserID, Passwd: each only when earned, as the client's
+    // GameTimer.CheckNewLicense reads LicenseValue: licence 1 leads on by trust, the others by experience, and
+    // the trust reward (once: its last digit) needs LicenseValue[5] trust and a paid account or 3 in-app purchases.
+    static string GetLicense(World w, Company c, string[] f)
+    {
+        long[] need = w.Const["LicenseValue"];
+        if (f[0] == "0")
+        {
+            if (c.License >= 5 || (c.License == 1 ? c.Trust : c.Experience) < need[c.License]) return "license_not_earned";
+            c.License++;
+            w.UserNews.Add(new UserNews { Company = c.CompanyName, NewsIdx = c.License == 2 ? 5 : 4, Arg0 = c.License });
+        }
+        else
+        {
+            if (c.TrustReward % 10 != 0 || c.Trust < need[5] || c.Paid != 1 && c.InAppSum < 3) return "trust_reward_not_earned";
+            c.TrustReward++;
+            c.Credit += (int)w.C("TrustRewardcredit");
+        }
+        return J(c.License, c.TrustReward, c.Credit, "get_license_ok");
     }
 
     // RequestID, CurrentTime, UserID, Passwd: the game time is kept before the player goes to the shipyard.

@@ -396,4 +396,107 @@ public class MainScreenTests
         Assert.Equal(0, GameTimer.GetGameSpeed());
         Assert.Equal(g.gl.CurrentTime, company.Time);
     }
+
+    static void Ok()
+    {
+        Game.View<MessageVC>().OnOk();
+        Game.RunUntil(() => Game.View<MessageVC>() == null);
+    }
+
+    // J23: experience 20 and trust 30 earn licences 1 and 2: the main screen's mark, the licence window in the user
+    // profile takes them one by one, then the contract and bidding buttons show and the shipyard sells type 1.
+    [Fact]
+    public void EarnedLicencesShowTheMarkAndAreTakenInTheWindowUntilTheNextIsNotEarned()
+    {
+        Game.Start();
+        Game.Register("Licence Line");
+        Game.RunUntil(() => Game.View<CreditBonusVC>() != null);
+        Company company = Company();
+        company.Experience = 20;
+        company.Trust = 30;
+        Game.Restart();
+        Game.RunUntil(() => g.game_main_vc != null && g.gl.User.trust == 30);
+        Assert.True(g.game_main_vc.objNewLicense.activeSelf);
+        Assert.False(g.game_main_vc.buttonBottom[0].gameObject.activeSelf);
+
+        g.game_main_vc.OnTouchSettingButton(2);
+        UserProfileVC window = Game.View<UserProfileVC>();
+        Game.RunUntil(() => window.textLicense.text == "License 0");
+        Assert.Equal("License 1 needs experience 20", window.textNextLicense.text);
+        Assert.False(window.buttonTrustReward.gameObject.activeSelf);
+        window.OnGetLicense();
+        Game.RunUntil(() => g.gl.User.license == 1);
+        Assert.Equal("License 2 needs trust 30%", window.textNextLicense.text);
+        Assert.True(g.game_main_vc.objNewLicense.activeSelf);
+        window.OnGetLicense();
+        Game.RunUntil(() => g.gl.User.license == 2);
+        Assert.Equal("License 3 needs experience 120", window.textNextLicense.text);
+        Assert.False(g.game_main_vc.objNewLicense.activeSelf);
+        Assert.True(g.game_main_vc.buttonBottom[0].gameObject.activeSelf && g.game_main_vc.buttonBottom[5].gameObject.activeSelf);
+        Assert.Equal(new[] { 4, 5 }, Game.World.UserNews.Where(n => n.Company == "Licence Line").Select(n => n.NewsIdx));
+
+        window.OnGetLicense();
+        Assert.Equal("Your company has not earned the next license yet.", Game.Message());
+        Ok();
+        Assert.Equal(2, company.License);
+        window.OnClose();
+        g.game_main_vc.OnTouchBottomButton(1);
+        Game.RunUntil(() => g.buy_ship_vc != null);
+        EventSystem.current.Tap(GameObject.Find("1"));
+        g.buy_ship_vc.OnBuy();
+        Assert.True(g.buy_ship_vc.BuyShipConfirmWindow.activeSelf);
+        Assert.Empty(Player.Errors);
+    }
+
+    // CheckNewLicense's branches as the window and the server stand-in read them: licence 1 leads on by trust, the
+    // others by experience, licence 5 by nothing; the trust reward once, only for a paid account or 3 in-app purchases.
+    [Fact]
+    public void TheNextLicenceIsEarnedByTrustFromLicenceOneElseByExperienceAndTheTrustRewardOnlyWhenPaid()
+    {
+        Company company = Play("Rule Line");
+        void Set(int license, int experience, int trust)
+        {
+            company.License = g.gl.User.license = license;
+            company.Experience = g.gl.User.experience = experience;
+            company.Trust = g.gl.User.trust = trust;
+            g.game_timer.CheckNewLicense();
+        }
+        Set(1, 1000, 29);
+        Assert.False(g.gl.IsNewLicense);
+        Set(1, 0, 30);
+        Assert.True(g.game_main_vc.objNewLicense.activeSelf);
+        Set(3, 249, 1000);
+        Assert.False(g.gl.IsNewLicense);
+        Set(3, 250, 0);
+        Assert.True(g.gl.IsNewLicense);
+        Set(5, 100000, 79);
+        Assert.False(g.game_main_vc.objNewLicense.activeSelf);
+
+        g.game_main_vc.OnTouchSettingButton(2);
+        UserProfileVC window = Game.View<UserProfileVC>();
+        Set(0, 20, 0);
+        company.Experience = 19;
+        window.OnGetLicense();
+        Assert.Equal("A network error occurred. [license_not_earned]", Game.Message());
+        Ok();
+
+        Set(5, 0, 80);
+        Assert.False(g.gl.IsNewLicense);
+        window.OnTrustReward();
+        Assert.Equal("A network error occurred. [trust_reward_not_earned]", Game.Message());
+        Ok();
+        company.InAppSum = g.gl.User.in_app_sum = 3;
+        Set(5, 0, 80);
+        Assert.True(g.gl.IsNewLicense);
+        window.OnTrustReward();
+        Game.RunUntil(() => g.gl.User.trust_reward == 1);
+        Assert.Equal(108 + 50, g.gl.User.credit);
+        Assert.Equal(company.Credit, g.gl.User.credit);
+        Assert.False(g.gl.IsNewLicense || window.buttonTrustReward.gameObject.activeSelf);
+        company.InAppSum = 0;
+        company.Paid = g.gl.User.paid_account = 1;
+        company.TrustReward = g.gl.User.trust_reward = 10;
+        Set(5, 0, 80);
+        Assert.True(g.gl.IsNewLicense);
+    }
 }
