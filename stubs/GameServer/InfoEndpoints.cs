@@ -12,7 +12,7 @@ public static partial class GameServer
     {
         List<object> lists = new List<object> { RankList(w, x => x.Value) };
         if (!c.GameEnd) lists.Add(RankList(w, x => x.TotalVolume));
-        return J(c.Value, c.TotalVolume, w.Rank(c), w.Companies.OrderByDescending(x => x.TotalVolume).ToList().IndexOf(c) + 1, c.Star, c.TotalTons,
+        return J(c.Value, c.TotalVolume, w.Rank(c, x => x.Value), w.Rank(c, x => x.TotalVolume), c.Star, c.TotalTons,
             lists, w.Companies.Count, "get_rank_ok");
     }
 

@@ -41,7 +41,7 @@ public static partial class GameServer
             Colors = w.Const["SHIP_COLOR"].Select(x => (int)x).ToArray() };
         c.TutorialDone = !w.Settings.Tutorial;
         w.Companies.Add(c);
-        c.PreRank = w.Rank(c);
+        c.PreRank = w.Rank(c, x => x.Value);
         return J(c.UserID, c.Passwd, "register_nickname_ok");
     }
 
@@ -109,7 +109,7 @@ public static partial class GameServer
         return J(c.TutorialDone ? 1 : 0, w.Social.ContainsValue(c.UserID) ? 1 : 0, c.Star, World.Stamp(now), 1, 0, w.ProceedTime, w.ChannelEnd / 100,
             c.UserIdx, c.Nickname, c.CompanyName, c.Cash, c.Value, c.Credit, c.MainPort, c.TotalVolume, c.TotalDistance, c.Colors,
             c.Time, c.Experience, c.Trust, c.License, c.TrustReward, c.BidBlockTime, c.Coupons, statement,
-            c.NewMail, c.ValueHistory, c.VolumeHistory, login_bonus, login_bonus, login_bonus * w.C("DAILY_BONUS_CREDIT"), w.Rank(c), c.PreRank,
+            c.NewMail, c.ValueHistory, c.VolumeHistory, login_bonus, login_bonus, login_bonus * w.C("DAILY_BONUS_CREDIT"), w.Rank(c, x => x.Value), c.PreRank,
             c.GameEnd ? new object[] { 1, c.GameEndRewardCredit, c.GameEndStarPoint } : new object[] { 0 },
             c.PlayMode, c.Paid, c.InAppSum, "load_ok");
     }

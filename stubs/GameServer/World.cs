@@ -87,8 +87,8 @@ namespace ServerState
             return Companies.FirstOrDefault(c => c.UserID == user_id && c.Passwd == passwd);
         }
 
-        // The place in the rank list's order (equal values in the order the companies joined).
-        public int Rank(Company c) { return Companies.OrderByDescending(x => x.Value).ToList().IndexOf(c) + 1; }
+        // The place in the rank list's order by value or traffic (equal figures in the order the companies joined).
+        public int Rank(Company c, Func<Company, long> by) { return Companies.OrderByDescending(by).ToList().IndexOf(c) + 1; }
 
         // A port opens (1) once its opening date has come in this company's game time.
         public int Exist(Port p, Company c) { return p.Exist > 1 && p.Exist <= c.Time / 100 ? 1 : p.Exist; }
