@@ -177,9 +177,12 @@ public static class Program
         else field.SetValue(component, text);
     }
 
+    // View: the last opened; View#N: the N-th (from 0) in the object tree's order, such as a list's row N.
     static MonoBehaviour Find(string view)
     {
-        return Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).LastOrDefault(m => m.GetType().Name == view);
+        string[] parts = view.Split('#');
+        IEnumerable<MonoBehaviour> open = Player.Roots().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).Where(m => m.GetType().Name == parts[0]);
+        return parts.Length == 1 ? open.LastOrDefault() : open.ElementAtOrDefault(int.Parse(parts[1]));
     }
 
     // The app goes to the background or comes back: every live script, enabled or not, gets the message.

@@ -829,7 +829,7 @@ public class GameManager : NetworkObject {
                         g.gl.ContractBid[cont_idx].win = 1;
                         int new_cont_idx = g.gl.UserLongContractNum;
                         g.gl.UserLongContract[new_cont_idx].idx = idx2;
-                        g.gl.UserLongContract[new_cont_idx].contract_time = g.gl.CurrentTime;
+                        g.gl.UserLongContract[new_cont_idx].contract_time = g.gl.CurrentTime - g.gl.CurrentTime % 100; // 초단위는 무시
                         g.gl.UserLongContract[new_cont_idx].item = cont_result.item;
                         g.gl.UserLongContract[new_cont_idx].port_from = cont_result.port[0];
                         g.gl.UserLongContract[new_cont_idx].port_to = cont_result.port[1];

@@ -315,7 +315,10 @@ public class GameTimer : NetworkObject
         if (prev_speed != game_speed)
         {
             if (game_speed == 0)
+            {
+                game_speed = prev_speed; // StopTimer이 정지 직전의 배속을 백업하도록 함
                 StopTimer(1);
+            }
             else
             {
                 if (prev_speed == 0)
@@ -2347,6 +2350,7 @@ public class GameTimer : NetworkObject
                 g.gl.UserShip[ship_ary_idx].contract_num = 0;
                 g.gl.UserShip[ship_ary_idx].loads = 0;
                 g.money_vc.UpdateValue();
+                g.money_vc.UpdateExpAndTrust();
 
                 ShowShipAction(g.gl.UserShip[ship_ary_idx].idx, ShipActionListUnit.ShipActionType.NavigationDone);
 

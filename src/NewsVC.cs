@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// News window (Subview/GameMain/NewsVC). A news text is news_{msg_index} with the News args as
-/// {0}..{3}.
+/// {0}..{3}; a port (news 1, 13, 14) is named, a new model (news 6) is its dwt and ship type.
 /// </summary>
 public class NewsVC : MonoBehaviour
 {
@@ -20,7 +20,12 @@ public class NewsVC : MonoBehaviour
     public static string GetNewsText(int news_idx)
     {
         Global.news news = g.gl.News[news_idx];
-        return string.Format(g.sub_lang.getString(string.Format("news_{0}", news.msg_index)), news.arg[0], news.arg[1], news.arg[2], news.arg[3]);
+        object[] args = { news.arg[0], news.arg[1], news.arg[2], news.arg[3] };
+        if (news.msg_index == 1 || news.msg_index == 13 || news.msg_index == 14)
+            args[0] = g.gl.PortInfo[news.arg[0]].name;
+        else if (news.msg_index == (int)MyConstants.NEWS.NEW_RELEASE)
+            args = new object[] { Currency.currency(g.gl.ShipInfo[news.arg[0]].dwt), g.sub_lang.getString("ship_type_" + g.gl.ShipInfo[news.arg[0]].type) };
+        return string.Format(g.sub_lang.getString(string.Format("news_{0}", news.msg_index)), args);
     }
 
     // The news dated up to today, newest first, each with its date.

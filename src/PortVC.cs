@@ -109,7 +109,10 @@ public class PortVC : MonoBehaviour
 		int pier = SelectedPier();
 		for (int i = 0; i < g.gl.PortContractNum[pier]; i++)
 		{
-			if (Function.IsValidShipment(g.gl.UserShip[g.gl.SelectedShipIdx].model, g.gl.PortContract[pier, i].item) == false)
+			int item_no = g.gl.PortContract[pier, i].item;
+			if (Function.IsValidShipment(g.gl.UserShip[g.gl.SelectedShipIdx].model, item_no) == false
+				|| Function.IsBlockingRadiationItem(item_no) && g.gl.UserShip[g.gl.SelectedShipIdx].IsBlockingRadiationUpgraded() == false
+				|| Function.IsRefrigerationItem(item_no) && g.gl.UserShip[g.gl.SelectedShipIdx].IsRefrigerationUpgraded() == false)
 				continue;
 			GameObject item = Instantiate(prefabContractItem, trContractItems);
 			item.name = i.ToString();

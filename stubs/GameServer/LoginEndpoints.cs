@@ -129,6 +129,7 @@ public static partial class GameServer
                 }
             routes.AddRange(new object[] { points.Count * 2, points, distances.Count, distances });
         }
+        c.LongContracts.ForEach(x => x.End(c.Time));
         return J(routes, c.Bids.Count, c.Bids.Select(x => x.Fields()), c.LongContracts.Count, c.LongContracts.Select(x => x.Fields()), "load_ok");
     }
 

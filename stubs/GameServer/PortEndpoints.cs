@@ -102,7 +102,7 @@ public static partial class GameServer
             {
                 bid.ContractIdx = company.LongContracts.Select(x => x.Idx).DefaultIfEmpty(0).Max() + 1;
                 company.LongContracts.Add(new LongContract { Idx = bid.ContractIdx, From = bid.From, To = bid.To, Item = bid.Item, Period = bid.Period,
-                    WeightYear = bid.WeightYear, FareYear = bid.BidPrice, ContractTime = company == c ? int.Parse(f[2]) : company.Time, EarnExp = bid.EarnExp });
+                    WeightYear = bid.WeightYear, FareYear = bid.BidPrice, ContractTime = (company == c ? int.Parse(f[2]) : company.Time) / 100 * 100, EarnExp = bid.EarnExp });
             }
         }
         return J(idx, mine.From, mine.To, mine.Item, mine.Period, mine.WeightYear, bids.Count,
@@ -111,10 +111,11 @@ public static partial class GameServer
             mine.Win == 1 ? new object[] { mine.ContractIdx, mine.EarnExp } : new object[0], "get_contract_bidding_result_ok");
     }
 
-    // Rq, contract idx, CurrentTime, UserID, Passwd: a completed (2) or failed (3) contract goes, with its alarms (msg 0-6).
+    // Rq, contract idx, CurrentTime, UserID, Passwd: a contract completed (2) or failed (3) by then goes, with its alarms (msg 0-6).
     static string DeleteLongTermContract(World w, Company c, string[] f)
     {
         int idx = int.Parse(f[1]);
+        c.LongContracts.ForEach(x => x.End(int.Parse(f[2])));
         if (c.LongContracts.RemoveAll(x => x.Idx == idx && x.Status >= 2) == 0) return "not_finished";
         c.Alarms.RemoveAll(a => a.Msg <= 6 && a.Arg0 == idx);
         return "delete_long_term_contract_ok";

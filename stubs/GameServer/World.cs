@@ -100,6 +100,11 @@ namespace ServerState
         {
             return (long)(new DateTime(t / 1000000, t / 10000 % 100, t / 100 % 100) - new DateTime(2000, 1, 1)).TotalDays * 100 + t % 100;
         }
+        public static int AddYears(int t, int years)
+        {
+            DateTime d = new DateTime(t / 1000000, t / 10000 % 100, t / 100 % 100).AddYears(years);
+            return d.Year * 1000000 + d.Month * 10000 + d.Day * 100 + t % 100;
+        }
         public static int GameTime(long ticks)
         {
             DateTime d = new DateTime(2000, 1, 1).AddDays(ticks / 100);
@@ -201,6 +206,15 @@ namespace ServerState
     {
         public int Idx, From, To, Item, Status, Period, WeightYear, FareYear, ContractTime, StartTime, CurrentPeriod, ShipmentWeight, CompleteWeight, EarnExp;
         public object[] Fields() { return new object[] { Idx, From, To, Item, Status, Period, WeightYear, FareYear, ContractTime, StartTime, CurrentPeriod, ShipmentWeight, CompleteWeight, EarnExp }; }
+
+        // The client's rule (GameTimer.ProcessLongContract) at game time t: a year ending short of its weight fails the
+        // contract (3), the last year carried in full completes it (2).
+        public void End(int t)
+        {
+            if (Status > 1 || t < World.AddYears(Status == 0 ? ContractTime : StartTime, Status == 0 ? 1 : CurrentPeriod)) return;
+            if (CompleteWeight < WeightYear) Status = 3;
+            else if (CurrentPeriod >= Period) Status = 2;
+        }
     }
 
     public partial class UserPort

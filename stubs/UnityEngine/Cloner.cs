@@ -148,7 +148,8 @@ namespace UnityEngine
             GameObject panel = go;
             if (holder != null)
                 foreach (string part in holder.Substring(1).Replace("#", name.Substring(field.Length)).Split('/')) panel = panel.transform.Find(part)?.gameObject ?? Child(panel, part);
-            GameObject child = Child(panel, name);
+            // A prefab the view copies is an asset outside the scene, as in Unity: only its copies are live.
+            GameObject child = field.StartsWith("prefab") ? new GameObject(name, true) : Child(panel, name);
             List<Component> added = new List<Component>();
             if (typeof(Component).IsAssignableFrom(type)) added.Add(child.AddComponent(type));
             if (extras != null)

@@ -116,7 +116,7 @@ public class LoginTests
         ServerShip ship = new ServerShip { Idx = 4, Model = 2, Name = "Sea Lark", Value = 900, ArrivalTime = 2021010100 };
         ship.CItem[0] = 35; ship.CWeight[0] = 800; ship.CTo[0] = 12;
         company.Ships.Add(ship);
-        company.LongContracts.Add(new LongContract { Idx = 7, From = 1, To = 40, Item = 95, Status = 1, Period = 3, WeightYear = 12000 });
+        company.LongContracts.Add(new LongContract { Idx = 7, From = 1, To = 40, Item = 95, Status = 1, Period = 3, WeightYear = 12000, StartTime = 2019100100, CurrentPeriod = 1 });
         company.Bids.Add(new Bid { Idx = 3, From = 2, To = 41, Item = 64, BidEndTime = 20300101120000 });
         company.Alarms.Add(new Alarm { Idx = 11, Msg = 7, Arg0 = 4, Date = 20200101 });
         company.Ports.Add(new UserPort { Port = company.MainPort, Branch = 1 });

@@ -103,7 +103,7 @@ public class MainScreenTests
         g.game_main_vc.OnTouchBottomButton(3);
         Assert.False(g.game_main_vc.objNewNews.activeSelf);
         Game.RunUntil(() => g.news_vc != null);
-        Assert.Contains("2020.01.01 Strike at port 7.", g.news_vc.textNews.text);
+        Assert.Contains("2020.01.01 Strike at " + g.gl.PortInfo[7].name + ".", g.news_vc.textNews.text);
         g.news_vc.OnClose();
 
         g.game_main_vc.OnTouchUpperButton(2);
@@ -288,7 +288,7 @@ public class MainScreenTests
     }
 
     [Fact]
-    public void TheClockResumesOnlyWhenTheLastSubviewClosesAndNotAfterThePlayerPausedIt()
+    public void TheClockResumesOnlyWhenTheLastSubviewClosesNotAfterThePlayerPausedItAndPlayRestartsAtItsSpeed()
     {
         PlaySailing("Resume Line");
         g.game_mgr.AddSubviewId(7);
@@ -302,11 +302,15 @@ public class MainScreenTests
         g.game_timer.ResumeTimer(true);
         Assert.Equal(1, GameTimer.GetGameSpeed());
 
+        g.game_timer.OnChangeGameSpeed(1);
         g.game_timer.OnPlayPause();
-        g.game_timer.ResumeTimer(true);
+        g.game_timer.OnPlayPause();
+        Assert.Equal(2, GameTimer.GetGameSpeed());
+        g.game_timer.OnPlayPause();
+        g.game_mgr.AddSubviewId(9);
+        g.game_timer.StopTimer(0);
+        g.game_mgr.OnSubviewClose(9, true);
         Assert.Equal(0, GameTimer.GetGameSpeed());
-        g.game_timer.OnPlayPause();
-        Assert.Equal(1, GameTimer.GetGameSpeed());
     }
 
     // A finger down on a map object, as the host's tap does.

@@ -140,13 +140,13 @@ public class PortTests
     }
 
     // A contract year ends unfulfilled: waiting (0) pays 30 % of the year's fare; running (1) twice the fare's share of the
-    // weight not carried (here 18 of 30 kt); the contract fails (3) with its alarm.
+    // weight not carried (here 18 of 30 kt); the contract fails (3) with its alarm, and the server takes its delete.
     [Theory]
     [InlineData(0, 210000, 2, "The contract was not started in time.")]
     [InlineData(1, 840000, 4, "Year 1: not enough cargo was shipped.")]
     public void AContractYearEndingUnfulfilledFailsWithItsPenaltyAndAlarm(int status, int penalty, int alarm, string message)
     {
-        StartWith(c => c.LongContracts.Add(new LongContract { Idx = 4, From = 2, To = 3, Item = 75, Status = status, Period = 2, WeightYear = 30000,
+        Company company = StartWith(c => c.LongContracts.Add(new LongContract { Idx = 4, From = 2, To = 3, Item = 75, Status = status, Period = 2, WeightYear = 30000,
             FareYear = 700000, ContractTime = 2019010200, StartTime = 2019010200, CurrentPeriod = status, CompleteWeight = 12000 }));
         long cash = g.gl.User.company_cash;
 
@@ -157,11 +157,15 @@ public class PortTests
         Assert.Equal(3, g.gl.UserLongContract[0].status);
         Assert.Contains(g.gl.Alarm, a => a.msg_index == alarm && a.arg[0] == 4);
         Game.View<LongTermContractAlarmVC>().OnClose();
+        g.game_main_vc.OnTouchBottomButton(0);
+        Game.RunUntil(() => g.long_term_contract_list_vc != null);
+        Rows<LongTermContractListUnit>(g.long_term_contract_list_vc.scrollView).Single().OnDeleteUnit();
+        Game.RunUntil(() => company.LongContracts.Count == 0);
         Assert.Empty(Player.Errors);
     }
 
     [Fact]
-    public void ABidReachingItsEndShowsTheResultAndAWonBidBecomesAContractWaitingToStart()
+    public void ABidReachingItsEndShowsTheResultAndAWonBidBecomesAContractWaitingToStartWarnedOfNineMonthsOn()
     {
         DateTime now = new DateTime(2026, 3, 1, 10, 0, 56);
         Game.Start(new ServerSettings { Clock = () => now });
@@ -177,6 +181,7 @@ public class PortTests
             MaxBidPrice = 900000, BidEndTime = 20260301100100 });
         Game.Restart();
         Game.RunUntil(() => g.game_main_vc != null && g.gl.ContractBidNum == 1);
+        g.gl.CurrentTime = 2020022068; // the result comes in the afternoon
         g.game_main_vc.OnTouchBottomButton(5);
         Game.RunUntil(() => g.bidding_list_vc?.scrollView.rectTrScrollLayer.GetComponentInChildren<BiddingListUnit>()?.textBid.text.Contains("00:00:0") == true);
         g.bidding_list_vc.OnSelectBid(0);
@@ -197,6 +202,11 @@ public class PortTests
         Assert.EndsWith("Won", Rows<BiddingListUnit>(g.bidding_list_vc.scrollView).Single().textBid.text);
         Game.RunUntil(() => g.bidding_detail_vc.textTime.text == "Won", 2f);
         result.OnClose();
+        g.gl.CurrentTime = 2020111999;
+        g.game_timer.OnPlayPause();
+        Game.RunUntil(() => Game.View<LongTermContractAlarmVC>() != null, 10f);
+        Assert.Equal(2020112000, g.gl.CurrentTime);
+        Assert.StartsWith("The contract has not started yet.", Game.View<LongTermContractAlarmVC>().textMessage.text);
         Assert.Empty(Player.Errors);
     }
 
@@ -311,7 +321,7 @@ public class PortTests
         {
             c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 2, Item = 75, Status = 0, Period = 2, WeightYear = 30000, FareYear = 700000, ContractTime = 2019120100 });
             c.LongContracts.Add(new LongContract { Idx = 2, From = 2, To = 3, Item = 80, Status = 1, Period = 2, WeightYear = 20000, FareYear = 500000, StartTime = 2019100100, CurrentPeriod = 1 });
-            c.LongContracts.Add(new LongContract { Idx = 3, From = 1, To = 2, Item = 35, Status = 0, Period = 2, WeightYear = 20000, FareYear = 500000 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 1, To = 2, Item = 35, Status = 0, Period = 2, WeightYear = 20000, FareYear = 500000, ContractTime = 2019120100 });
         });
         ServerShip tern = company.Ships[0];
         GoPort(0);
@@ -421,7 +431,7 @@ public class PortTests
         {
             int[,] routes = { { 0, 1 }, { 2, 3 }, { 4, 5 } };
             for (int i = 0; i < 3; i++)
-                c.LongContracts.Add(new LongContract { Idx = i + 1, From = routes[i, 0], To = routes[i, 1], Item = 75, Status = 0, Period = 2, WeightYear = 30000 });
+                c.LongContracts.Add(new LongContract { Idx = i + 1, From = routes[i, 0], To = routes[i, 1], Item = 75, Status = 0, Period = 2, WeightYear = 30000, ContractTime = 2019120100 });
         });
         PlayerPrefs.SetInt("SAVE_ALL_LONG_CONTRACT_TYPE", 0);
         g.game_main_vc.OnTouchBottomButton(0);
@@ -447,9 +457,9 @@ public class PortTests
         {
             c.Ships[0] = Ship(1, 5, "Gull", c.MainPort);
             c.Ships[0].Upgrade = upgrade;
-            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 2, Item = 55, Status = 0, Period = 2, WeightYear = 30000 });
+            c.LongContracts.Add(new LongContract { Idx = 1, From = 0, To = 2, Item = 55, Status = 0, Period = 2, WeightYear = 30000, ContractTime = 2019120100 });
             c.LongContracts.Add(new LongContract { Idx = 2, From = 0, To = 3, Item = 40, Status = 1, Period = 2, WeightYear = 30000, StartTime = 2019100100, CurrentPeriod = 1 });
-            c.LongContracts.Add(new LongContract { Idx = 3, From = 0, To = 2, Item = 75, Status = 0, Period = 2, WeightYear = 30000 });
+            c.LongContracts.Add(new LongContract { Idx = 3, From = 0, To = 2, Item = 75, Status = 0, Period = 2, WeightYear = 30000, ContractTime = 2019120100 });
         });
         GoPort(0);
         RegularOperationConfigurationVC route = OpenRoute();
@@ -540,8 +550,8 @@ public class PortTests
         Assert.Empty(Player.Errors);
     }
 
-    // Picked for Incheon (1): 3000 t, 6000 t, 500 t of radioactive cargo (item 25) and six of 500 t; 500 t for Shanghai. The
-    // 8000 t ship without a radiation shield takes the first contract and five small ones (six slots); it pays the fuel to fill its tank (less 10 % with its own fuel tank
+    // Offered for Incheon (1): 3000 t, 6000 t, 500 t of radioactive cargo (item 25, not listed for a ship without a radiation
+    // shield) and six of 500 t; 500 t for Shanghai. The 8000 t ship takes the first contract and five small ones (six slots); it pays the fuel to fill its tank (less 10 % with its own fuel tank
     // there) and two days at the pier. Entering the port anchored (0) the arrived ship and the one delivered there, not the
     // one delivered elsewhere.
     [Theory]
@@ -571,8 +581,9 @@ public class PortTests
         }
         g.gl.PortContractNum[0] = offers.GetLength(0);
         g.port_vc.setDefault();
+        Assert.Null(g.port_vc.trContractItems.Find("3"));
         for (int i = 0; i < offers.GetLength(0); i++)
-            g.port_vc.OnItems(i);
+            if (i != 3) g.port_vc.OnItems(i);
         long cash = g.gl.User.company_cash;
 
         Depart(Navigate(1));
