@@ -537,10 +537,10 @@ public class GameManager : NetworkObject {
     }
 
     void CheckPlayTimeChargeTime() {
-        long min = (g.gl.CurrentServerTime / 10000) % 100;
-        long hour = g.gl.CurrentServerTime / 10000;
+        long min = (g.gl.CurrentServerTime / 100) % 100;
+        long hour = (g.gl.CurrentServerTime / 10000) % 100;
 
-        if (min % 2 == 0 && hour == 0) {
+        if (hour % 2 == 0 && min == 0 && g.gl.CurrentServerTime % 100 == 0) {
             CheckNewMail();
         }
     }

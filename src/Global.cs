@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using DG.Tweening;
 
@@ -313,7 +314,7 @@ public class Global : MonoBehaviour
 		/// </summary>
 		public int fuel_tank { // 1ton
 			get { return (int)(int_fuel_tank / ChangeUnit); }
-			set { int_fuel_tank = (value * ChangeUnit); }
+			set { int_fuel_tank = ((long)value * ChangeUnit); }
 		}
 		public float fuel_consumption { // tons per 1 hour operation
 			get { return ((float)int_fuel_consumption / ChangeUnit); }
@@ -503,7 +504,7 @@ public class Global : MonoBehaviour
 		// Orders flags by the number after "flag_", so flag_10 comes after flag_9, which a plain
 		// name sort would not do. Every sprite name must parse as an int after the prefix.
 		System.Array.Sort(NationalFlag, delegate (Sprite a, Sprite b) {
-			return int.Parse(a.name.Replace("flag_", string.Empty)) > int.Parse(b.name.Replace("flag_", string.Empty)) ? 1 : -1;
+			return int.Parse(a.name.Replace("flag_", string.Empty)).CompareTo(int.Parse(b.name.Replace("flag_", string.Empty)));
 		});
 		Debug.Log(this.gameObject.name + ".NationalFlag have been sorted alphabetically.");
 	}
@@ -963,8 +964,8 @@ public class Global : MonoBehaviour
 			string[] charctor = Regex.Split(port_line[i], "\t");
 			PortInfo[i].country_idx = int.Parse(charctor[0]);
 			Vector3 pos;
-			pos.x = float.Parse(charctor[3]);
-			pos.z = float.Parse(charctor[4]);
+			pos.x = float.Parse(charctor[3], CultureInfo.InvariantCulture);
+			pos.z = float.Parse(charctor[4], CultureInfo.InvariantCulture);
 			pos.y = 0;
 			PortInfo[i].position = pos;
 			PortInfo[i].texture_type = int.Parse(charctor[5]);
@@ -1404,6 +1405,7 @@ public class Global : MonoBehaviour
 			this.SpeakerBGM.loop = false;
 			this.SpeakerBGM.Play();
 
+			this.StopCoroutine("RotateBGM");
 			this.StartCoroutine("RotateBGM");
 		}
 	}

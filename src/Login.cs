@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 
@@ -264,8 +265,8 @@ public class Login : NetworkObject
                         int to = int.Parse(split_content[i++]);
 
                         Vector2 route_point;
-                        route_point.x = float.Parse(split_content[i++]);
-                        route_point.y = float.Parse(split_content[i++]);
+                        route_point.x = float.Parse(split_content[i++], CultureInfo.InvariantCulture);
+                        route_point.y = float.Parse(split_content[i++], CultureInfo.InvariantCulture);
                         g.gl.RoutePoints[from, to].Add(route_point);
                     }
 
@@ -275,7 +276,7 @@ public class Login : NetworkObject
                         int from = int.Parse(split_content[i++]);
                         int to = int.Parse(split_content[i++]);
 
-                        g.gl.RouteDistance[from, to] = float.Parse(split_content[i++]);
+                        g.gl.RouteDistance[from, to] = float.Parse(split_content[i++], CultureInfo.InvariantCulture);
                         // Distances are symmetric, so each pair arrives once and is mirrored into
                         // both directions.
                         g.gl.RouteDistance[to, from] = g.gl.RouteDistance[from, to];
@@ -398,7 +399,7 @@ public class Login : NetworkObject
                     g.gl.UserShip[j].regular_fare = int.Parse(split_content[i++]);
                     g.gl.UserShip[j].int_fuel_level = long.Parse(split_content[i++]);
                     g.gl.UserShip[j].int_depart_fuel_level = long.Parse(split_content[i++]);
-                    g.gl.UserShip[j].avg_fuel_cost = float.Parse(split_content[i++]);
+                    g.gl.UserShip[j].avg_fuel_cost = float.Parse(split_content[i++], CultureInfo.InvariantCulture);
                     g.gl.UserShip[j].int_maintenance = int.Parse(split_content[i++]);
                     g.gl.UserShip[j].maintenance_end_time = int.Parse(split_content[i++]);
                     g.gl.UserShip[j].int_depart_maintenance = int.Parse(split_content[i++]);
@@ -585,7 +586,7 @@ public class Login : NetworkObject
                     g.gl.RegionEconomy[index].trend[1] = (int)int.Parse(split_content[i++]);
 
                     for (int k = 0; k < 40; k++) {
-                        g.gl.RegionEconomy[index].value[k] = (float)float.Parse(split_content[i++]);
+                        g.gl.RegionEconomy[index].value[k] = (float)float.Parse(split_content[i++], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -704,7 +705,7 @@ public class Login : NetworkObject
                     // The wharf tables are indexed by wharf level and ship type exactly as sent.
                     // Out-of-range pairs from the server are not checked.
                     g.gl.MaxShipDWTByWharfLevel[lv, ship_type] = int.Parse(split_content[i++]);
-                    g.gl.WharfValueRatio[lv, ship_type] = float.Parse(split_content[i++]);
+                    g.gl.WharfValueRatio[lv, ship_type] = float.Parse(split_content[i++], CultureInfo.InvariantCulture);
                 }
 
                 g.gl.BuyPortCredit = int.Parse(split_content[i++]);
@@ -944,7 +945,7 @@ public class Login : NetworkObject
             {
                 // Field 0 holds the number of days skipped. It is set before loading starts so
                 // that StartGame can see it once all steps are done.
-                g.game_mgr.SkippedDays = float.Parse(split_content[0]);
+                g.game_mgr.SkippedDays = float.Parse(split_content[0], CultureInfo.InvariantCulture);
                 RequestUserData(REQUEST.LOAD_USER_DATA_1);
             }
             else

@@ -36,6 +36,8 @@ public class NetworkObject : BaseObject
         {
             float start_time = Time.time;
             bool failed = false;
+            if (www != null)
+                www.Dispose();
             www = new WWW(url, System.Text.Encoding.UTF8.GetBytes(data), headers);
 
             // The timeout only applies while no data has arrived; once progress is above zero, the
@@ -113,6 +115,9 @@ public class NetworkObject : BaseObject
                 ResponseFromServer(content);
             }
         }
+
+        if (www != null)
+            www.Dispose();
     }
 
     protected void RequestToServer(string php_file, string body, bool showConnectingVC = true, int _request_idx = -1)

@@ -101,7 +101,9 @@ public class ShipClone : MonoBehaviour
 
 	private	bool IsPointGetOutOfRect(Vector3 point, Vector4 rect)
 	{
-		if(point.x < rect.x || point.x > rect.y || point.z < rect.z || point.z > rect.w)
+		// The margin keeps float drift on a segment parallel to an axis inside its zero-width box.
+		const float margin = 0.01f;
+		if(point.x < rect.x - margin || point.x > rect.y + margin || point.z < rect.z - margin || point.z > rect.w + margin)
 			return true;
 		return	false;
 	}

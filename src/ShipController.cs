@@ -10,6 +10,7 @@ public class ShipController : MonoBehaviour
 	public	Transform	trCanvas;
 
 	private	NavMeshAgent nav_mesh_agent;
+	private	VectorLine	path_line;
 
 	void	Start ()
 	{
@@ -57,9 +58,14 @@ public class ShipController : MonoBehaviour
 
 	void	DrawPath(NavMeshPath path, string name)
 	{
+		// The path of the last move replaces the one drawn before it.
+		if(path_line != null)
+			Destroy(path_line.rectTransform.gameObject);
+
 		List<Vector3> corners = new List<Vector3>(path.corners);
 		var line_width = 1.0f;
 		var line = new VectorLine(name, corners, null, line_width, LineType.Continuous);
+		path_line = line;
 		line.joins = Joins.None;
 		line.Draw3D();
 		line.rectTransform.SetParent(trCanvas);
@@ -70,10 +76,12 @@ public class ShipController : MonoBehaviour
 		if(nav_mesh_agent != null)
 		{
 			// Stop, then Warp, so the agent starts fresh from start instead of following its old
-			// path.
+			// path; Resume lets it travel the new one.
 			nav_mesh_agent.Stop();
 			nav_mesh_agent.Warp(start);
-			// Started by name, so it can be stopped by the same name.
+			nav_mesh_agent.Resume();
+			// Started by name, so a move still computing its path is stopped by the same name.
+			StopCoroutine("Move_Coroutine");
 			StartCoroutine("Move_Coroutine", destination);
 		}
 	}

@@ -127,6 +127,8 @@ public class WorldMapVC : NetworkObject
         }
 
         touch_end = false;
+        // A finger down stops the drift of an earlier drag.
+        touch_vec = Vector2.zero;
         touch_pos = Input.GetTouch(0).position;
         prev_touch_pos = touch_start_pos = touch_pos;
 

@@ -17,8 +17,10 @@ namespace UnityEngine.AI
         public bool pathPending { get { return false; } }
         public NavMeshPath path { get { return new NavMeshPath { corner_points = (Vector3[])path_corners.Clone() }; } }
 
-        // Nothing moves, so there is nothing to stop.
-        public void Stop() { }
+        // Nothing moves; a stopped agent would not travel its path until Resume.
+        public bool isStopped { get; set; }
+        public void Stop() { isStopped = true; }
+        public void Resume() { isStopped = false; }
         public bool Warp(Vector3 newPosition)
         {
             transform.position = newPosition;

@@ -22,6 +22,8 @@ public static class Game
 {
     public static WebApplication Server;
     public static ServerSettings Settings;
+    // The device's locale, from the next start on.
+    public static CultureInfo Culture = CultureInfo.InvariantCulture;
 
     public static void Start(ServerSettings settings = null)
     {
@@ -46,7 +48,7 @@ public static class Game
         ResetStatics(typeof(CompanyLogoVC).Assembly);
         DOTween.KillAll();
         UnityEngine.Debug.Verbose = false;
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = Culture;
         Social.LocalUserId = null;
         Scenes.Install();
         Player.Start();

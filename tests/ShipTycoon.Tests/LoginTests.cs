@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -56,6 +57,24 @@ public class LoginTests
         Game.RunUntil(() => g.gl.User.company_name == "Blue Whale Lines" && g.money_vc != null);
         Assert.Equal(company.Cash, g.gl.User.company_cash);
         Assert.Equal("$" + Currency.currency(company.Cash), g.money_vc.textCash.text);
+    }
+
+    // On a device whose locale writes a decimal comma, the port file's coordinates and the server's route
+    // points still read as written (a point is a group separator there: 32.8 would read as 328).
+    [Fact]
+    public void ADeviceWritingADecimalCommaReadsThePortFileAndTheRoutesAsWritten()
+    {
+        Game.Culture = new CultureInfo("de-DE");
+        try
+        {
+            Game.Start();
+            Game.Register("Komma Lines");
+            Game.RunUntil(() => g.game_main_vc != null, 120f);
+        }
+        finally { Game.Culture = CultureInfo.InvariantCulture; }
+        Assert.Equal(new Vector3(96.0f, 0, 32.8f), g.gl.PortInfo[0].position);
+        Assert.Equal(new Vector2(94.2f, 35.0f), g.gl.RoutePoints[0, 1][1]);
+        Assert.Equal(Game.World.Distance[0, 1], g.gl.RouteDistance[0, 1]);
     }
 
     [Fact]

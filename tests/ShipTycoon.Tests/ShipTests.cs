@@ -271,6 +271,7 @@ public class ShipTests
         Game.RunUntil(() => controller.trCanvas.childCount > 0);
         Assert.Equal("Default", controller.trCanvas.GetChild(0).name);
         Assert.Equal(new[] { new Vector3(10, 1, 20), new Vector3(-40, 1, 60) }, controller.GetComponent<UnityEngine.AI.NavMeshAgent>().path.corners);
+        Assert.False(controller.GetComponent<UnityEngine.AI.NavMeshAgent>().isStopped);
     }
 
     [Fact]
