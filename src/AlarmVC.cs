@@ -48,6 +48,8 @@ public class AlarmListUnit : ScrollViewUnit
 
         textMessageTitle.text = string.Format("{0}", g.sub_lang.getString(string.Format("alarm_{0}", g.gl.Alarm[_main_idx].msg_index)));
 
+        // -1 until found: the contract or ship may be gone (deleted, sold) while its alarm stays.
+        this._detail_array_idx = -1;
         // msg_index 7 points at a ship, matched by arg[0] against UserShip idx. Every other value
         // points at a long-term contract.
         if (g.gl.Alarm[_main_idx].msg_index != 7)
@@ -61,6 +63,15 @@ public class AlarmListUnit : ScrollViewUnit
                     this._detail_array_idx = i;
                     break;
                 }
+            }
+
+            if (this._detail_array_idx < 0)
+            {
+                // Shows the alarm alone, with nothing of a contract that is gone and no detail.
+                imageItem.gameObject.SetActive(false);
+                textItem.text = textPortFrom.text = textPortTo.text = textShipName.text = string.Empty;
+                buttonDetail.gameObject.SetActive(false);
+                return;
             }
 
             // Re-shown because a ship alarm shown earlier in this unit hides it.
@@ -87,7 +98,7 @@ public class AlarmListUnit : ScrollViewUnit
 
             imageItem.gameObject.SetActive(false);
       // The template receives the ship name as {0} and the destination port name as {1}.
-      textShipName.text = string.Format(g.sub_lang.getString(string.Format("alarm_msg_{0}", g.gl.Alarm[_main_idx].msg_index)), g.gl.UserShip[_detail_array_idx].name, g.gl.PortInfo[g.gl.UserShip[_detail_array_idx].port[(int)REGION.DEST]].name);
+      textShipName.text = (_detail_array_idx < 0) ? string.Empty : string.Format(g.sub_lang.getString(string.Format("alarm_msg_{0}", g.gl.Alarm[_main_idx].msg_index)), g.gl.UserShip[_detail_array_idx].name, g.gl.PortInfo[g.gl.UserShip[_detail_array_idx].port[(int)REGION.DEST]].name);
         }
 
         // Detail opens a long-term contract, so ship alarms get no detail button.

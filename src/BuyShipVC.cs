@@ -503,6 +503,11 @@ public class BuyShipVC : NetworkObject
 				if (toggleCoupon.isOn) {
 					// Relies on the toggle state being the same as when the request was sent.
 					g.gl.User.buy_ship_cost_discount_coupon --;
+					// The last coupon used: its panel hides, so the toggle goes off with it.
+					if (g.gl.User.buy_ship_cost_discount_coupon == 0) {
+						toggleCoupon.isOn = false;
+						coupon_sail_per = 1.0f;
+					}
 				}
 
 				// The new ship goes in the first free slot, and its idx is one more than the

@@ -453,8 +453,9 @@ public class GameMainVC : NetworkObject
 
 			// Shows the time left in the current two-unit charge window. With an odd upper value
 			// (15) and minute 30 it shows "00:30"; with an even one (14) and minute 30 it shows
-			// "01:30". Minute 0 gives 60, not 00.
-			textPlayTimeChargeTime.text = string.Format("{0:00}:{1:00}", 1 - (hour_min_sec % 2), 60 - minutes);
+			// "01:30"; minute 0 gives "01:00" or "02:00".
+			long minutes_left = (2 - (hour_min_sec % 2)) * 60 - minutes;
+			textPlayTimeChargeTime.text = string.Format("{0:00}:{1:00}", minutes_left / 60, minutes_left % 60);
 		}
 		else
 			textPlayTimeChargeTime.transform.parent.gameObject.SetActive(false);

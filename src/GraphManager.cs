@@ -18,8 +18,8 @@ public class GraphManager : MonoBehaviour {
     private float yGridWidth = 6;           // y축 grid 넓이
 
     /// <summary>
-    /// Holds the frame, tick and axis lines made by drawDefaultGraphFrame. Graph lines from
-    /// drawGraph are not added here.
+    /// Holds the frame, tick and axis lines made by drawDefaultGraphFrame and the graph lines from
+    /// drawGraph.
     /// </summary>
     private List<VectorLine> line_list;     
     public RectTransform _RectGraphFrame;   // Graph를 그릴 Frame
@@ -91,8 +91,7 @@ public class GraphManager : MonoBehaviour {
     /// </summary>
     private bool is_one_data;               // data 갯수가 1개인지 판단하는 변수
     /// <summary>
-    /// Once set by a float overload, nothing here resets it. Later long or int setups still label
-    /// and place ticks by the float fields.
+    /// Set by the float overloads, cleared by the long and int ones.
     /// </summary>
     private bool is_float_type;             // float인지 판단하는 변수
 
@@ -136,6 +135,7 @@ public class GraphManager : MonoBehaviour {
     /// <param name="_max"></param>
     public void setDefaultGraphMinMaxValue(int _x_grid_num, int _y_grid_num, long _min, long _max)
     {
+        is_float_type = false;
         // Use at least 2 x points. With 1, the division below is by zero and the x offset becomes
         // infinite.
         x_grid_points_num = _x_grid_num;
@@ -175,6 +175,7 @@ public class GraphManager : MonoBehaviour {
     /// <param name="_values"></param>
     public void setDefaultGraphValue(int _x_grid_num, int _y_grid_num, long[] _values)
     {
+        is_float_type = false;
         x_grid_points_num = _x_grid_num;
         y_grid_points_num = _y_grid_num;
 
@@ -232,9 +233,9 @@ public class GraphManager : MonoBehaviour {
         long _difference_value = max - min;
         Debug.Log("_difference_value : " + _difference_value);
         
-        // Integer division, so a y_grid_points_num of 0 throws. Any remainder is dropped before
-        // rounding.
-        _difference_value = _difference_value / y_grid_points_num;
+        // Integer division, so a y_grid_points_num of 0 throws. It rounds up, so the steps cover
+        // the range.
+        _difference_value = (_difference_value + y_grid_points_num - 1) / y_grid_points_num;
 
         long _set_grid_value = 0;
 
@@ -298,6 +299,15 @@ public class GraphManager : MonoBehaviour {
         }
 
         Debug.Log("_set_grid_value : " + _set_grid_value);
+
+        // A start below the minimum can leave the top tick under the maximum: the range from the
+        // start then takes the next step. Example: 250 to 1240 in 5 steps of 200 from 200 ends at
+        // 1200, so it becomes 5 steps of 500 from 0.
+        if (_start + _set_grid_value * y_grid_points_num < max)
+        {
+            setMinMaxBaseValue(_start, max);
+            return;
+        }
 
         y_grid_min_value = _start;
 
@@ -414,6 +424,7 @@ public class GraphManager : MonoBehaviour {
     /// </summary>
     public void setDefaultGraphValue(int _x_grid_num, int _y_grid_num, int[] _values)
     {
+        is_float_type = false;
         x_grid_points_num = _x_grid_num;
         y_grid_points_num = _y_grid_num;
 
@@ -763,10 +774,10 @@ public class GraphManager : MonoBehaviour {
             }
         }
 
-        // The line is not stored in line_list. It is removed only when removeGraph destroys the
-        // VectorCanvas.
-        VectorLine _GraphLine = new VectorLine("graph point", _vector2_list, null, line_width, LineType.Discrete);
+        // Kept in line_list, so removeGraph removes it with the frame.
+        VectorLine _GraphLine = new VectorLine("graph point", _vector2_list, null, line_width, LineType.Continuous);
         _GraphLine.SetColor(_line_color);
+        line_list.Add(_GraphLine);
 
         _GraphLine.rectTransform.SetParent(_RectGraphFrame.transform);
         _GraphLine.rectTransform.localScale = Vector2.one;
@@ -813,8 +824,9 @@ public class GraphManager : MonoBehaviour {
             }
         }
 
-        VectorLine _GraphLine = new VectorLine("graph point", _vector2_list, null, line_width, LineType.Discrete);
+        VectorLine _GraphLine = new VectorLine("graph point", _vector2_list, null, line_width, LineType.Continuous);
         _GraphLine.SetColor(_line_color);
+        line_list.Add(_GraphLine);
 
         _GraphLine.rectTransform.SetParent(_RectGraphFrame.transform);
         _GraphLine.rectTransform.localScale = Vector2.one;
@@ -921,8 +933,14 @@ public class GraphManager : MonoBehaviour {
         x_grid_width = (graph_frame_width - x_grid_gap * 2);
         x_grid_offset = x_grid_width / (x_grid_points_num - 1);
 
+        if (y_grid_min_value_float == 0)
+            y_grid_height = (graph_frame_height - y_grid_gap);
+        else
+            y_grid_height = (graph_frame_height - y_grid_gap * 2);
+        y_grid_offset = y_grid_height / y_grid_points_num;
+
         value_offset = y_grid_height / (y_grid_max_value_float - y_grid_min_value_float);
-        grid_value = (y_grid_max_value_float - y_grid_min_value_float) / (y_grid_points_num - 1);
+        grid_value = (y_grid_max_value_float - y_grid_min_value_float) / y_grid_points_num;
     }
     /// <summary>
     /// 데이터 길이만큼 그래프 선 그리기(float)
@@ -966,8 +984,9 @@ public class GraphManager : MonoBehaviour {
             Debug.Log("Line x/y: " + (x_grid_gap + (x_grid_offset) * i) + " / " + (y_grid_gap + (value_offset * (_temp_values[i] - y_grid_min_value_float))));
         }
 
-        VectorLine _GraphLine = new VectorLine("graph point", _vector2_list, null, line_width, LineType.Discrete);
+        VectorLine _GraphLine = new VectorLine("graph point", _vector2_list, null, line_width, LineType.Continuous);
         _GraphLine.SetColor(_line_color);
+        line_list.Add(_GraphLine);
         _GraphLine.Draw();
 
         _GraphLine.rectTransform.SetParent(_RectGraphFrame.transform);
@@ -1014,10 +1033,19 @@ public class GraphManager : MonoBehaviour {
     /// </summary>
     public void removeGraph()
     {
+        // The lines and labels are parented to the graph frame, so they go with their objects.
         if (line_list != null)
         {
+            for (int i = 0; i < line_list.Count; i++)
+                Destroy(line_list[i].rectTransform.gameObject);
             line_list.Clear();
         }
+        if (textXGrid != null)
+            for (int i = 0; i < textXGrid.Length; i++)
+                Destroy(textXGrid[i].gameObject);
+        if (textYGrid != null)
+            for (int i = 0; i < textYGrid.Length; i++)
+                Destroy(textYGrid[i].gameObject);
 
         // VectorCanvas is the shared canvas Vectrosity creates for its lines. Destroying it
         // removes every VectorLine on screen, not only this graph's.

@@ -39,7 +39,7 @@ public class HelpVC : MonoBehaviour {
             textMessage1.rectTransform.localPosition = new Vector2(0, -textMessage.preferredHeight - imageGraph.rectTransform.rect.height - 30);
             textMessage1.text = g.sub_lang.getString(string.Format("help_msg_{0}_1", g.gl.HelpIdx));
             textMessage1.GetComponent<RectTransform>().sizeDelta = new Vector2(rectLayer.rect.width, textMessage1.preferredHeight + 50);
-            rectLayer.sizeDelta = new Vector2(rectLayer.rect.width, textMessage.preferredHeight + 200 + imageGraph.rectTransform.rect.height  + textMessage.preferredHeight);
+            rectLayer.sizeDelta = new Vector2(rectLayer.rect.width, textMessage.preferredHeight + 200 + imageGraph.rectTransform.rect.height  + textMessage1.preferredHeight);
         }
         else
         {

@@ -230,8 +230,11 @@ public class LongTermContractDetailVC : MonoBehaviour
 		}
 		else
 		{
-			// The same rule applies to very small in-transit shares, so they don't show as 0.0%.
-			if ((sliderShipmentWeight.value - sliderWeight.value) > 0 && (sliderShipmentWeight.value - sliderWeight.value) < 0.001f)
+			// The same rule applies to very small in-transit shares, so they don't show as 0.0%. A
+			// contract waiting to start keeps the blank line set above.
+			if (g.gl.UserLongContract[array_idx].status == 0)
+				textCurrentShipping.text = string.Empty;
+			else if ((sliderShipmentWeight.value - sliderWeight.value) > 0 && (sliderShipmentWeight.value - sliderWeight.value) < 0.001f)
 				textCurrentShipping.text = string.Format("{0} ton ({1:f2}%)", Currency.currency(g.gl.UserLongContract[array_idx].shipment_weight - g.gl.UserLongContract[array_idx].complete_weight), (sliderShipmentWeight.value - sliderWeight.value) * 100);
 			else
 				textCurrentShipping.text = string.Format("{0} ton ({1:f1}%)", Currency.currency(g.gl.UserLongContract[array_idx].shipment_weight - g.gl.UserLongContract[array_idx].complete_weight), (sliderShipmentWeight.value - sliderWeight.value) * 100);

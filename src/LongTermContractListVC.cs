@@ -398,7 +398,7 @@ public class LongTermContractListVC : NetworkObject
             searchContractByType(contract_list_type);
         }
         // The item count passed here must match the tab whose order GetOrder builds.
-        scrollView.Init(this, 14, userLongContractNumByShipType[g.gl.SelectedLongContractShipType],GetOrder()); //unit_controller에 자신을 등록
+        scrollView.Init(this, 14, userLongContractNumByShipType[defaultSelectedShipType],GetOrder()); //unit_controller에 자신을 등록
     }
 
     public void OnSearchContract()

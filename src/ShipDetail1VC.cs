@@ -71,6 +71,9 @@ public class ShipDetail1VC : NetworkObject {
 
 	void OnDestroy() {
 		g.ship_detail1_vc = null;
+		if (temp_selected_ship_idx != -1) {
+			g.gl.SelectedShipIdx = temp_selected_ship_idx;
+		}
 	}
 
 	void InitView() {
@@ -83,8 +86,8 @@ public class ShipDetail1VC : NetworkObject {
 		} else {
 			// Temporary
 			temp_selected_ship_idx = g.gl.SelectedShipIdx;
-			// g.gl.SelectedShipIdx stays overwritten until OnClose; destroying the object any
-			// other way leaves it changed.
+			// g.gl.SelectedShipIdx stays overwritten until OnClose, or OnDestroy when the view
+			// goes any other way.
 			g.gl.SelectedShipIdx = g.gl.SelectedShipIdxInLongTermContractDetail;
 			selected_ship_idx = g.gl.SelectedShipIdx;
 		}
@@ -297,6 +300,7 @@ public class ShipDetail1VC : NetworkObject {
 					contract_item_pointers [i].gameObject.SetActive (false);
 					continue;
 				} else {
+					contract_item_pointers [i].gameObject.SetActive (true);
 					int item_idx = g.gl.UserShip [selected_ship_idx].contract_item [i];
 					contract_item_pointers [i].imageContractItem.sprite = g.gl.ContractItemSmall [item_idx];
 					contract_item_pointers [i].textContractItem.text = g.sub_lang.getString (string.Format ("item_{0}", item_idx));
@@ -610,6 +614,7 @@ public class ShipDetail1VC : NetworkObject {
 		// This restores the selection that InitView swapped out.
 		if (temp_selected_ship_idx != -1) {
 			g.gl.SelectedShipIdx = temp_selected_ship_idx;
+			temp_selected_ship_idx = -1;
 		}
 		Destroy (gameObject);
 	}

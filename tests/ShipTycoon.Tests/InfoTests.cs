@@ -90,7 +90,8 @@ public class InfoTests
     [Fact]
     public void AlarmWindowShowsANewNoticeFirstListsTheAlarmsAndDeletesOne()
     {
-        Company me = LoginWithAlarms("Alarm Line");
+        // The oldest alarm's contract has gone from the company's list.
+        Company me = LoginWithAlarms("Alarm Line", new Alarm { Idx = 14, Msg = 4, Arg0 = 8, Date = 2019080100 });
 
         Assert.True(g.game_main_vc.objNewAnnounce.activeSelf);
         AlarmVC alarms = OpenAlarms();
@@ -112,6 +113,9 @@ public class InfoTests
         Assert.Equal(g.gl.PortInfo[40].name, rows[2].textPortTo.text);
         Assert.False(rows[3].buttonDetail.gameObject.activeSelf);
         Assert.Equal("Sea Lark at " + g.gl.PortInfo[40].name + ": service life is over.", rows[3].textShipName.text);
+        Assert.Equal("Contract failed: not enough shipped", rows[4].textMessageTitle.text);
+        Assert.Equal("", rows[4].textPortTo.text);
+        Assert.False(rows[4].buttonDetail.gameObject.activeSelf);
 
         rows[2].OnDetailUnit();
         Game.RunUntil(() => g.long_term_contract_detail_vc?.textToPort.text == g.gl.PortInfo[40].name);
@@ -119,7 +123,10 @@ public class InfoTests
 
         rows[2].OnDeleteUnit();
         Game.RunUntil(() => !me.Alarms.Any(a => a.Msg == 2));
-        Game.RunUntil(() => Rows<AlarmListUnit>(alarms.scrollViewAlarm).Length == 3);
+        Game.RunUntil(() => Rows<AlarmListUnit>(alarms.scrollViewAlarm).Length == 4);
+        // The row that showed the ship's alarm now shows the gone contract's.
+        Assert.Equal("", Rows<AlarmListUnit>(alarms.scrollViewAlarm)[3].textShipName.text);
+        Assert.Equal("", Rows<AlarmListUnit>(alarms.scrollViewAlarm)[3].textPortTo.text);
         alarms.OnClose();
         Assert.False(OpenAlarms().imageNewNotice.gameObject.activeSelf);
         Assert.Empty(Player.Errors);
@@ -150,6 +157,8 @@ public class InfoTests
         float height = help.textMessage.preferredHeight;
         Assert.Equal(-height - 10, help.imageGraph.rectTransform.localPosition.y, 3);
         Assert.Equal(-height - help.imageGraph.rectTransform.rect.height - 30, help.textMessage1.rectTransform.localPosition.y, 3);
+        Assert.NotEqual(height, help.textMessage1.preferredHeight);
+        Assert.Equal(height + 200 + help.imageGraph.rectTransform.rect.height + help.textMessage1.preferredHeight, help.rectLayer.sizeDelta.y, 3);
         Assert.Empty(Player.Errors);
     }
 
@@ -186,6 +195,7 @@ public class InfoTests
         Assert.Equal(new[] { "0.7", "0.8", "0.9", "1.0", "1.1" }, labels.Select(t => t.text));
         Assert.Equal(rect.height, labels[4].rectTransform.anchoredPosition.y, 3);
         List<Vector2> points = GraphLine(graph.graphManager).points2;
+        Assert.Equal(LineType.Continuous, GraphLine(graph.graphManager).lineType);
         Assert.Equal(40, points.Count);
         Assert.All(points, p => Assert.InRange(p.y, 0f, rect.height));
         Assert.Equal(rect.width, points[39].x, 3);
@@ -202,7 +212,8 @@ public class InfoTests
 
     // J26: after a month end the income and expense page shows the month that ended as last month, the one before
     // it, and this month from nothing; the value and volume graphs plot the last twelve month ends, the newest
-    // rightmost, each point at its value on the rounded axis (here 0 to 100M and 0 to 5M).
+    // rightmost, each point at its value on the rounded axis (here 0 to 100M and 0 to 5M; a history of 250 to 1240
+    // takes steps of 500 from 0, as steps of 200 from 200 would end below it).
     [Fact]
     public void AfterAMonthEndTheReportShowsTheMonthsIncomeAndExpensesAndGraphsTheValueAndVolumeHistory()
     {
@@ -240,12 +251,23 @@ public class InfoTests
         Rect rect = value._RectGraphFrame.rect;
         Assert.Equal("100,000K", value.textYGrid[5].text);
         List<Vector2> points = GraphLine(value).points2;
+        Assert.Equal(LineType.Continuous, GraphLine(value).lineType);
         Assert.Equal(12, points.Count);
         for (int i = 0; i < 12; i++) Assert.Equal((5 + 5 * i) / 100f * rect.height, points[i].y, 2);
         Assert.Equal(rect.width, points[11].x, 3);
         points = GraphLine(report.frameGraph.graphVolume).points2;
         Assert.Equal(0.6f * rect.height, points[11].y, 2);
         Assert.Equal(0f, points[10].y);
+
+        report.OnClose();
+        for (int i = 1; i <= 12; i++) g.gl.User.volume_history[i] = 250 + 90 * (i - 1);
+        g.game_main_vc.OnTouchBottomButton(2);
+        Game.RunUntil(() => Game.View<ReportVC>() != report && Game.View<ReportVC>()?.textTitle.text == "Report");
+        Game.View<ReportVC>().OnTab(1);
+        Player.Frame();
+        GraphManager volume = Game.View<ReportVC>().frameGraph.graphVolume;
+        Assert.Equal(new[] { "0", "2,500" }, new[] { volume.textYGrid[0].text, volume.textYGrid[5].text });
+        Assert.Equal(1240 / 2500f * rect.height, GraphLine(volume).points2[0].y, 2);
         Assert.Empty(Player.Errors);
     }
 

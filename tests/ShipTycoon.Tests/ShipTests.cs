@@ -67,13 +67,17 @@ public class ShipTests
         Assert.Equal(company.Cash, g.gl.User.company_cash);
         Ok();
 
-        yard.toggleCoupon.isOn = false;
+        // The last coupon is used: the next order has no coupon ticked and pays the full price.
         yard.OnBuy();
+        Assert.False(yard.imageCoupon.activeSelf);
+        Assert.False(yard.toggleCoupon.isOn);
+        Assert.Equal("$6,200,000", yard.textConfirmPrice.text);
         yard.OnConfirmBuy(1);
         Assert.Contains("ready", Game.Message());
         Assert.Equal(2, company.Ships.Count);
         Assert.Equal(new[] { 1, 2 }, company.Ships.Select(s => s.Idx));
         Assert.Equal(company.Credit, g.gl.User.credit);
+        Assert.Equal(0, g.gl.User.buy_ship_cost_discount_coupon);
         Ok();
 
         yard.OnWorldMap();
