@@ -668,7 +668,7 @@ public class GameTimer : NetworkObject
                 if (strike_news_idx >= 0)
                 {
                     g.gl.UserShip[i].status = 5;
-                    g.gl.UserShip[i].arrival_time = DateFunc.addSecToDate((int)g.gl.UserShip[i].arrival_time, g.gl.News[strike_news_idx].arg[3]);
+                    g.gl.UserShip[i].arrival_time = DateFunc.addSecToDate(g.gl.UserShip[i].arrival_time, g.gl.News[strike_news_idx].arg[3]);
                     g.gl.UserShip[i].event_type = 2;
                     g.gl.UserShip[i].event_time = g.gl.UserShip[i].arrival_time;
                     g.gl.UserShip[i].event_period = g.gl.News[strike_news_idx].arg[3];
@@ -714,7 +714,7 @@ public class GameTimer : NetworkObject
             // 항해 중인 배
             if (g.gl.UserShip[i].status == 1)
             {
-                if (g.gl.UserShip[i].event_type == 1)
+                if (g.gl.UserShip[i].event_type == (int)SHIP_EVENT_TYPE.HIDDEN_FEE)
                 {
                     if (g.gl.UserShip[i].event_time <= g.gl.CurrentTime)
                     {
@@ -725,7 +725,7 @@ public class GameTimer : NetworkObject
                         RequestToServer("ship/trigger_event.php", postData, true, (int)REQUEST.TRIGGER_EVENT);
                     }
                 }
-                else if (g.gl.UserShip[i].event_type == 3)
+                else if (g.gl.UserShip[i].event_type == (int)SHIP_EVENT_TYPE.PIRATE_EMERGENCY)
                 {
                     if (g.gl.UserShip[i].event_time <= g.gl.CurrentTime)
                     {
@@ -753,7 +753,7 @@ public class GameTimer : NetworkObject
             // 해상에서 대기 중인 배
             else if (g.gl.UserShip[i].status == 5)
             {
-                if (g.gl.UserShip[i].event_type == 1)
+                if (g.gl.UserShip[i].event_type == (int)SHIP_EVENT_TYPE.HIDDEN_FEE)
                 {
                     if (g.gl.UserShip[i].event_time <= g.gl.CurrentTime)
                     {
@@ -779,7 +779,7 @@ public class GameTimer : NetworkObject
                         }
                     }
                 }
-                else if (g.gl.UserShip[i].event_type == 3)
+                else if (g.gl.UserShip[i].event_type == (int)SHIP_EVENT_TYPE.PIRATE_EMERGENCY)
                 {
                     if (g.gl.UserShip[i].event_time <= g.gl.CurrentTime)
                     {
@@ -868,7 +868,7 @@ public class GameTimer : NetworkObject
                     {
                         // 이동중일 때의 내구도 패널티 (정비도가 60% 미만일 경우)
                         float lifetime_panelty = (6000000 - g.gl.UserShip[i].int_depart_maintenance) * 0.01f / 100000f;
-                        g.gl.UserShip[i].int_lifetime -= (int)((int)life_time_dec[g.gl.UserShip[i].speed] * lifetime_panelty);
+                        g.gl.UserShip[i].int_lifetime -= (int)(life_time_dec[g.gl.UserShip[i].speed] * lifetime_panelty);
                     }
 
                     if (g.gl.UserShip[i].int_lifetime <= 0)
@@ -999,7 +999,7 @@ public class GameTimer : NetworkObject
                         if (strike_news_idx >= 0 )
                         {
                             g.gl.UserShip[i].status = 5;
-                            g.gl.UserShip[i].arrival_time = DateFunc.addSecToDate((int)g.gl.UserShip[i].arrival_time, g.gl.News[strike_news_idx].arg[3]);
+                            g.gl.UserShip[i].arrival_time = DateFunc.addSecToDate(g.gl.UserShip[i].arrival_time, g.gl.News[strike_news_idx].arg[3]);
                             g.gl.UserShip[i].event_type = 2;
                             g.gl.UserShip[i].event_time = g.gl.UserShip[i].arrival_time;
                             g.gl.UserShip[i].event_period = g.gl.News[strike_news_idx].arg[3];
@@ -1074,7 +1074,7 @@ public class GameTimer : NetworkObject
                             g.gl.UserShip[i].loads = 0;
                             g.gl.UserShip[i].regular_fare = 0;
                             g.gl.UserShip[i].contract_num = 0;
-                            for (int j = 0; j < 6; j++)
+                            for (int j = 0; j < Global.MaxShortContractNumInShip; j++)
                             {
                                 g.gl.UserShip[i].contract_id[j] = 0;
                                 g.gl.UserShip[i].contract_item[j] = 0;
@@ -1149,15 +1149,15 @@ public class GameTimer : NetworkObject
                 {
                     if (g.gl.UserShip[i].maintenance_end_time != 0 && g.gl.UserShip[i].maintenance_end_time <= g.gl.CurrentTime)
                     {
-                        int time_q;
+                        int target_maintenance;
                         if (g.gl.UserShip[i].int_lifetime >= 8000000)
-                            time_q = 10000000;
+                            target_maintenance = 10000000;
                         else
-                            time_q = 10000000 - (int)((8000000-g.gl.UserShip[i].int_lifetime)*0.25f);
+                            target_maintenance = 10000000 - (int)((8000000-g.gl.UserShip[i].int_lifetime)*0.25f);
 
-                        if (g.gl.UserShip[i].int_maintenance < time_q)
+                        if (g.gl.UserShip[i].int_maintenance < target_maintenance)
                         {
-                            g.gl.UserShip[i].int_maintenance = time_q;
+                            g.gl.UserShip[i].int_maintenance = target_maintenance;
                         }
 
                         // 정비가 완료되면 출항 준비 상태로 전환한다.
@@ -1183,14 +1183,14 @@ public class GameTimer : NetworkObject
             {
                 if (g.gl.UserShip[i].maintain_ready == true)
                 {
-                    int time_q;
+                    int target_maintenance;
 
                     if (g.gl.UserShip[i].int_lifetime >= 8000000)
-                        time_q = 10000000;
+                        target_maintenance = 10000000;
                     else
-                        time_q = 10000000 - (8000000 - g.gl.UserShip[i].int_lifetime) / 4;
+                        target_maintenance = 10000000 - (8000000 - g.gl.UserShip[i].int_lifetime) / 4;
 
-                    if (g.gl.UserShip[i].int_maintenance >= time_q)
+                    if (g.gl.UserShip[i].int_maintenance >= target_maintenance)
                     {
                         g.gl.UserShip[i].maintain_ready = false; // flag reset;
                         g.gl.UserShip[i].navigate_ready = true;
@@ -1201,14 +1201,14 @@ public class GameTimer : NetworkObject
                         int cost;
                         if (g.gl.UserPort[g.gl.UserShip[i].port[1]].workshop > 0)
                         {
-                            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((time_q - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f * 0.5f);
+                            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((target_maintenance - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f * 0.5f);
                         }
                         else
                         {
-                            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((time_q - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f);
+                            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((target_maintenance - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f);
                         }
 
-                        int sec = (((time_q - g.gl.UserShip[i].int_maintenance) * 30) / 100000);
+                        int sec = (((target_maintenance - g.gl.UserShip[i].int_maintenance) * 30) / Global.ChangeUnit);
                         
                         // 정비 시작 정보와 정비 완료 시간을 지정한다.
                         g.gl.UserShip[i].int_depart_maintenance = g.gl.UserShip[i].int_maintenance;
@@ -1228,7 +1228,7 @@ public class GameTimer : NetworkObject
                     if (g.gl.UserShip[i].status == 0 && g.gl.UserShip[i].int_lifetime > 0)
 
                     {
-                        bool read_overseas = true;
+                        bool at_route_port = true;
                         bool found = false;
 
                         ///////////////////////////////////////////
@@ -1259,7 +1259,7 @@ public class GameTimer : NetworkObject
                         }
                         else
                         {
-                            read_overseas = false;
+                            at_route_port = false;
                             deptToPortNum = g.gl.UserShip[i].port[2];
                         }
 
@@ -1281,7 +1281,7 @@ public class GameTimer : NetworkObject
                         }
                         else
                         {
-                            if(read_overseas == true)
+                            if(at_route_port == true)
                             {
                                 arrivToPortNum = deptFromPortNum;
                             }
@@ -1295,7 +1295,7 @@ public class GameTimer : NetworkObject
                         g.gl.UserShip[i].regular_fare = 0;
 
                         // 배의 화물 슬롯수만큼 처리해줌
-                        for (int j = 0; j < 4; j++)
+                        for (int j = 0; j < Global.MaxLongContractNumInShip; j++)
                         {
                             int found_idx = -1;
                             int min_valid_day = int.MaxValue;
@@ -1303,7 +1303,7 @@ public class GameTimer : NetworkObject
                             for (int k = 0; k < g.gl.UserLongContractNum; k++)
                             {
                                 // 장기계약 수행을 위해 남아있는 화물의 양
-                                int wt = g.gl.UserLongContract[k].weight_year - g.gl.UserLongContract[k].shipment_weight;
+                                int rest_weight = g.gl.UserLongContract[k].weight_year - g.gl.UserLongContract[k].shipment_weight;
                                 bool can_carry = true;
 
                                 if (Function.IsBlockingRadiationItem(g.gl.UserLongContract[k].item) && g.gl.UserShip[i].IsBlockingRadiationUpgraded() == false)
@@ -1319,7 +1319,7 @@ public class GameTimer : NetworkObject
                                 if (g.gl.UserLongContract[k].status <= 1
                                     && g.gl.UserLongContract[k].port_from == deptFromPortNum && g.gl.UserLongContract[k].port_to == deptToPortNum
                                     && Function.IsValidShipment(g.gl.UserShip[i].model, g.gl.UserLongContract[k].item) 
-                                    && wt > 0 && can_carry == true)
+                                    && rest_weight > 0 && can_carry == true)
                                 {
                                     // 이전 j 순환문에서 선택된 장기계약이 아니어야 한다.
                                     bool duplicated = false;
@@ -1405,7 +1405,7 @@ public class GameTimer : NetworkObject
                             }
 
                             // 적재량 또는 계약건수가 한계에 도달하면 중지함.
-                            if (g.gl.UserShip[i].loads >= g.gl.UserShip[i].dwt || g.gl.UserShip[i].contract_num >= 4)
+                            if (g.gl.UserShip[i].loads >= g.gl.UserShip[i].dwt || g.gl.UserShip[i].contract_num >= Global.MaxLongContractNumInShip)
                             {
                                 break;
                             }
@@ -1414,11 +1414,11 @@ public class GameTimer : NetworkObject
                         ///////////////////////////////////////////////
                         //// 적재할 화물이 없는 경우에는 이후 구간에 운송할 장기계약이 있는지 확인한다.
                         ///////////////////////////////////////////////
-                        if (read_overseas == true && g.gl.UserShip[i].contract_num <= 0)
+                        if (at_route_port == true && g.gl.UserShip[i].contract_num <= 0)
                         {
                             for (int j = 0; j < g.gl.UserLongContractNum; j++)
                             {
-                                int wt = g.gl.UserLongContract[j].weight_year - g.gl.UserLongContract[j].shipment_weight;
+                                int rest_weight = g.gl.UserLongContract[j].weight_year - g.gl.UserLongContract[j].shipment_weight;
                                 bool can_carry = true;
                                 
                                 if (Function.IsBlockingRadiationItem(g.gl.UserLongContract[j].item) && g.gl.UserShip[i].IsBlockingRadiationUpgraded() == false)
@@ -1433,7 +1433,7 @@ public class GameTimer : NetworkObject
 
                                 if (g.gl.UserLongContract[j].status <= 1
                                     && Function.IsValidShipment(g.gl.UserShip[i].model, g.gl.UserLongContract[j].item) 
-                                    && wt > 0 && can_carry == true)
+                                    && rest_weight > 0 && can_carry == true)
                                 {
                                     // 도착지 --> 그 다음 기항지 구간의 장기계약
                                     if (g.gl.UserLongContract[j].port_from == deptToPortNum && g.gl.UserLongContract[j].port_to == arrivToPortNum)
@@ -1456,7 +1456,7 @@ public class GameTimer : NetworkObject
                         }
 
                         // 운송할 장기계약이 없는 경우에는 연료 구매 및 출항 단계로 들어가지 않도록 처리
-                        if (read_overseas == false || g.gl.UserShip[i].contract_num > 0 || found == true)
+                        if (at_route_port == false || g.gl.UserShip[i].contract_num > 0 || found == true)
                         {
                             ////////////////////////////////////////
                             //// 출항지 항구에서 연료를 가득 채운다.
@@ -1473,8 +1473,7 @@ public class GameTimer : NetworkObject
                             }
 
                             // 평균 유류 단가 = (잔류 연료 * 평균 연료 단가 + 신규 추가 연료 비용) / 총량
-                            float new_fuel_level = (g.gl.UserShip[i].int_fuel_level * g.gl.UserShip[i].avg_fuel_cost + fuel_cost * 100000) / g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
-                            g.gl.UserShip[i].avg_fuel_cost = new_fuel_level;
+                            g.gl.UserShip[i].avg_fuel_cost = (g.gl.UserShip[i].int_fuel_level * g.gl.UserShip[i].avg_fuel_cost + fuel_cost * Global.ChangeUnit) / g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
 
                             g.gl.UserShip[i].int_fuel_level = g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
                             g.gl.UserShip[i].int_depart_fuel_level = g.gl.UserShip[i].int_fuel_level;
@@ -1602,7 +1601,7 @@ public class GameTimer : NetworkObject
         else
             fuel_cost = Mathf.RoundToInt(amount_of_fuel / 100000f * g.gl.PortInfo[deptFromPortNum].fuel_price[0]);
 
-        g.gl.UserShip[i].avg_fuel_cost = (g.gl.UserShip[i].int_fuel_level * g.gl.UserShip[i].avg_fuel_cost + fuel_cost * 100000) / g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
+        g.gl.UserShip[i].avg_fuel_cost = (g.gl.UserShip[i].int_fuel_level * g.gl.UserShip[i].avg_fuel_cost + fuel_cost * Global.ChangeUnit) / g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
         g.gl.UserShip[i].int_fuel_level = g.gl.ShipInfo[g.gl.UserShip[i].model].int_fuel_tank;
         g.gl.UserShip[i].int_depart_fuel_level = g.gl.UserShip[i].int_fuel_level;
 
@@ -1643,24 +1642,24 @@ public class GameTimer : NetworkObject
     // 자유운항: 항구에 정박한 배의 정비를 시작한다. 정비량과 비용은 자동배선의 정비와 같다.
     public void MaintainShip(int i)
     {
-        int time_q;
+        int target_maintenance;
 
         if (g.gl.UserShip[i].int_lifetime >= 8000000)
-            time_q = 10000000;
+            target_maintenance = 10000000;
         else
-            time_q = 10000000 - (8000000 - g.gl.UserShip[i].int_lifetime) / 4;
+            target_maintenance = 10000000 - (8000000 - g.gl.UserShip[i].int_lifetime) / 4;
 
-        if (g.gl.UserShip[i].int_maintenance >= time_q)
+        if (g.gl.UserShip[i].int_maintenance >= target_maintenance)
             return;
 
         g.gl.UserShip[i].status = 2;
         int cost;
         if (g.gl.UserPort[g.gl.UserShip[i].port[1]].workshop > 0)
-            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((time_q - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f * 0.5f);
+            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((target_maintenance - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f * 0.5f);
         else
-            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((time_q - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f);
+            cost = (int)(g.gl.ShipInfo[g.gl.UserShip[i].model].price * ((target_maintenance - g.gl.UserShip[i].int_maintenance) / 100000f) * 0.0002f);
 
-        int sec = (((time_q - g.gl.UserShip[i].int_maintenance) * 30) / 100000);
+        int sec = (((target_maintenance - g.gl.UserShip[i].int_maintenance) * 30) / Global.ChangeUnit);
 
         g.gl.UserShip[i].int_depart_maintenance = g.gl.UserShip[i].int_maintenance;
         g.gl.UserShip[i].depart_time = g.gl.CurrentTime;
@@ -1670,7 +1669,7 @@ public class GameTimer : NetworkObject
         g.gl.User.company_cash -= cost;
         g.gl.User.company_value -= cost;
 
-        string postData = String.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}` {7}", Global.GetRequestID(), g.gl.UserShip[i].idx, time_q,
+        string postData = String.Format("{0}` {1}` {2}` {3}` {4}` {5}` {6}` {7}", Global.GetRequestID(), g.gl.UserShip[i].idx, target_maintenance,
                                                         g.gl.UserShip[i].maintenance_end_time, cost, g.gl.CurrentTime, g.gl.UserID, g.gl.Passwd);
         RequestToServer("ship/maintain_start.php", postData, true, (int)REQUEST.MAINTAIN_START);
 
@@ -1856,9 +1855,9 @@ public class GameTimer : NetworkObject
 
                 // 도착예정시간 = 항해거리 / (속력 * 속도단계 * 24) 
                 float fTime = g.gl.RouteDistance[nDepart, nArrival] / (g.gl.SpaceUserShip[i].regular_speed * g.gl.ShipSpeedLevel[g.gl.SpaceUserShip[i].speed] * 24f);
-                int fDepartTime = Mathf.RoundToInt(fTime * 100);
+                int nArrivalSec = Mathf.RoundToInt(fTime * 100);
 
-                g.gl.SpaceUserShip[i].arrival_time = DateFunc.addSecToDate(g.gl.CurrentTime, fDepartTime);
+                g.gl.SpaceUserShip[i].arrival_time = DateFunc.addSecToDate(g.gl.CurrentTime, nArrivalSec);
 
                 if (g.gm_mgr != null)
                     g.gm_mgr.SetSpaceUserShipNavigation(i);
@@ -1948,10 +1947,10 @@ public class GameTimer : NetworkObject
             return;
 
         int prev_speed = GetGameSpeed();
-        bool new_speed_stopped = (game_speed > 0);
-        new_speed_stopped = !new_speed_stopped;
+        bool new_speed_playing = (game_speed > 0);
+        new_speed_playing = !new_speed_playing;
 
-        if (new_speed_stopped == true)
+        if (new_speed_playing == true)
         {
             int speed = Mathf.Max(1, saved_game_speed);
             SetGameSpeed(speed);
@@ -1964,7 +1963,7 @@ public class GameTimer : NetworkObject
 
         if (game_speed != prev_speed)
         {
-            if (new_speed_stopped == true)
+            if (new_speed_playing == true)
             {
                 g.gl.PlayEffect(SFX.TIME_START);
             }
@@ -2023,7 +2022,7 @@ public class GameTimer : NetworkObject
                     new_speed = 1;
                 }
             }
-            else if (new_speed < 4)
+            else if (new_speed < Max_Speed)
             {
                 new_speed <<= 1;
             }
@@ -2128,12 +2127,12 @@ public class GameTimer : NetworkObject
             if (tmp[tmp.Length - 1].Equals("update_company_data_ok"))
             {
                 g.gl.ChannelProceedTime = int.Parse(tmp[count++]);
-                int flag = int.Parse(tmp[count++]);
+                int month_settled = int.Parse(tmp[count++]);
                 g.gl.User.company_cash = long.Parse(tmp[count++]);
                 g.gl.User.company_value = long.Parse(tmp[count++]);
 
                 // 정산시에 직전 회차 값을 이전 회차로 넘겨준다.
-                if (flag == 1)
+                if (month_settled == 1)
                 {
                     // The new month's own figures ([0]) start from nothing, as on the server.
                     foreach (long[] line in new long[][] { g.gl.User.freight_income, g.gl.User.subsidiary_income, g.gl.User.port_income,
@@ -2184,11 +2183,11 @@ public class GameTimer : NetworkObject
 
                     for (int i = 0; i < port_number; i++ )
                     {
-                        int namport = int.Parse(tmp[count++]);
-                        g.gl.UserPort[namport].workshop_save[1] = long.Parse(tmp[count++]);
-                        g.gl.UserPort[namport].fuel_tank_save[1] = long.Parse(tmp[count++]);
-                        g.gl.UserPort[namport].trailer_income[1] = long.Parse(tmp[count++]);
-                        g.gl.UserPort[namport].warehouse_income[1] = long.Parse(tmp[count++]);
+                        int port_idx = int.Parse(tmp[count++]);
+                        g.gl.UserPort[port_idx].workshop_save[1] = long.Parse(tmp[count++]);
+                        g.gl.UserPort[port_idx].fuel_tank_save[1] = long.Parse(tmp[count++]);
+                        g.gl.UserPort[port_idx].trailer_income[1] = long.Parse(tmp[count++]);
+                        g.gl.UserPort[port_idx].warehouse_income[1] = long.Parse(tmp[count++]);
 
                     }
 
@@ -2207,7 +2206,7 @@ public class GameTimer : NetworkObject
                 }
 
                 // 유류 가격 갱신
-                for (int i = 0; i < 90; i++)
+                for (int i = 0; i < Global.PortNum; i++)
                 {
                     for (int j = 11; j > 0; j--)
                     {
@@ -2234,8 +2233,8 @@ public class GameTimer : NetworkObject
 
                     if (event_type == 1)
                     {
-                        int namport = arg0;
-                        g.gl.PortInfo[namport].exist = 1;
+                        int port_idx = arg0;
+                        g.gl.PortInfo[port_idx].exist = 1;
                         port_exist = true;
                     }
                 }
@@ -2278,7 +2277,7 @@ public class GameTimer : NetworkObject
                 if (g.game_main_vc != null)
                 {
                     // 신규 리포트 표시 처리
-                    if (flag == 1)
+                    if (month_settled == 1)
                     {
                         g.gl.PlayEffect(SFX.NEW_REPORT);
                         g.game_main_vc.ShowNewReportMark(true);
@@ -2433,14 +2432,14 @@ public class GameTimer : NetworkObject
                 ship_idx = int.Parse(tmp[0]);
                 ship_ary_idx = g.gl.UserShipArrayIndex[ship_idx];
 
-                if (g.gl.UserShip[ship_ary_idx].event_type == 1)
+                if (g.gl.UserShip[ship_ary_idx].event_type == (int)SHIP_EVENT_TYPE.HIDDEN_FEE)
                 {
                     g.gl.UserShip[ship_ary_idx].status = 4;
 
                     LoadEventVC(g.gl.UserShip[ship_ary_idx].event_type, ship_ary_idx);
 
                 }
-                else if (g.gl.UserShip[ship_ary_idx].event_type == 3)
+                else if (g.gl.UserShip[ship_ary_idx].event_type == (int)SHIP_EVENT_TYPE.PIRATE_EMERGENCY)
                 {
                     g.gl.UserShip[ship_ary_idx].status = 4;
                     LoadEventVC(g.gl.UserShip[ship_ary_idx].event_type, ship_ary_idx);
