@@ -188,38 +188,38 @@ public class Global : MonoBehaviour
 
 		public float lifetime
 		{
-			get { return int_lifetime / 100000.0f; }
-			set { int_lifetime = (int)(value * 100000.0f); }
+			get { return int_lifetime / (float)ChangeUnit; }
+			set { int_lifetime = (int)(value * ChangeUnit); }
 		}
 		public float depart_lifetime
 		{
-			get { return int_depart_lifetime / 100000.0f; }
-			set { int_depart_lifetime = (int)(value * 100000.0f); }
+			get { return int_depart_lifetime / (float)ChangeUnit; }
+			set { int_depart_lifetime = (int)(value * ChangeUnit); }
 		}
 		public float maintenance
 		{
-			get { return int_maintenance / 100000.0f; }
-			set { int_maintenance = (int)(value * 100000.0f); }
+			get { return int_maintenance / (float)ChangeUnit; }
+			set { int_maintenance = (int)(value * ChangeUnit); }
 		}
 		public float depart_maintenance
 		{
-			get { return int_depart_maintenance / 100000.0f; }
-			set { int_depart_maintenance = (int)(value * 100000.0f); }
+			get { return int_depart_maintenance / (float)ChangeUnit; }
+			set { int_depart_maintenance = (int)(value * ChangeUnit); }
 		}
 		public float fuel_level
 		{
-			get { return int_fuel_level / 100000.0f; }
-			set { int_fuel_level = (long)(value * 100000.0f); }
+			get { return int_fuel_level / (float)ChangeUnit; }
+			set { int_fuel_level = (long)(value * ChangeUnit); }
 		}
 		public float depart_fuel_level
 		{
-			get { return int_depart_fuel_level / 100000.0f; }
-			set { int_depart_fuel_level = (long)(value * 100000.0f); }
+			get { return int_depart_fuel_level / (float)ChangeUnit; }
+			set { int_depart_fuel_level = (long)(value * ChangeUnit); }
 		}
 		public float fuel_consumption
 		{
-			get { return int_fuel_consumption / 100000.0f; }
-			set { int_fuel_consumption = (int)(value * 100000.0f); }
+			get { return int_fuel_consumption / (float)ChangeUnit; }
+			set { int_fuel_consumption = (int)(value * ChangeUnit); }
 		}
 
 		/// <summary>
@@ -240,8 +240,7 @@ public class Global : MonoBehaviour
 		public bool IsOnRoute()
 		{
 			// Status values 1, 4 and 5 count as on route.
-			bool isOnRoute = (status == 1 || status == 4 || status == 5);
-			return isOnRoute;
+			return (status == 1 || status == 4 || status == 5);
 		}
 	}
 
@@ -484,16 +483,16 @@ public class Global : MonoBehaviour
 		// file without one loses its final row.
 		for (int i = 0; i < country_name_line.Length - 1; i++)
 		{
-			string[] charctor = Regex.Split(country_name_line[i], "\t");
-			CountryName[i + 1] = charctor[language_idx];
+			string[] column = Regex.Split(country_name_line[i], "\t");
+			CountryName[i + 1] = column[language_idx];
 		}
 
 		TextAsset port_name_data = Resources.Load<TextAsset>("Language/port_name");
 		string[] port_name_line = Regex.Split(port_name_data.text, "\n");
 		for (int i = 0; i < port_name_line.Length - 1; i++)
 		{
-			string[] charctor = Regex.Split(port_name_line[i], "\t");
-			PortInfo[i].name = charctor[language_idx];
+			string[] column = Regex.Split(port_name_line[i], "\t");
+			PortInfo[i].name = column[language_idx];
 		}
 	}
 
@@ -599,7 +598,7 @@ public class Global : MonoBehaviour
 		{
 			UserShip[i] = new user_ship();
 			// Five route slots, matching UserShipPortSlotNum, which CopyUserShipData copies.
-			UserShip[i].port = new int[5];
+			UserShip[i].port = new int[UserShipPortSlotNum];
 			UserShip[i].contract_id = new int[MaxShortContractNumInShip];
 			UserShip[i].contract_item = new int[MaxShortContractNumInShip];
 			UserShip[i].contract_weight = new int[MaxShortContractNumInShip];
@@ -961,14 +960,14 @@ public class Global : MonoBehaviour
 		// Columns 1 and 2 are not read here. Port names come from the language file instead.
 		for (int i = 0; i < port_line.Length - 1; i++)
 		{
-			string[] charctor = Regex.Split(port_line[i], "\t");
-			PortInfo[i].country_idx = int.Parse(charctor[0]);
+			string[] column = Regex.Split(port_line[i], "\t");
+			PortInfo[i].country_idx = int.Parse(column[0]);
 			Vector3 pos;
-			pos.x = float.Parse(charctor[3], CultureInfo.InvariantCulture);
-			pos.z = float.Parse(charctor[4], CultureInfo.InvariantCulture);
+			pos.x = float.Parse(column[3], CultureInfo.InvariantCulture);
+			pos.z = float.Parse(column[4], CultureInfo.InvariantCulture);
 			pos.y = 0;
 			PortInfo[i].position = pos;
-			PortInfo[i].texture_type = int.Parse(charctor[5]);
+			PortInfo[i].texture_type = int.Parse(column[5]);
 		}
 		
 		RoutePointsVersion = TextFileMgr.LoadRouteInfo();
@@ -1001,9 +1000,7 @@ public class Global : MonoBehaviour
 
 	public static string GetLocalFilePath()
 	{
-		string path = Application.persistentDataPath;
-
-		return path;
+		return Application.persistentDataPath;
 	}
 
 	public Sprite GetNationalFlagSprite(int country_idx)

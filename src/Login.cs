@@ -250,9 +250,9 @@ public class Login : NetworkObject
                 {
                     // This clears only the upper triangle, from < to, of the 90-port matrix.
                     // Points for a reversed pair are not cleared here.
-                    for (j = 0; j < 89; j++)
+                    for (j = 0; j < Global.PortNum - 1; j++)
                     {
-                        for (int k = j + 1; k < 90; k++)
+                        for (int k = j + 1; k < Global.PortNum; k++)
                         {
                             g.gl.RoutePoints[j, k].Clear();
                         }
@@ -389,7 +389,7 @@ public class Login : NetworkObject
                     g.gl.UserShip[j].status  = int.Parse(split_content[i++]);
                     g.gl.UserShip[j].regular_operation = int.Parse(split_content[i++]);
 
-                    for (int k = 0; k < 5; k++)
+                    for (int k = 0; k < Global.UserShipPortSlotNum; k++)
                     {
                         g.gl.UserShip[j].port[k] = int.Parse(split_content[i++]);
                     }
@@ -426,47 +426,47 @@ public class Login : NetworkObject
                         g.gl.UserShip[j].profit[k] = long.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_item[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_weight[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_fare[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_port_from[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_port_to[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_deadline[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_earn_trust[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_earn_exp[k] = int.Parse(split_content[i++]);
                     }
 
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         g.gl.UserShip[j].contract_id[k] = int.Parse(split_content[i++]);
                     }
@@ -480,7 +480,7 @@ public class Login : NetworkObject
                     // less. Slots after a gap are not counted, so the filled slots are expected to
                     // be packed at the front.
                     g.gl.UserShip[j].contract_num = 0;
-                    for (int k = 0; k < 6; k++)
+                    for (int k = 0; k < Global.MaxShortContractNumInShip; k++)
                     {
                         if (g.gl.UserShip[j].contract_item[k] > 0)
                         {
@@ -540,14 +540,14 @@ public class Login : NetworkObject
                     g.gl.PortInfo[port_index].business_level = int.Parse(split_content[i++]);
                     g.gl.PortInfo[port_index].trailer_price = int.Parse(split_content[i++]);
                     g.gl.PortInfo[port_index].warehouse_price = int.Parse(split_content[i++]);
-                    for (int k = 0; k < 10; k++) {
+                    for (int k = 0; k < Global.MaxPortExportItemNum; k++) {
                         g.gl.PortInfo[port_index].export_items[k] = int.Parse(split_content[i++]);
                     }
                 }
 
                 // Exactly 90 fuel price records are read, with no count field in front, each
                 // holding 12 values. This must match the server's port count.
-                for (j = 0; j < 90; j++) {
+                for (j = 0; j < Global.PortNum; j++) {
                     int port_index = int.Parse(split_content[i++]);
                     for (int k = 0; k < 12; k++) {
                         g.gl.PortInfo[port_index].fuel_price[k] = int.Parse(split_content[i++]);
@@ -556,37 +556,37 @@ public class Login : NetworkObject
 
                 int user_port_info_num = int.Parse(split_content[i++]);
                 for (j = 0; j < user_port_info_num; j++) {
-                    int port_index = (int)int.Parse(split_content[i++]);
+                    int port_index = int.Parse(split_content[i++]);
                     g.gl.UserPort[port_index].branch = int.Parse(split_content[i++]);
                     g.gl.UserPort[port_index].workshop = int.Parse(split_content[i++]);
                     g.gl.UserPort[port_index].fuel_tank = int.Parse(split_content[i++]);
                     g.gl.UserPort[port_index].trailer = int.Parse(split_content[i++]);
                     g.gl.UserPort[port_index].warehouse = int.Parse(split_content[i++]);
                     for (int k = 0; k < 2; k++) {
-                        g.gl.UserPort[port_index].workshop_save[k] = (long)long.Parse(split_content[i++]);
+                        g.gl.UserPort[port_index].workshop_save[k] = long.Parse(split_content[i++]);
                     }
 
                     for (int k = 0; k < 2; k++) {
-                        g.gl.UserPort[port_index].fuel_tank_save[k] = (long)long.Parse(split_content[i++]);
+                        g.gl.UserPort[port_index].fuel_tank_save[k] = long.Parse(split_content[i++]);
                     }
 
                     for (int k = 0; k < 2; k++) {
-                        g.gl.UserPort[port_index].trailer_income[k] = (long)long.Parse(split_content[i++]);
+                        g.gl.UserPort[port_index].trailer_income[k] = long.Parse(split_content[i++]);
                     }
 
                     for (int k = 0; k < 2; k++) {
-                        g.gl.UserPort[port_index].warehouse_income[k] = (long)long.Parse(split_content[i++]);
+                        g.gl.UserPort[port_index].warehouse_income[k] = long.Parse(split_content[i++]);
                     }
                 }
 
                 int region_economy_num = int.Parse(split_content[i++]);
                 for (j = 0; j < region_economy_num; j++) {
-                    int index = (int)int.Parse(split_content[i++]);
-                    g.gl.RegionEconomy[index].trend[0] = (int)int.Parse(split_content[i++]);
-                    g.gl.RegionEconomy[index].trend[1] = (int)int.Parse(split_content[i++]);
+                    int region_index = int.Parse(split_content[i++]);
+                    g.gl.RegionEconomy[region_index].trend[0] = int.Parse(split_content[i++]);
+                    g.gl.RegionEconomy[region_index].trend[1] = int.Parse(split_content[i++]);
 
                     for (int k = 0; k < 40; k++) {
-                        g.gl.RegionEconomy[index].value[k] = (float)float.Parse(split_content[i++], CultureInfo.InvariantCulture);
+                        g.gl.RegionEconomy[region_index].value[k] = float.Parse(split_content[i++], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -618,7 +618,7 @@ public class Login : NetworkObject
                 // The first 21 ship models are checked. Any model released within the last 50000
                 // date units is shown as a generated release news item, using the same date scale
                 // as above.
-                for (j = 0; j < 21; j++) {
+                for (j = 0; j < Global.ShipNum; j++) {
                     if (g.gl.ShipInfo[j].release_date > 0) {
                         if (g.gl.ShipInfo[j].release_date > (g.gl.CurrentTime / 100) - 50000) {
                             g.game_mgr.AddNewNews((int)MyConstants.NEWS.NEW_RELEASE, g.gl.ShipInfo[j].release_date, 0, j, 0, 0, 0);
@@ -685,15 +685,15 @@ public class Login : NetworkObject
                 int user_news_num = int.Parse(split_content[i++]);
                 for (j = 0; j < user_news_num; j++)
                 {
-                    Global.user_news par;
-                    par = new Global.user_news();
-                    par.company_name = split_content[i++];
-                    par.news_idx = int.Parse(split_content[i++]);
-                    par.args = new int[2];
-                    par.args[0] = int.Parse(split_content[i++]);
-                    par.args[1] = int.Parse(split_content[i++]);
+                    Global.user_news user_news;
+                    user_news = new Global.user_news();
+                    user_news.company_name = split_content[i++];
+                    user_news.news_idx = int.Parse(split_content[i++]);
+                    user_news.args = new int[2];
+                    user_news.args[0] = int.Parse(split_content[i++]);
+                    user_news.args[1] = int.Parse(split_content[i++]);
 
-                    g.gl.UserNews.Enqueue(par);
+                    g.gl.UserNews.Enqueue(user_news);
                 }
 
                 int wharf_value_num = int.Parse(split_content[i++]);
@@ -762,7 +762,7 @@ public class Login : NetworkObject
                 if (current_version.Length == 5) {
                     // When the server's version sorts above this build's version, the update
                     // prompt, message 10, is shown. Confirming that prompt calls UpdateApp.
-                    if (string.Compare("1.2.0", current_version) < 0){
+                    if (string.Compare(Global.BundleVersion, current_version) < 0){
                         CloseLoadingVC();
                         ShowMessageBox((int)MyConstants.MESSAGE_TYPE.THREE, 10, current_version);
                     }
