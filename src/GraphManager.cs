@@ -119,10 +119,10 @@ public class GraphManager : MonoBehaviour {
 
         // The Vectrosity canvas camera has to be set before any VectorLine is created, so this
         // stays in Awake.
-        InitDrawRoute();
+        InitVectorLineCamera();
     }
 
-    private void InitDrawRoute()
+    private void InitVectorLineCamera()
     {
         VectorLine.SetCanvasCamera(Camera.main);
     }
@@ -471,9 +471,9 @@ public class GraphManager : MonoBehaviour {
     /// </summary>
     public void drawDefaultGraphFrame()
     {
-        // Frame lines come first, then x ticks, then y ticks. _num records where each group starts
+        // Frame lines come first, then x ticks, then y ticks. _group_start records where each group starts
         // in line_list, so indexes stay aligned.
-        int _num = 0;
+        int _group_start = 0;
         line_list = new List<VectorLine>();
         List<Vector2> _vector2_list = new List<Vector2>();
 
@@ -504,14 +504,14 @@ public class GraphManager : MonoBehaviour {
             line_list[i].rectTransform.anchoredPosition = Vector2.zero;
         }
 
-        _num = line_list.Count;
+        _group_start = line_list.Count;
 
         if (!_HideXGridLine)
         {
      
             // The 40-point layout covers ten years of quarters, so its year labels count up from
             // ten years before the current year.
-            int addYear = currentYear - 10;
+            int labelYear = currentYear - 10;
             textXGrid = new Text[x_grid_points_num];
             for (int i = 0; i < x_grid_points_num; i++)
             {
@@ -520,15 +520,15 @@ public class GraphManager : MonoBehaviour {
                 _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, xGridHeight));
 
                 line_list.Add(new VectorLine("X Grid", _vector2_list, null, 2, LineType.Discrete));
-                line_list[_num + i].SetColor(frame_color);
-                line_list[_num + i].Draw();
-                line_list[_num + i].rectTransform.SetParent(_RectGraphFrame.transform);
-                line_list[_num + i].rectTransform.localScale = Vector2.one;
-                line_list[_num + i].rectTransform.anchorMin = Vector2.zero;
-                line_list[_num + i].rectTransform.anchorMax = Vector2.zero;
-                line_list[_num + i].rectTransform.anchoredPosition = Vector2.zero;
+                line_list[_group_start + i].SetColor(frame_color);
+                line_list[_group_start + i].Draw();
+                line_list[_group_start + i].rectTransform.SetParent(_RectGraphFrame.transform);
+                line_list[_group_start + i].rectTransform.localScale = Vector2.one;
+                line_list[_group_start + i].rectTransform.anchorMin = Vector2.zero;
+                line_list[_group_start + i].rectTransform.anchorMax = Vector2.zero;
+                line_list[_group_start + i].rectTransform.anchoredPosition = Vector2.zero;
 
-                GameObject textObject = (GameObject)Instantiate(_TextObject);
+                GameObject textObject = Instantiate(_TextObject);
                 textObject.name = string.Format("x grid {0}", i);
                 textObject.transform.SetParent(_RectGraphFrame.transform);
                 textXGrid[i] = textObject.GetComponent<Text>();
@@ -580,7 +580,7 @@ public class GraphManager : MonoBehaviour {
                     {
                         if ( (i == 0) || (4 + quarter + 1) == 1 )
                         {
-                            textXGrid[i].text = string.Format("'{0:d2}", (addYear % 100));
+                            textXGrid[i].text = string.Format("'{0:d2}", (labelYear % 100));
                         }
                         else
                         {
@@ -591,14 +591,14 @@ public class GraphManager : MonoBehaviour {
                         // first-quarter label shows the following year.
                         if( (4 + quarter + 1) == 4)
                         {
-                            addYear++;
+                            labelYear++;
                         }
                     }
                     else
                     {
                         if ((i == 0) || (quarter + 1) == 1)
                         {
-                            textXGrid[i].text = string.Format("'{0:d2}", (addYear % 100));
+                            textXGrid[i].text = string.Format("'{0:d2}", (labelYear % 100));
                         }
                         else
                         {
@@ -607,14 +607,14 @@ public class GraphManager : MonoBehaviour {
 
                         if ((quarter + 1) == 4)
                         {
-                            addYear++;
+                            labelYear++;
                         }
                     }
                 }
             }
         }
 
-        _num = line_list.Count;
+        _group_start = line_list.Count;
         // There is one more tick than steps, so both the bottom and the top of the range get a
         // tick and label.
         textYGrid = new Text[y_grid_points_num + 1];
@@ -652,15 +652,15 @@ public class GraphManager : MonoBehaviour {
             }
 
             line_list.Add(new VectorLine("Y Grid", _vector2_list, null, 2, LineType.Discrete));
-            line_list[_num + i].SetColor(frame_color);
-            line_list[_num + i].Draw();
-            line_list[_num + i].rectTransform.SetParent(_RectGraphFrame.transform);
-            line_list[_num + i].rectTransform.localScale = Vector2.one;
-            line_list[_num + i].rectTransform.anchorMin = Vector2.zero;
-            line_list[_num + i].rectTransform.anchorMax = Vector2.zero;
-            line_list[_num + i].rectTransform.anchoredPosition = Vector2.zero;
+            line_list[_group_start + i].SetColor(frame_color);
+            line_list[_group_start + i].Draw();
+            line_list[_group_start + i].rectTransform.SetParent(_RectGraphFrame.transform);
+            line_list[_group_start + i].rectTransform.localScale = Vector2.one;
+            line_list[_group_start + i].rectTransform.anchorMin = Vector2.zero;
+            line_list[_group_start + i].rectTransform.anchorMax = Vector2.zero;
+            line_list[_group_start + i].rectTransform.anchoredPosition = Vector2.zero;
 
-            GameObject textObject = (GameObject)Instantiate(_TextObject);
+            GameObject textObject = Instantiate(_TextObject);
             textObject.name = string.Format("y grid {0}", i);
             textObject.transform.SetParent(_RectGraphFrame.transform);
             textYGrid[i] = textObject.GetComponent<Text>();
@@ -740,11 +740,11 @@ public class GraphManager : MonoBehaviour {
         // _values are taken newest first. The copy is reversed so _values[0] lands on the
         // rightmost x position.
         int _len = _values.Length;
-        long[] _temp_values = new long[_len];
+        long[] _reversed_values = new long[_len];
 
         for (int i = 0; i < _len; i++)
         {
-            _temp_values[(_len - 1) - i] =  _values[i]; 
+            _reversed_values[(_len - 1) - i] =  _values[i]; 
         }
 
         // Points are spaced by x_grid_offset. More values than x grid points run past the right
@@ -759,18 +759,18 @@ public class GraphManager : MonoBehaviour {
             // is lifted by y_grid_gap.
             if (y_grid_min_value == 0)
             {
-                if (_temp_values[i] == 0)
+                if (_reversed_values[i] == 0)
                 {
                     _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, 0));
                 }
                 else
                 {
-                    _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, (value_offset * (_temp_values[i] - y_grid_min_value))));
+                    _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, (value_offset * (_reversed_values[i] - y_grid_min_value))));
                 }
             }
             else
             {
-                _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, y_grid_gap + (value_offset * (_temp_values[i] - y_grid_min_value))));
+                _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, y_grid_gap + (value_offset * (_reversed_values[i] - y_grid_min_value))));
             }
         }
 
@@ -795,11 +795,11 @@ public class GraphManager : MonoBehaviour {
     {
         // Same layout as the long[] overload. The values are widened to long before the reversal.
         int _len = _values.Length;
-        long[] _temp_values = new long[_len];
+        long[] _reversed_values = new long[_len];
 
         for (int i = 0; i < _len; i++)
         {
-            _temp_values[(_len - 1) - i] = _values[i];
+            _reversed_values[(_len - 1) - i] = _values[i];
         }
 
         graph_value_num = _len;
@@ -809,18 +809,18 @@ public class GraphManager : MonoBehaviour {
         {
             if (y_grid_min_value == 0)
             {
-                if (_temp_values[i] == 0)
+                if (_reversed_values[i] == 0)
                 {
                     _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, 0));
                 }
                 else
                 {
-                    _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, (value_offset * (_temp_values[i] - y_grid_min_value))));
+                    _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, (value_offset * (_reversed_values[i] - y_grid_min_value))));
                 }
             }
             else
             {
-                _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, y_grid_gap + (value_offset * (_temp_values[i] - y_grid_min_value))));
+                _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, y_grid_gap + (value_offset * (_reversed_values[i] - y_grid_min_value))));
             }
         }
 
@@ -951,11 +951,11 @@ public class GraphManager : MonoBehaviour {
     {
         
         int _len = _values.Length;
-        float[] _temp_values = new float[_len];
+        float[] _reversed_values = new float[_len];
 
         for (int i = 0; i < _len; i++)
         {
-            _temp_values[(_len - 1) - i] = _values[i];
+            _reversed_values[(_len - 1) - i] = _values[i];
         }
         graph_value_num = _len;
 
@@ -965,23 +965,23 @@ public class GraphManager : MonoBehaviour {
         {
             if (y_grid_min_value_float == 0)
             {
-                if (_temp_values[i] == 0)
+                if (_reversed_values[i] == 0)
                 {
                     _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, 0));
                 }
                 else
                 {
-                    _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, (value_offset * (_temp_values[i] - y_grid_min_value_float))));
+                    _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, (value_offset * (_reversed_values[i] - y_grid_min_value_float))));
                 }
             }
             else
             {
-                _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, y_grid_gap + (value_offset * (_temp_values[i] - y_grid_min_value_float))));
+                _vector2_list.Add(new Vector2(x_grid_gap + (x_grid_offset) * i, y_grid_gap + (value_offset * (_reversed_values[i] - y_grid_min_value_float))));
             }
 
             // Logs the lifted y for every point, even when the zero-baseline branch above placed
             // the point without the gap.
-            Debug.Log("Line x/y: " + (x_grid_gap + (x_grid_offset) * i) + " / " + (y_grid_gap + (value_offset * (_temp_values[i] - y_grid_min_value_float))));
+            Debug.Log("Line x/y: " + (x_grid_gap + (x_grid_offset) * i) + " / " + (y_grid_gap + (value_offset * (_reversed_values[i] - y_grid_min_value_float))));
         }
 
         VectorLine _GraphLine = new VectorLine("graph point", _vector2_list, null, line_width, LineType.Continuous);

@@ -221,17 +221,16 @@ public class WorldMapVC : NetworkObject
         if (firstTouch.phase == TouchPhase.Moved || secondTouch.phase == TouchPhase.Moved)
         {
             // scaling
-            float prev_touch_distance = Vector2.Distance(firstTouch.position, secondTouch.position);
-            // Despite its name, this is the spread one frame earlier (position minus
-            // deltaPosition). The variable above holds the spread this frame.
-            float now_touch_distance = Vector2.Distance(firstTouch.position - firstTouch.deltaPosition, secondTouch.position - secondTouch.deltaPosition);
+            float now_touch_distance = Vector2.Distance(firstTouch.position, secondTouch.position);
+            // The spread one frame earlier (position minus deltaPosition).
+            float prev_touch_distance = Vector2.Distance(firstTouch.position - firstTouch.deltaPosition, secondTouch.position - secondTouch.deltaPosition);
 
-            float deltaMagnitudeDiff = prev_touch_distance - now_touch_distance;
+            float deltaMagnitudeDiff = now_touch_distance - prev_touch_distance;
 
-            // Ratio of previous to current finger spread, raised to zoom_speed (6). Example:
-            // fingers moving from 200 to 202 px apart gives 200/202 ≈ 0.990, and 0.990^6 ≈ 0.942,
-            // so the scale drops by about 6%.
-            float scalling_speed = Mathf.Pow(prev_touch_distance / now_touch_distance, zoom_speed);
+            // Ratio of current to previous finger spread, raised to zoom_speed (6). Example:
+            // fingers moving from 200 to 202 px apart gives 202/200 = 1.01, and 1.01^6 ≈ 1.062,
+            // so the scale grows by about 6%.
+            float scalling_speed = Mathf.Pow(now_touch_distance / prev_touch_distance, zoom_speed);
 
             if (Mathf.Abs(deltaMagnitudeDiff) > float.Epsilon)
             {
@@ -598,7 +597,7 @@ public class WorldMapVC : NetworkObject
         Color disabled_color = new Color(0.5f, 0.5f, 0.5f, 1);
 
         // Port slots run from 0 to 89. Only entries with exist == 1 get buttons.
-        for (int i = 0; i < 90; i++)
+        for (int i = 0; i < Global.PortNum; i++)
         {
             if (g.gl.PortInfo[i].exist == 1)
             {
@@ -747,21 +746,21 @@ public class WorldMapVC : NetworkObject
     {
         Vector2 pos_port_from = GetPortAnchorPosition(_port_from);
         Vector2 pos_port_to = GetPortAnchorPosition(_port_to);
-        Vector2 pos_temp;
+        Vector2 pos_port_to_next;
         if (_port_to_next >= 0)
         {
-            pos_temp = GetPortAnchorPosition(_port_to_next);
+            pos_port_to_next = GetPortAnchorPosition(_port_to_next);
         }
         else
         {
-            pos_temp = GetPortAnchorPosition(_port_from);
+            pos_port_to_next = GetPortAnchorPosition(_port_from);
         }
         
         // determine map-scale
-        float min_x = Mathf.Min(new float[] { pos_port_from.x, pos_port_to.x, pos_temp.x });
-        float max_x = Mathf.Max(new float[] { pos_port_from.x, pos_port_to.x, pos_temp.x });
-        float min_y = Mathf.Min(new float[] { pos_port_from.y, pos_port_to.y, pos_temp.y });
-        float max_y = Mathf.Max(new float[] { pos_port_from.y, pos_port_to.y, pos_temp.y });
+        float min_x = Mathf.Min(new float[] { pos_port_from.x, pos_port_to.x, pos_port_to_next.x });
+        float max_x = Mathf.Max(new float[] { pos_port_from.x, pos_port_to.x, pos_port_to_next.x });
+        float min_y = Mathf.Min(new float[] { pos_port_from.y, pos_port_to.y, pos_port_to_next.y });
+        float max_y = Mathf.Max(new float[] { pos_port_from.y, pos_port_to.y, pos_port_to_next.y });
         // The scale fits the larger extent of the two or three ports plus 100 units of margin into
         // the view height, then is clamped to the zoom range.
         float max_size = Mathf.Max(Mathf.Abs(max_x - min_x), Mathf.Abs(max_y - min_y)) + 100.0f;
@@ -784,10 +783,10 @@ public class WorldMapVC : NetworkObject
             // The centre uses the route's first and last stored points rather than the port
             // positions. These come from the ordered pair, so they do not depend on travel
             // direction.
-            Vector2 pos_git1 = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][0]);
-            Vector2 pos_git2 = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][g.gl.RoutePoints[smaller_port_idx, bigger_port_idx].Count - 1]);
+            Vector2 pos_route_start = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][0]);
+            Vector2 pos_route_end = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][g.gl.RoutePoints[smaller_port_idx, bigger_port_idx].Count - 1]);
             
-            Vector2 center_index_point = (pos_git1 + pos_git2) * 0.5f;
+            Vector2 center_index_point = (pos_route_start + pos_route_end) * 0.5f;
             map_center = -center_index_point * map_scale;
         }
         else
@@ -801,8 +800,8 @@ public class WorldMapVC : NetworkObject
             {
                 smaller_port_idx = _port_to; bigger_port_idx = _port_from;
             }
-            Vector2 pos_git1 = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][0]);
-            Vector2 pos_git2 = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][g.gl.RoutePoints[smaller_port_idx, bigger_port_idx].Count - 1]);
+            Vector2 pos_route_start = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][0]);
+            Vector2 pos_route_end = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][g.gl.RoutePoints[smaller_port_idx, bigger_port_idx].Count - 1]);
 
             if (_port_to < _port_to_next)
             {
@@ -814,9 +813,9 @@ public class WorldMapVC : NetworkObject
             }
             // For a three-port loop, the third point is only the last stored point of the second
             // leg, averaged with both ends of the first leg.
-            Vector2 pos_git3 = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][g.gl.RoutePoints[smaller_port_idx, bigger_port_idx].Count - 1]);
+            Vector2 pos_next_route_end = GetAnchorPosition(g.gl.RoutePoints[smaller_port_idx, bigger_port_idx][g.gl.RoutePoints[smaller_port_idx, bigger_port_idx].Count - 1]);
 
-            Vector2 center_index_point = (pos_git1 + pos_git2 + pos_git3) / 3.0f;
+            Vector2 center_index_point = (pos_route_start + pos_route_end + pos_next_route_end) / 3.0f;
             map_center = -center_index_point * map_scale;
         }
 
@@ -1068,7 +1067,7 @@ public class WorldMapVC : NetworkObject
                 // Export item slots fill in order; the first 0 entry ends the list. Only items
                 // this ship model may carry are shown, packed into the first nCount slots, and the
                 // remaining slots are hidden.
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < Global.MaxPortExportItemNum; i++)
                 {
                     if (g.gl.PortInfo[selected_port].export_items[i] > 0)
                     {
@@ -1084,7 +1083,7 @@ public class WorldMapVC : NetworkObject
                         break;
                     }
                 }
-                for (int i = nCount; i < 10; i++)
+                for (int i = nCount; i < Global.MaxPortExportItemNum; i++)
                 {
                     rectTrExportItemsBg[i].gameObject.SetActive(false);
                 }
