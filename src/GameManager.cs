@@ -272,8 +272,8 @@ public class GameManager : NetworkObject {
         
         if (g.gl.IsLoginBonus) {
             g.gl.IsLoginBonus = false;
-            GameObject obj = Instantiate(Resources.Load("Subview/GameMain/CreditBonusVC", typeof(GameObject))) as GameObject;
-            CreditBonusVC vc = obj.GetComponent<CreditBonusVC>();
+            GameObject credit_bonus_vc_obj = Instantiate(Resources.Load("Subview/GameMain/CreditBonusVC", typeof(GameObject))) as GameObject;
+            CreditBonusVC vc = credit_bonus_vc_obj.GetComponent<CreditBonusVC>();
             vc.UpdateView((int)CreditBonusVC.CREDIT_BONUS_TYPE.LOGIN_BONUS);
 
             g.game_timer.StopTimer((int)UPDATE_TYPE.MIN);
@@ -313,25 +313,25 @@ public class GameManager : NetworkObject {
     }
 
     IEnumerator CheckNameTexture() {
-        Dictionary<int, string> dict = new Dictionary<int, string>();
+        Dictionary<int, string> names = new Dictionary<int, string>();
 
         string texture_company_name = PlayerPrefs.GetString("NAME_0");
         if (g.gl.User.company_name.Equals(texture_company_name) == false || (TextCapture.IsNameTextureExist(0)) == false) {
-            dict.Add(0, g.gl.User.company_name);
+            names.Add(0, g.gl.User.company_name);
         }
 
         for (int i = 0; i < g.gl.User.ship_num; i++) {
             string texture_name = PlayerPrefs.GetString("NAME_" + g.gl.UserShip[i].idx.ToString());
             if (g.gl.UserShip[i].name.Equals(texture_name) == false || (TextCapture.IsNameTextureExist(g.gl.UserShip[i].idx)) == false) {
-                dict.Add(g.gl.UserShip[i].idx, g.gl.UserShip[i].name);
+                names.Add(g.gl.UserShip[i].idx, g.gl.UserShip[i].name);
             }
         }
 
-        if (dict.Count > 0) {
+        if (names.Count > 0) {
             GameObject text_capture_obj = Instantiate(Resources.Load("Subview/Misc/CaptureCanvas", typeof(GameObject))) as GameObject;
             TextCapture text_capture = text_capture_obj.GetComponent<TextCapture>();
 
-            yield return StartCoroutine(text_capture.CaptureMultipleName(dict));
+            yield return StartCoroutine(text_capture.CaptureMultipleName(names));
         }
     }
 
@@ -418,7 +418,7 @@ public class GameManager : NetworkObject {
     public int CheckPortStrike(int port_to) {
         int strike_idx = -1;
         for (int i = 0; i < g.gl.News.Count; i++) {
-            if (g.gl.News[i].msg_index == 13 &&
+            if (g.gl.News[i].msg_index == (int)MESSAGE_INDEX.NEW_NEWS_PORT.HAPPEN_STRIKE &&
                 g.gl.CurrentTime / 100 >= g.gl.News[i].date && g.gl.CurrentTime / 100 < g.gl.News[i].arg[1] &&
                 g.gl.News[i].arg[0] == port_to) {
                 strike_idx = i;
@@ -707,8 +707,8 @@ public class GameManager : NetworkObject {
                 for (int i = 0; i < (int)PortInfo.MAX_PIER_LEVEL; i++)
                     g.gl.PortContractNum[i] = 0;
 
-                int num = int.Parse(Data[t++]);
-                for (int i = 0; i < num; i++) {
+                int contract_num = int.Parse(Data[t++]);
+                for (int i = 0; i < contract_num; i++) {
                     int size = int.Parse(Data[t++]);
                     int idx = g.gl.PortContractNum[size];
 
@@ -732,8 +732,8 @@ public class GameManager : NetworkObject {
                 for (int i = 0; i < (int)PortInfo.MAX_PIER_LEVEL; i++)
                     g.gl.PortLongContractNum[i] = 0;
 
-                num = int.Parse(Data[t++]);
-                for (int i = 0; i < num; i++) {
+                contract_num = int.Parse(Data[t++]);
+                for (int i = 0; i < contract_num; i++) {
                     int item = int.Parse(Data[t++]);
                     int port_to = int.Parse(Data[t++]);
                     int size = item / 30 - 1;
@@ -823,12 +823,12 @@ public class GameManager : NetworkObject {
                     g.gl.ContractBid[cont_idx].bid_end_play_time = g.gl.CurrentTime;
                     
                     if (his_win) {
-                        int idx2 = Int32.Parse(Data[t++]);
-                        int earn_trust = Int32.Parse(Data[t++]);
+                        int long_contract_idx = Int32.Parse(Data[t++]);
+                        int earn_experience = Int32.Parse(Data[t++]);
 
                         g.gl.ContractBid[cont_idx].win = 1;
                         int new_cont_idx = g.gl.UserLongContractNum;
-                        g.gl.UserLongContract[new_cont_idx].idx = idx2;
+                        g.gl.UserLongContract[new_cont_idx].idx = long_contract_idx;
                         g.gl.UserLongContract[new_cont_idx].contract_time = g.gl.CurrentTime - g.gl.CurrentTime % 100; // 초단위는 무시
                         g.gl.UserLongContract[new_cont_idx].item = cont_result.item;
                         g.gl.UserLongContract[new_cont_idx].port_from = cont_result.port[0];
@@ -841,7 +841,7 @@ public class GameManager : NetworkObject {
                         g.gl.UserLongContract[new_cont_idx].current_period = 0;
                         g.gl.UserLongContract[new_cont_idx].shipment_weight = 0;
                         g.gl.UserLongContract[new_cont_idx].complete_weight = 0;
-                        g.gl.UserLongContract[new_cont_idx].earn_experience = earn_trust;
+                        g.gl.UserLongContract[new_cont_idx].earn_experience = earn_experience;
                         g.gl.UserLongContractNum++;
                         if (g.game_timer != null) {
                             g.game_timer.SetIsLongContractUpdated();
@@ -890,7 +890,7 @@ public class GameManager : NetworkObject {
                 }
 
                 if (server_version.Length == 5) {
-                    if (string.Compare("1.2.0", server_version) < 0) {
+                    if (string.Compare(Global.BundleVersion, server_version) < 0) {
                         LogOut(LOGOUT_TYPE.APP_UPDATE);
                     } else if (string.Compare(server_version, "0.0.0") == 0) {
                         LogOut(LOGOUT_TYPE.SERVER_MAINTENANCE);

@@ -10,7 +10,7 @@ public class RegularOperationConfigurationVC : NetworkObject
     /// Holds indexes into g.gl.UserLongContract, not contract data. Only the first contract_num
     /// slots are valid. The capacity is 400, matching spriteScrollUnit.
     /// </summary>
-    public int[] longTermContractList = new int[400];
+    public int[] longTermContractList = new int[Global.MaxLongContractNum];
     public ScrollViewController scrollView;
 
     public Text textButtonContractState;
@@ -48,7 +48,7 @@ public class RegularOperationConfigurationVC : NetworkObject
     /// </summary>
     private int port_stop;	// NextPortStop is not -1. EveryPortStop is -1.
     [HideInInspector]
-    public bool[] spriteScrollUnit = new bool[400];
+    public bool[] spriteScrollUnit = new bool[Global.MaxLongContractNum];
     [HideInInspector]
     public int temp_port_a = -1, temp_port_b = -1, temp_port_c = -1;
     [HideInInspector]
@@ -376,7 +376,7 @@ public class RegularOperationConfigurationVC : NetworkObject
         if (sort_by == 0)
         {
             int next_idx = 0;	// scrollUnit Item Number
-            int k1 = 0, k2 = 0;
+            int group_from = 0, group_to = 0;
             int port_from = -1, port_to = -1;
             bool change_sprite_flag = false;
 
@@ -387,8 +387,8 @@ public class RegularOperationConfigurationVC : NetworkObject
                 {
                     if (port_from != -1)
                     {
-                        k1 = port_from;
-                        k2 = port_to;
+                        group_from = port_from;
+                        group_to = port_to;
                         if (change_sprite_flag)
                         {
                             spriteChange = !spriteChange;
@@ -399,7 +399,7 @@ public class RegularOperationConfigurationVC : NetworkObject
                     port_from = -1;
                     for (int i = 1; i < contract_num2; i++)
                     {
-                        if (ordering[i] == 0 && k1 == g.gl.UserLongContract[longTermContractList[i]].port_from && k2 == g.gl.UserLongContract[longTermContractList[i]].port_to)
+                        if (ordering[i] == 0 && group_from == g.gl.UserLongContract[longTermContractList[i]].port_from && group_to == g.gl.UserLongContract[longTermContractList[i]].port_to)
                         {	// 시작항과 목적항이 일치하는 화물
                             ordering[i] = next_idx;
                             spriteScrollUnit[i] = spriteChange;
@@ -411,13 +411,13 @@ public class RegularOperationConfigurationVC : NetworkObject
                     {
                         if (ordering[i] == 0)
                         {
-                            if (k1 == g.gl.UserLongContract[longTermContractList[i]].port_to && k2 == g.gl.UserLongContract[longTermContractList[i]].port_from)
+                            if (group_from == g.gl.UserLongContract[longTermContractList[i]].port_to && group_to == g.gl.UserLongContract[longTermContractList[i]].port_from)
                             {	// 시작항과 목적항이 일치하는 화물
                                 ordering[i] = next_idx;
                                 spriteScrollUnit[i] = spriteChange;
                                 next_idx++;
                             }
-                            else if (port_from == -1 && k1 == g.gl.UserLongContract[longTermContractList[i]].port_from)
+                            else if (port_from == -1 && group_from == g.gl.UserLongContract[longTermContractList[i]].port_from)
                             {	// 시작항만 일치하는 화물
                                 port_from = g.gl.UserLongContract[longTermContractList[i]].port_from;
                                 port_to = g.gl.UserLongContract[longTermContractList[i]].port_to;
@@ -443,8 +443,8 @@ public class RegularOperationConfigurationVC : NetworkObject
                     spriteScrollUnit[k] = spriteChange;
                     next_idx++;
 
-                    k1 = g.gl.UserLongContract[longTermContractList[ordering[k]]].port_from;
-                    k2 = g.gl.UserLongContract[longTermContractList[ordering[k]]].port_to;
+                    group_from = g.gl.UserLongContract[longTermContractList[ordering[k]]].port_from;
+                    group_to = g.gl.UserLongContract[longTermContractList[ordering[k]]].port_to;
                     change_sprite_flag = true;
                 }
             }
@@ -559,7 +559,7 @@ public class RegularOperationConfigurationVC : NetworkObject
 
                 if (g.game_tip == null)
                 {
-                    Object obj = (GameObject)Instantiate(Resources.Load("Subview/Misc/GameTipVC"));
+                    Instantiate(Resources.Load("Subview/Misc/GameTipVC"));
                 }
             }
         }
@@ -572,7 +572,7 @@ public class RegularOperationConfigurationVC : NetworkObject
 
                 if (g.game_tip == null)
                 {
-                    Object obj = (GameObject)Instantiate(Resources.Load("Subview/Misc/GameTipVC"));
+                    Instantiate(Resources.Load("Subview/Misc/GameTipVC"));
                 }
             }
         }
@@ -590,9 +590,9 @@ public class RegularOperationConfigurationVC : NetworkObject
     {
         g.gl.LongTermContractIdxByAlarm = longTermContractList[main_idx];
 
-        GameObject message_window = (GameObject)Instantiate(Resources.Load("Subview/Port/LongTermContractDetailVC"));
-        LongTermContractDetailVC script = message_window.GetComponent<LongTermContractDetailVC>();
-        script.Load();
+        GameObject detail_vc_obj = (GameObject)Instantiate(Resources.Load("Subview/Port/LongTermContractDetailVC"));
+        LongTermContractDetailVC detail_vc = detail_vc_obj.GetComponent<LongTermContractDetailVC>();
+        detail_vc.Load();
     }
 
     public void OnStopNextPort()
