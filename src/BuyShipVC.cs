@@ -131,7 +131,7 @@ public class BuyShipVC : NetworkObject
 		}
 		// Only models with a type of 0 or more whose release_date is no later than CurrentTime /
 		// 100 are listed. Each is appended to its type's row in model-number order.
-		for (int ship_model = 0; ship_model < 21; ship_model ++) {
+		for (int ship_model = 0; ship_model < Global.ShipNum; ship_model ++) {
 			if (g.gl.ShipInfo[ship_model].type >= 0 && g.gl.ShipInfo[ship_model].release_date <= g.gl.CurrentTime / 100) {
 				shipIdxInType[g.gl.ShipInfo[ship_model].type, shipTypeNum[g.gl.ShipInfo[ship_model].type]] = ship_model;
 				shipTypeNum[g.gl.ShipInfo[ship_model].type]++;
@@ -156,11 +156,11 @@ public class BuyShipVC : NetworkObject
 		textbuttonShipType[selected_ship_type].GetComponentInParent<Button>().image.sprite = spriteOnButtonShipType[1];
 		
 		//Ship FX
-		Color _color1 = new Color(14.0f/255.0f, 40.0f/255.0f, 49.0f/255.0f);
-		Color _color2 = new Color(39.0f/255.0f, 54.0f/255.0f, 79.0f/255.0f);
+		Color base_color = new Color(14.0f/255.0f, 40.0f/255.0f, 49.0f/255.0f);
+		Color reflection_color = new Color(39.0f/255.0f, 54.0f/255.0f, 79.0f/255.0f);
 		
-		_WaterMaterial.SetColor("_BaseColor", _color1);
-		_WaterMaterial.SetColor("_ReflectionColor", _color2);
+		_WaterMaterial.SetColor("_BaseColor", base_color);
+		_WaterMaterial.SetColor("_ReflectionColor", reflection_color);
 	}
 	
 	// 선택된 함선 표시
@@ -266,7 +266,7 @@ public class BuyShipVC : NetworkObject
 		
 		// The prefab path follows the model number, so each model in ShipInfo needs a matching
 		// Ships/Ship_N resource.
-		GameObject ship = Instantiate(Resources.Load<GameObject>(string.Format("Ships/Ship_{0}", selected_ship_model))) as GameObject;
+		GameObject ship = Instantiate(Resources.Load<GameObject>(string.Format("Ships/Ship_{0}", selected_ship_model)));
 		ship.name = string.Format("ship_{0}", selected_ship_model);
 		// The height comes from the model's wharf_pos.y, so each hull sits at its own waterline; x
 		// and z come from the shipPosition anchor.
@@ -303,8 +303,8 @@ public class BuyShipVC : NetworkObject
 		if (g.gl.IsGameEnd) return;
 		
 		// The fleet is limited to 100 ships, counting ships still being built.
-		if (g.gl.User.ship_num >= 100){
-			ShowMessageBox(1, 83, 100.ToString());
+		if (g.gl.User.ship_num >= Global.MaxUserShipNum){
+			ShowMessageBox(1, 83, Global.MaxUserShipNum.ToString());
 			return;
 		}
 		
@@ -384,7 +384,7 @@ public class BuyShipVC : NetworkObject
 		if (toggleCoupon.isOn) {
 			// The rate is a whole percent; for example, 20 gives 1 - 0.20 = 0.8, and a 1,000,000
 			// price shows as 800,000.
-			coupon_sail_per = 1.0f - (float)(g.gl.DiscountRateOfBuyShipCostCoupon) * 0.01f;
+			coupon_sail_per = 1.0f - g.gl.DiscountRateOfBuyShipCostCoupon * 0.01f;
 		}
 		else {
 			coupon_sail_per = 1.0f;
@@ -535,7 +535,7 @@ public class BuyShipVC : NetworkObject
 
 				g.gl.UserShip [new_ship_index].int_fuel_consumption = g.gl.ShipInfo [selected_ship_model].int_fuel_consumption;
 
-				for (int i = 0; i < 5; i ++) {
+				for (int i = 0; i < Global.UserShipPortSlotNum; i ++) {
 					g.gl.UserShip [new_ship_index].port [i] = -1;
 				}
 
@@ -558,7 +558,7 @@ public class BuyShipVC : NetworkObject
 				g.gl.UserShip [new_ship_index].maintain_ready = false;
 				g.gl.UserShip [new_ship_index].navigate_ready = false;
 
-				for (int i = 0; i < 6; i ++) {
+				for (int i = 0; i < Global.MaxShortContractNumInShip; i ++) {
 					g.gl.UserShip [new_ship_index].contract_id [i] = 0;
 					g.gl.UserShip [new_ship_index].contract_item [i] = 0;
 					g.gl.UserShip [new_ship_index].contract_weight [i] = 0;

@@ -293,17 +293,17 @@ public class GameMainVC : NetworkObject
 
 			rectTrUserNews.DOKill();
 
-			Vector2 vec = rectTrUserNews.anchoredPosition;
+			Vector2 hidden_pos = rectTrUserNews.anchoredPosition;
 			// Parks the ticker 10 units below its own height, out of view, so each item slides up
 			// from hidden.
-			vec.y = -rectTrUserNews.sizeDelta.y - 10.0f;
-			rectTrUserNews.anchoredPosition = vec;
+			hidden_pos.y = -rectTrUserNews.sizeDelta.y - 10.0f;
+			rectTrUserNews.anchoredPosition = hidden_pos;
 
 			Sequence sequence = DOTween.Sequence();
 			// Timing is a 1s wait, a 0.5s slide in, a 5s hold and a 0.5s slide out. The scroll has
 			// a 1.5s delay and runs 14s, so long text can still be moving when the ticker hides.
 			sequence.AppendInterval(1.0f).Append(rectTrUserNews.DOAnchorPosY(0.0f, 0.5f)).AppendInterval(5.0f)
-				.Append(rectTrUserNews.DOAnchorPosY(vec.y, 0.5f)).OnComplete(OnCompleteUpdateUserNews);
+				.Append(rectTrUserNews.DOAnchorPosY(hidden_pos.y, 0.5f)).OnComplete(OnCompleteUpdateUserNews);
 		}
 	}
 
@@ -419,9 +419,9 @@ public class GameMainVC : NetworkObject
 			int seconds_per_hour = 3600;
 			int seconds_per_minute = 60;
 
-			int days = (int)(diff_seconds / seconds_per_day);
-			int hours = (int)((diff_seconds % seconds_per_day) / seconds_per_hour);
-			int minutes = (int)((diff_seconds % seconds_per_hour) / seconds_per_minute);
+			int days = diff_seconds / seconds_per_day;
+			int hours = (diff_seconds % seconds_per_day) / seconds_per_hour;
+			int minutes = (diff_seconds % seconds_per_hour) / seconds_per_minute;
 
 			// The largest nonzero unit decides the format. Under one minute left shows "0"
 			// minutes.
@@ -448,13 +448,13 @@ public class GameMainVC : NetworkObject
 
 			// CurrentServerTime is read as packed decimal digits: /10000 %100 takes the two digits
 			// above minutes and /100 %100 the minute digits. E.g. 20240101153045 gives 15 and 30.
-			long hour_min_sec = (g.gl.CurrentServerTime / 10000) % 100;
+			long hours = (g.gl.CurrentServerTime / 10000) % 100;
 			long minutes = (g.gl.CurrentServerTime / 100) % 100;
 
 			// Shows the time left in the current two-unit charge window. With an odd upper value
 			// (15) and minute 30 it shows "00:30"; with an even one (14) and minute 30 it shows
 			// "01:30"; minute 0 gives "01:00" or "02:00".
-			long minutes_left = (2 - (hour_min_sec % 2)) * 60 - minutes;
+			long minutes_left = (2 - (hours % 2)) * 60 - minutes;
 			textPlayTimeChargeTime.text = string.Format("{0:00}:{1:00}", minutes_left / 60, minutes_left % 60);
 		}
 		else

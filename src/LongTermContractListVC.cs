@@ -95,7 +95,7 @@ public class LongTermContractListUnit : ScrollViewUnit
         imageToPort.sprite = g.gl.GetNationalFlagSprite(g.gl.PortInfo[g.gl.UserLongContract[array_idx].port_to].country_idx);
         textToPort.text = g.gl.PortInfo[g.gl.UserLongContract[array_idx].port_to].name;
 
-        int num = 0;
+        int serving_ship_num = 0;
 
         // This counts the user's regular-operation ships of the matching type that serve this
         // route in either direction.
@@ -115,7 +115,7 @@ public class LongTermContractListUnit : ScrollViewUnit
                         g.gl.UserShip[i].port[4] == g.gl.UserLongContract[array_idx].port_from &&
                         g.gl.UserShip[i].port[2] == g.gl.UserLongContract[array_idx].port_to)
                     {
-                        num++;
+                        serving_ship_num++;
                     }
                 }
                 else
@@ -126,13 +126,13 @@ public class LongTermContractListUnit : ScrollViewUnit
                         g.gl.UserShip[i].port[3] == g.gl.UserLongContract[array_idx].port_from &&
                         g.gl.UserShip[i].port[2] == g.gl.UserLongContract[array_idx].port_to)
                     {
-                        num++;
+                        serving_ship_num++;
                     }
                 }
             }
         }
         // A red count warns that no assigned ship covers this contract.
-        if (num > 0)
+        if (serving_ship_num > 0)
         {
             imageShipIcon.color = Color.white;
             textShipNum.color = Color.white;
@@ -142,7 +142,7 @@ public class LongTermContractListUnit : ScrollViewUnit
             imageShipIcon.color = Color.red;
             textShipNum.color = Color.red;
         }
-        textShipNum.text = string.Format("{0}", num);
+        textShipNum.text = string.Format("{0}", serving_ship_num);
 
         textOneTimeWeight.text = string.Format("{0} t", Currency.currency(Function.OneTimeWeightByLongContract(ship_type, g.gl.UserLongContract[array_idx].weight_year, g.gl.UserLongContract[array_idx].port_to, g.gl.UserLongContract[array_idx].port_from)));
 
@@ -158,9 +158,8 @@ public class LongTermContractListUnit : ScrollViewUnit
             // elapsed days as a fraction of a 365-day year.
             int contract_start = g.gl.UserLongContract[array_idx].contract_time;
             float contract_period_day = DateFunc.getDayInterval(contract_start, g.gl.CurrentTime);
-            float contract_total_day = contract_period_day / 365f;
 
-            sliderTime.value = contract_total_day;
+            sliderTime.value = contract_period_day / 365f;
             sliderShipmentWeight.value = 0f;
             sliderWeight.value = 0f;
 
@@ -214,9 +213,8 @@ public class LongTermContractListUnit : ScrollViewUnit
             int add_day = 365 * (g.gl.UserLongContract[array_idx].current_period - 1);
             int contract_start = DateFunc.getDateSince(g.gl.UserLongContract[array_idx].start_time, add_day);
             float contract_period_day = DateFunc.getDayInterval(contract_start, g.gl.CurrentTime);
-            float contract_total_day = contract_period_day / 365f;
 
-            sliderTime.value = contract_total_day;
+            sliderTime.value = contract_period_day / 365f;
             // The shipped weight and the completed weight are both shown as fractions of the
             // yearly target, weight_year.
             sliderShipmentWeight.value = (float)g.gl.UserLongContract[array_idx].shipment_weight / (float)g.gl.UserLongContract[array_idx].weight_year;
@@ -306,13 +304,13 @@ public class LongTermContractListVC : NetworkObject
     [HideInInspector]
     public int[] userLongContractNumByShipType = new int[5];
     [HideInInspector]
-    public int[,] userLongContractListByShipType = new int[5, 400];
+    public int[,] userLongContractListByShipType = new int[5, Global.MaxLongContractNum];
     [HideInInspector]
     public int selectedContractIdx = -1;
 
     private int contract_list_type;
     [HideInInspector]
-    public bool[] spriteScrollUnit = new bool[400];
+    public bool[] spriteScrollUnit = new bool[Global.MaxLongContractNum];
     private bool spriteChange;
 
     public UnityEvent close_event;
@@ -434,15 +432,15 @@ public class LongTermContractListVC : NetworkObject
         {
             for (int i = 0; i < g.gl.UserLongContractNum; i++)
             {
-                int step = (int)g.gl.UserLongContract[i].item / 30;
+                int ship_type = g.gl.UserLongContract[i].item / 30;
                 if (g.gl.UserLongContract[i].item >= 70)
                 {
-                    step += 1;
+                    ship_type += 1;
                 }
                 userLongContractListByShipType[0, i] = i;
-                userLongContractListByShipType[step, userLongContractNumByShipType[step]] = i;
+                userLongContractListByShipType[ship_type, userLongContractNumByShipType[ship_type]] = i;
                 userLongContractNumByShipType[0] += 1;
-                userLongContractNumByShipType[step] += 1;
+                userLongContractNumByShipType[ship_type] += 1;
             }
         }
         else
@@ -456,17 +454,17 @@ public class LongTermContractListVC : NetworkObject
                     if (g.gl.UserLongContract[i].port_from == g.gl.SelectedPortIdx ||
                         g.gl.UserLongContract[i].port_to == g.gl.SelectedPortIdx)
                     {
-                        int step = (int)g.gl.UserLongContract[i].item / 30;
+                        int ship_type = g.gl.UserLongContract[i].item / 30;
                         if (g.gl.UserLongContract[i].item >= 70)
                         {
-                            step += 1;
+                            ship_type += 1;
                         }
                         // In the current-port view, row 0 is packed, so its positions no longer
                         // equal contract indices.
                         userLongContractListByShipType[0, userLongContractNumByShipType[0]] = i;
-                        userLongContractListByShipType[step, userLongContractNumByShipType[step]] = i;
+                        userLongContractListByShipType[ship_type, userLongContractNumByShipType[ship_type]] = i;
                         userLongContractNumByShipType[0] += 1;
-                        userLongContractNumByShipType[step] += 1;
+                        userLongContractNumByShipType[ship_type] += 1;
                     }
                 }
             }
@@ -729,7 +727,7 @@ public class LongTermContractListVC : NetworkObject
             int[] order_list_to_asc = (Int32[])order_list.Clone();
             for (int i = 0; i < order_list.Length; i++)
             {
-                order_list[i] = (int)order_list.Length - order_list_to_asc[i] - 1;
+                order_list[i] = order_list.Length - order_list_to_asc[i] - 1;
             }
         }
 
@@ -818,11 +816,11 @@ public class LongTermContractListVC : NetworkObject
         switch (request_idx)
         {
             case REQUEST.DELETE_CONTRACT:
-                string[] buf1;
-                buf1 = Regex.Split(content, "` ");
+                string[] result;
+                result = Regex.Split(content, "` ");
                 // Success is signalled by the last token being the ok marker. Any other content is
                 // shown as a network error.
-                if (buf1[buf1.Length - 1].Equals("delete_long_term_contract_ok"))
+                if (result[result.Length - 1].Equals("delete_long_term_contract_ok"))
                 { 
                     ;
                 }

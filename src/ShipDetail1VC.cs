@@ -156,11 +156,10 @@ public class ShipDetail1VC : NetworkObject {
                 imageRegularNationalFlag[2].gameObject.SetActive(false);
                 imageRegularPortLine1.gameObject.SetActive(false);
 
-                // The variable holds a position, not a size. It shifts the frame left to centre
-                // the shorter two-port route.
-                Vector2 sizeDelta = rectTrRegularPortFrame.anchoredPosition;
-                sizeDelta.x = -203.8f;
-                rectTrRegularPortFrame.anchoredPosition = sizeDelta;
+                // This shifts the frame left to centre the shorter two-port route.
+                Vector2 frame_pos = rectTrRegularPortFrame.anchoredPosition;
+                frame_pos.x = -203.8f;
+                rectTrRegularPortFrame.anchoredPosition = frame_pos;
             }
 		}
 
@@ -170,7 +169,7 @@ public class ShipDetail1VC : NetworkObject {
 		}
 
 		// item
-		for (int i = 0; i < 6; i++) {
+		for (int i = 0; i < Global.MaxShortContractNumInShip; i++) {
 			// A value of 0 or less means an empty slot. contract_item_pointers needs at least 6
 			// entries.
 			if (g.gl.UserShip [selected_ship_idx].contract_item [i] <= 0) {
@@ -214,7 +213,7 @@ public class ShipDetail1VC : NetworkObject {
 			buttonStopNextPort.gameObject.SetActive (true);
 			buttonStopEveryPort.gameObject.SetActive (true);
 			// 정기 이용 선박은 4,5번 contract 항목이 없다. ( 사실 0번 항목이 없음 )
-			for (int i = 4; i < 6; i++) {
+			for (int i = Global.MaxLongContractNumInShip; i < Global.MaxShortContractNumInShip; i++) {
 				contract_item_pointers [i].gameObject.SetActive (false);
 			}
 		}
@@ -278,7 +277,7 @@ public class ShipDetail1VC : NetworkObject {
 		int operation_type = g.gl.UserShip [selected_ship_idx].regular_operation;
 
 		if (operation_type == 0) {
-			for (int i = 0; i < 6; i++) {
+			for (int i = 0; i < Global.MaxShortContractNumInShip; i++) {
 				// Slots are assumed to be filled from the front; the first empty slot ends the
 				// loop.
 				if (g.gl.UserShip [selected_ship_idx].contract_item [i] <= 0)
@@ -295,7 +294,7 @@ public class ShipDetail1VC : NetworkObject {
 			buttonStopNextPort.gameObject.SetActive (false);
 			buttonStopEveryPort.gameObject.SetActive (false);
 		} else {
-			for (int i = 0; i < 6; i++) {
+			for (int i = 0; i < Global.MaxShortContractNumInShip; i++) {
 				if (g.gl.UserShip [selected_ship_idx].contract_item [i] <= 0) {
 					contract_item_pointers [i].gameObject.SetActive (false);
 					continue;
@@ -344,7 +343,7 @@ public class ShipDetail1VC : NetworkObject {
 			if (g.gl.UserShip [selected_ship_idx].status == 4) {
 				sprite_status = 4;
 			} else if (g.gl.UserShip [selected_ship_idx].status == 5) {
-				if (g.gl.UserShip [selected_ship_idx].event_type == 1) {
+				if (g.gl.UserShip [selected_ship_idx].event_type == (int)SHIP_EVENT_TYPE.HIDDEN_FEE) {
 					sprite_status = 2;
 				} else {
 					sprite_status = 4;
@@ -542,18 +541,16 @@ public class ShipDetail1VC : NetworkObject {
 				// The game clock is stopped until the server answers; only the success branch of
 				// the response resumes it.
 				g.game_timer.StopTimer (0);
-				int is_port = 0;
+				int is_on_route = 0;
 
-				// is_port is 1 when the ship is on route, despite its name; the server receives it
-				// as sent.
 				if (g.gl.UserShip [selected_ship_idx].IsOnRoute () == true)
-					is_port = 1;
+					is_on_route = 1;
 
 				string send_data = string.Format ("{0}` {1}` {2}` {3}` {4}` {5}` {6}",
 					Global.GetRequestID (),
 					g.gl.UserShip [selected_ship_idx].idx,
 					speed_idx,
-					is_port,
+					is_on_route,
 					g.gl.CurrentTime,
 					g.gl.UserID,
 					g.gl.Passwd);
@@ -596,11 +593,11 @@ public class ShipDetail1VC : NetworkObject {
 				long_term_contract_list_unit.transform.parent.gameObject.SetActive (true);
 				long_term_contract_list_unit.UpdateUnitOfArrayIdx (user_long_contractnum_idx);
 				long_term_contract_list_unit.transform.position = contract_item_pointers [item_idx].transform.position;
-				Vector2 min_pos = long_term_contract_list_unit.GetComponent<RectTransform> ().anchoredPosition;
+				Vector2 unit_pos = long_term_contract_list_unit.GetComponent<RectTransform> ().anchoredPosition;
 				// The popup is moved down by half its own height plus half the item's height, so
 				// it sits just below the tapped item.
-				min_pos.y -= (long_term_contract_list_unit.GetComponent<RectTransform> ().sizeDelta.y * 0.5f + contract_item_pointers [item_idx].GetComponent<RectTransform> ().sizeDelta.y * 0.5f);
-				long_term_contract_list_unit.GetComponent<RectTransform> ().anchoredPosition = min_pos;
+				unit_pos.y -= (long_term_contract_list_unit.GetComponent<RectTransform> ().sizeDelta.y * 0.5f + contract_item_pointers [item_idx].GetComponent<RectTransform> ().sizeDelta.y * 0.5f);
+				long_term_contract_list_unit.GetComponent<RectTransform> ().anchoredPosition = unit_pos;
 
 			}
 		}
