@@ -78,10 +78,10 @@ public class AlarmListUnit : ScrollViewUnit
             imageItem.gameObject.SetActive(true);
             imageItem.sprite = g.gl.ContractItemSmall[g.gl.UserLongContract[_detail_array_idx].item];
             textItem.text = g.sub_lang.getString(string.Format("item_{0}", g.gl.UserLongContract[_detail_array_idx].item));
-            imagePortFrom.sprite = g.gl.GetNationalFlagSprite(g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_from].country_idx);
-            imagePortTo.sprite = g.gl.GetNationalFlagSprite(g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_to].country_idx);
-            textPortFrom.text = g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_from].name;
-            textPortTo.text = g.gl.PortInfo[(int)g.gl.UserLongContract[_detail_array_idx].port_to].name;
+            imagePortFrom.sprite = g.gl.GetNationalFlagSprite(g.gl.PortInfo[g.gl.UserLongContract[_detail_array_idx].port_from].country_idx);
+            imagePortTo.sprite = g.gl.GetNationalFlagSprite(g.gl.PortInfo[g.gl.UserLongContract[_detail_array_idx].port_to].country_idx);
+            textPortFrom.text = g.gl.PortInfo[g.gl.UserLongContract[_detail_array_idx].port_from].name;
+            textPortTo.text = g.gl.PortInfo[g.gl.UserLongContract[_detail_array_idx].port_to].name;
 			// Cleared because a ship alarm shown earlier in this unit may have set it.
 			textShipName.text = string.Empty;
         }
@@ -315,7 +315,7 @@ public class AlarmVC : NetworkObject
     {
         // Alarms with msg_index 1 or 3 are removed only locally. Others are also deleted on the
         // server.
-        if (g.gl.Alarm[main_idx].msg_index != 1 && g.gl.Alarm[main_idx].msg_index != 3)
+        if (g.gl.Alarm[main_idx].msg_index != (int)MESSAGE_INDEX.NEW_ALARM.LONG_CONTRACT_NOT_START && g.gl.Alarm[main_idx].msg_index != (int)MESSAGE_INDEX.NEW_ALARM.LONG_CONTRACT_NOT_ENOUGH)
         {
             request_idx = REQUEST.DELETE_ALARM;
             // Fields are joined with "` ", the same separator the reply is split on.

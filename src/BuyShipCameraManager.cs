@@ -39,7 +39,7 @@ public class BuyShipCameraManager : MonoBehaviour
 	{
 		// Scaled by frame time and field of view, so a drag turns the camera at the same rate at
 		// any frame rate; a 40-degree field of view gives a factor of 1.5 × deltaTime.
-		sensitivity = 1.5f * Time.deltaTime * ((float)_MainCamera.fieldOfView / 40.0f);
+		sensitivity = 1.5f * Time.deltaTime * (_MainCamera.fieldOfView / 40.0f);
 		
 		TouchBegan();
 		TouchMoved();

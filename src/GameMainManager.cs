@@ -56,7 +56,7 @@ public class GameMainManager : MonoBehaviour
 		UpdatePortDots();
 
 		for (int i = 0; i < g.gl.User.ship_num; i++)
-			if (g.gl.UserShip[i].event_type == 3 && (g.gl.UserShip[i].status == 4 || g.gl.UserShip[i].status == 5))
+			if (g.gl.UserShip[i].event_type == (int)SHIP_EVENT_TYPE.PIRATE_EMERGENCY && (g.gl.UserShip[i].status == 4 || g.gl.UserShip[i].status == 5))
 				MakeStormIcon(i);
 	}
 
@@ -157,7 +157,7 @@ public class GameMainManager : MonoBehaviour
 	{
 		foreach (int i in new List<int>(storm_icons.Keys))
 		{
-			if (g.gl.UserShip[i].event_type == 3 && (g.gl.UserShip[i].status == 4 || g.gl.UserShip[i].status == 5))
+			if (g.gl.UserShip[i].event_type == (int)SHIP_EVENT_TYPE.PIRATE_EMERGENCY && (g.gl.UserShip[i].status == 4 || g.gl.UserShip[i].status == 5))
 				storm_icons[i].position = ships[i].GetPosition();
 			else
 			{

@@ -65,20 +65,20 @@ public class LongTermContractAlarmVC : MonoBehaviour
 		// An unstarted contract (start_time 0) measures time from contract_time and counts as its
 		// first year.
 		int startTime = g.gl.UserLongContract[idx].start_time;
-		int loop = g.gl.UserLongContract[idx].current_period;
+		int contract_year = g.gl.UserLongContract[idx].current_period;
 		if (g.gl.UserLongContract[idx].start_time == 0)
 		{
 			startTime = g.gl.UserLongContract[idx].contract_time;
-			loop = 1;
+			contract_year = 1;
 		}
 
-		// Adds loop-1 years, so this is the start of the current contract year. For year 3 it is
+		// Adds contract_year-1 years, so this is the start of the current contract year. For year 3 it is
 		// start_time plus 2 years.
-		int year_end_time = DateFunc.addYearToDate(startTime, loop-1);
+		int year_start_time = DateFunc.addYearToDate(startTime, contract_year-1);
 
 		// Fraction of the contract year elapsed, clamped to 0..1. For example, 73 days in gives
 		// 0.2.
-		imageTimeProgress.fillAmount = Mathf.Clamp01(DateFunc.getDayInterval(year_end_time, g.gl.CurrentTime) / 365.0f);
+		imageTimeProgress.fillAmount = Mathf.Clamp01(DateFunc.getDayInterval(year_start_time, g.gl.CurrentTime) / 365.0f);
 		
 		// Dividing by weight_year relies on it being above zero. With zero, the float result is
 		// infinity or NaN rather than an exception.
@@ -154,7 +154,7 @@ public class LongTermContractAlarmVC : MonoBehaviour
 				// 1,000,000 and 40% undelivered, the fee is 800,000. The arithmetic runs in float
 				// before the truncation to int.
 				cancelFee = (int)(g.gl.UserLongContract[idx].fare_year * 2f * (g.gl.UserLongContract[idx].weight_year - g.gl.UserLongContract[idx].complete_weight) / g.gl.UserLongContract[idx].weight_year);
-				string str = string.Format(g.sub_lang.getString("long_term_contract_not_enough_shipment"), loop);
+				string str = string.Format(g.sub_lang.getString("long_term_contract_not_enough_shipment"), contract_year);
 				textMessage.text = string.Format("{0}\n{1} : {2}", str, g.sub_lang.getString("contract_fail_fee"), Currency.currencyS(cancelFee));
 				imageUpperFrameBg.sprite = spriteWarningBg;
 				break;
@@ -165,13 +165,13 @@ public class LongTermContractAlarmVC : MonoBehaviour
 				break;
 
 			case LongTermContractAlarmVC.Type.YEAR_END:
-				textMessage.text = string.Format(g.sub_lang.getString("long_term_contract_year_end"), loop);
+				textMessage.text = string.Format(g.sub_lang.getString("long_term_contract_year_end"), contract_year);
 				imageCharacter.sprite = spriteCaptain;
 				imageCharacter.transform.localScale = new Vector3(-1, 1, 1);
 				break;
 
 			case LongTermContractAlarmVC.Type.YEAR_START:
-				textMessage.text = string.Format(g.sub_lang.getString("long_term_contract_year_start"), loop);
+				textMessage.text = string.Format(g.sub_lang.getString("long_term_contract_year_start"), contract_year);
 				imageCharacter.sprite = spriteCaptain;
 				imageCharacter.transform.localScale = new Vector3(-1, 1, 1);
 				break;

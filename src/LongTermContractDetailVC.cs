@@ -40,7 +40,7 @@ public class LongTermContractDetailVC : MonoBehaviour
 	/// Fixed capacity of 100. Matching more ships than that would overflow on write.
 	/// </summary>
 	[HideInInspector]
-	public int[] shipListByRoute = new int[100];
+	public int[] shipListByRoute = new int[Global.MaxUserShipNum];
 
 	int array_idx;
 	int ship_num;

@@ -48,21 +48,21 @@ public class PortLongContractListVC : NetworkObject
         g.gl.PlayEffect(SFX.OPEN_WINDOW);
         textTitle.text = g.sub_lang.getString("contract_bidding");
 
-        int num = 0;
+        int row_num = 0;
         for (int size = 0; size < Global.PierNum + 1; size++)
         {
             if (g.gl.SelectedShipIdx != -1 && size != g.port_vc.SelectedPier())
                 continue;
-            for (int i = 0; i < g.gl.PortLongContractNum[size]; i++, num++)
+            for (int i = 0; i < g.gl.PortLongContractNum[size]; i++, row_num++)
             {
-                contract_of_row[num, 0] = size;
-                contract_of_row[num, 1] = i;
+                contract_of_row[row_num, 0] = size;
+                contract_of_row[row_num, 1] = i;
             }
         }
-        int[] order = new int[num];
-        for (int i = 0; i < num; i++)
+        int[] order = new int[row_num];
+        for (int i = 0; i < row_num; i++)
             order[i] = i;
-        scrollView.Init(this, 14, num, order);
+        scrollView.Init(this, 14, row_num, order);
     }
 
     public Global.long_contract_list GetContract(int row)

@@ -193,11 +193,11 @@ public class RankVC : NetworkObject {
 	{
 		// Identity order 0..userNum-1; the server already sends each list ranked, so no sorting
 		// happens here.
-		int[] array = new int[this.userNum];
-		for (int i = 0; i < array.Length; i++) {
-			array [i] = i;
+		int[] order = new int[this.userNum];
+		for (int i = 0; i < order.Length; i++) {
+			order [i] = i;
 		}
-		return array;
+		return order;
 	}
 
 	public void updateView ()

@@ -69,17 +69,17 @@ public class SellShipConfirmVC : NetworkObject
         {
             int j = 0;
 
-            string[] temp_other_info = Regex.Split(content, "` ");
+            string[] data = Regex.Split(content, "` ");
 
-            if (temp_other_info[temp_other_info.Length - 1].Equals("sell_ship_ok"))
+            if (data[data.Length - 1].Equals("sell_ship_ok"))
             {
-                int company_cash = int.Parse(temp_other_info[j++]);
-                int company_value = int.Parse(temp_other_info[j++]);
+                int company_cash = int.Parse(data[j++]);
+                int company_value = int.Parse(data[j++]);
 
                 g.gl.User.company_cash += company_cash;
                 g.gl.User.company_value -= company_value;
 
-                int temp_ship_idx = g.gl.UserShip[g.gl.SelectedShipIdx].idx;
+                int sold_ship_idx = g.gl.UserShip[g.gl.SelectedShipIdx].idx;
 
                 int before_model = g.gl.UserShip[g.gl.SelectedShipIdx].model;
                 for (int i = g.gl.SelectedShipIdx; i < g.gl.User.ship_num - 1; i++)
@@ -127,7 +127,7 @@ public class SellShipConfirmVC : NetworkObject
                 {
                     if (g.gl.Alarm[i].msg_index == 7)
                     {
-                        if (g.gl.Alarm[i].arg[0] == temp_ship_idx)
+                        if (g.gl.Alarm[i].arg[0] == sold_ship_idx)
                         {
                             g.gl.Alarm.RemoveAt(i);
                         }

@@ -288,8 +288,7 @@ public class Ship : MonoBehaviour
 	/// </summary>
 	private	float	CalcCloneSpeed(float _ship_speed, float _total_distance, float route_distance)
 	{
-		var	move_speed = _ship_speed * _total_distance / route_distance / 8f;
-		return	move_speed;
+		return	_ship_speed * _total_distance / route_distance / 8f;
 	}
 
 	/// <summary>
@@ -307,7 +306,7 @@ public class Ship : MonoBehaviour
 		{
 			Transform	prefab_event_icon = null;
 
-			if (event_type == 1) {
+			if (event_type == (int)SHIP_EVENT_TYPE.HIDDEN_FEE) {
 				prefab_event_icon = prefabRepairIcon;
 			} else {
 				prefab_event_icon = prefabWaitingIcon;
@@ -329,10 +328,10 @@ public class Ship : MonoBehaviour
 
 	private	ShipClone	CreateShipClone()
 	{
-		var	obj = Instantiate<Transform>(prefabShipClone);
-		obj.SetParent(transform);
+		var	clone_tr = Instantiate<Transform>(prefabShipClone);
+		clone_tr.SetParent(transform);
 
-		var ship_clone = obj.GetComponent<ShipClone>();
+		var ship_clone = clone_tr.GetComponent<ShipClone>();
 		ship_clone.Init(model, is_touchable);
 
 		return ship_clone;

@@ -59,10 +59,10 @@ public class ShipActionListUnit : MonoBehaviour
 		switch(action_type)
 		{
 			case ShipActionType.OrderDone:
-				var ship_type_label = g.gl.ShipInfo[g.gl.UserShip[user_idx].model].type;
-				var type = g.sub_lang.getString(string.Format("ship_type_{0}", ship_type_label));
+				var ship_type = g.gl.ShipInfo[g.gl.UserShip[user_idx].model].type;
+				var ship_type_name = g.sub_lang.getString(string.Format("ship_type_{0}", ship_type));
 				var dwt = g.gl.ShipInfo[g.gl.UserShip[user_idx].model].dwt;
-				textMessage.text = string.Format("{0}\n{1} - {2} ton", g.sub_lang.getString("order_done"), type, Currency.currency(dwt));
+				textMessage.text = string.Format("{0}\n{1} - {2} ton", g.sub_lang.getString("order_done"), ship_type_name, Currency.currency(dwt));
 				break;
 			case ShipActionType.NavigationDone:
 				textMessage.text = string.Format(g.sub_lang.getString("navigation_done"), g.gl.UserShip[user_idx].name, g.gl.PortInfo[g.gl.UserShip[user_idx].port[1]].name);
