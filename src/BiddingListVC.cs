@@ -46,15 +46,15 @@ public class BiddingListVC : MonoBehaviour
     // GameManager calls this every second and after a bidding result.
     public void UpdateScrollView()
     {
-        int num = 0;
+        int row_num = 0;
         for (int i = 0; i < g.gl.ContractBidNum; i++)
         {
             if (g.gl.BiddingListByPort && g.gl.ContractBid[i].port_from != g.gl.SelectedPortIdx)
                 continue;
-            bidIdx[num++] = i;
+            bidIdx[row_num++] = i;
         }
-        int[] order = new int[num];
-        for (int i = 0; i < num; i++)
+        int[] order = new int[row_num];
+        for (int i = 0; i < row_num; i++)
             order[i] = i;
         scrollView.SetItemOrder(order);
     }

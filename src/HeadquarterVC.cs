@@ -16,7 +16,7 @@ public class HeadquarterVC : NetworkObject
 
     REQUEST request_idx;
     WorldMapVC map_vc;
-    int[] port_user_num = new int[90];
+    int[] port_user_num = new int[Global.PortNum];
     int selected_port = -1;
 
     void Start()

@@ -34,7 +34,7 @@ public class LongTermContractDetailUnit : ScrollViewUnit {
 		else if (g.gl.UserShip[ship_array_idx].status == 4) status = 4;
 		else if (g.gl.UserShip[ship_array_idx].status == 5)
 		{
-			if (g.gl.UserShip[ship_array_idx].event_type == 1) status = 2;
+			if (g.gl.UserShip[ship_array_idx].event_type == (int)SHIP_EVENT_TYPE.HIDDEN_FEE) status = 2;
 			else status = 4;
 		}
 

@@ -21,7 +21,7 @@ public class NewsVC : MonoBehaviour
     {
         Global.news news = g.gl.News[news_idx];
         object[] args = { news.arg[0], news.arg[1], news.arg[2], news.arg[3] };
-        if (news.msg_index == 1 || news.msg_index == 13 || news.msg_index == 14)
+        if (news.msg_index == 1 || news.msg_index == (int)MESSAGE_INDEX.NEW_NEWS_PORT.HAPPEN_STRIKE || news.msg_index == (int)MESSAGE_INDEX.NEW_NEWS_PORT.END_STRIKE)
             args[0] = g.gl.PortInfo[news.arg[0]].name;
         else if (news.msg_index == (int)MyConstants.NEWS.NEW_RELEASE)
             args = new object[] { Currency.currency(g.gl.ShipInfo[news.arg[0]].dwt), g.sub_lang.getString("ship_type_" + g.gl.ShipInfo[news.arg[0]].type) };

@@ -35,7 +35,7 @@ public class ReportFrameWorldEconomy : MonoBehaviour {
 
 	public void OnEconomyGraph (int _local_idx)
 	{
-		var go = Instantiate (Resources.Load<GameObject> ("Subview/GameMain/WorldEconomyGraphVC")) as GameObject;
+		var go = Instantiate (Resources.Load<GameObject> ("Subview/GameMain/WorldEconomyGraphVC"));
 		var worldEconomy = go.GetComponent<WorldEconomyGraphVC> ();
 
 		worldEconomy.updateView (_local_idx);

@@ -28,10 +28,10 @@ public class ScrollViewController : MonoBehaviour
     }
 
     // The item count is taken from order.Length, as in SetItemOrder.
-    public void Init(MonoBehaviour controller, int n, int itemCount, int[] order)
+    public void Init(MonoBehaviour controller, int unitHeight, int itemCount, int[] order)
     {
         unit_controller = controller;
-        unit_height = n;
+        unit_height = unitHeight;
         SetItemOrder(order);
     }
 

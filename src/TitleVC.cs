@@ -40,8 +40,7 @@ public class TitleVC : MonoBehaviour
 
     public void LoadRegisterNicknameVC(bool show_social)
     {
-        GameObject obj = Instantiate(Resources.Load<GameObject>("Subview/Title/RegisterNicknameVC"));
-        RegisterNicknameVC vc = obj.GetComponent<RegisterNicknameVC>();
+        RegisterNicknameVC vc = Instantiate(Resources.Load<GameObject>("Subview/Title/RegisterNicknameVC")).GetComponent<RegisterNicknameVC>();
 
         vc.AddRegisterDoneListener(OnRegisterNicknameDone);
         vc.InitView(show_social ? 1 : 0);
