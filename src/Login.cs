@@ -685,15 +685,15 @@ public class Login : NetworkObject
                 int user_news_num = int.Parse(split_content[i++]);
                 for (j = 0; j < user_news_num; j++)
                 {
-                    Global.user_news user_news;
-                    user_news = new Global.user_news();
-                    user_news.company_name = split_content[i++];
-                    user_news.news_idx = int.Parse(split_content[i++]);
-                    user_news.args = new int[2];
-                    user_news.args[0] = int.Parse(split_content[i++]);
-                    user_news.args[1] = int.Parse(split_content[i++]);
+                    Global.user_news news;
+                    news = new Global.user_news();
+                    news.company_name = split_content[i++];
+                    news.news_idx = int.Parse(split_content[i++]);
+                    news.args = new int[2];
+                    news.args[0] = int.Parse(split_content[i++]);
+                    news.args[1] = int.Parse(split_content[i++]);
 
-                    g.gl.UserNews.Enqueue(user_news);
+                    g.gl.UserNews.Enqueue(news);
                 }
 
                 int wharf_value_num = int.Parse(split_content[i++]);
